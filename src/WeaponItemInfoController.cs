@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class WeaponItemInfoController : MonoBehaviour {
+	
+	public SpriteText _lockDescription = null;
+    public GameObject _pannelbg = null;
+	
+	private StoreData _weaponData = null;
+	private PlayerProfile _playerProfile = null;
+	private BuyHelper	_buyHelper = null;
+	
+	private bool _initialized = false;
+	
+	/// <summary>
+	/// Must run before UpdateWeaponInfo does anything; until then updates return early.
+	/// </summary>
+	public void InitWeaponInfoPanel(PlayerProfile playerProfile, StoreData data)
+	{
+		_initialized = true;
+		_weaponData = data;
+		_buyHelper = new BuyHelper(playerProfile);
+		
+		UpdateWeaponInfo();
+	}
+	
+	public void UpdateWeaponInfo()
+	{
+		if(!_initialized)
+		{
+			return;
+		}
+		
+		if(Requirements.CheckResult.Ok == _buyHelper.CheckRequirements(_weaponData.Requirements))
+		{
+			_lockDescription.Hide(true);
+            // The background is switched off once unlocked, and the else branch never turns it
+            // back on.
+            _pannelbg.SetActiveRecursively(false);
+		}
+		else
+		{
+            _lockDescription.Hide(false);
+            // The star count needed is filled into the {0} slot.
+            string str = "Earn {0} stars unlock this car";
+            _lockDescription.Text = string.Format(str, _weaponData.Requirements._numberOfStar);
+		}
+	}
+	
+}
