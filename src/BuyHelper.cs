@@ -490,7 +490,7 @@ public class BuyHelper
             }
         }
 
-        if (ItemData.GetItemType(_storeData.ItemData) == ItemData.ItemTypes.GoldBagCar)
+        if (ItemData.GetItemType(_storeData.ItemData) == ItemData.ItemTypes.Vehicle)
         {
             if (_storeData.IapCost.IapId.ToLower().Equals(id.ToLower()))
             {
@@ -607,7 +607,7 @@ public class BuyHelper
             }
             if (_storeData.ItemData != null && ItemData.GetItemType(_storeData.ItemData) != ItemData.ItemTypes.Nitrogen && ItemData.GetItemType(_storeData.ItemData) != ItemData.ItemTypes.Shock && ItemData.GetItemType(_storeData.ItemData) != ItemData.ItemTypes.Weapon)
             {
-                if (ItemData.GetItemType(_storeData.ItemData) == ItemData.ItemTypes.GoldBagCar)
+                if (ItemData.GetItemType(_storeData.ItemData) == ItemData.ItemTypes.Vehicle)
                 {
                     FlurryManager.Instance.AddEvent(new FlurryEventBuy("WH_buy_car", new ItemType(_storeData.ItemData.Id), true));
                 }

@@ -476,7 +476,7 @@ public class HUDManager : MonoBehaviour {
 
     #region Button Logic
     public void Init() {
-        GameObject obj = null;
+        GameObject obj = null; bool found01, found02;
         {
             //WEAPON
             WeaponData[] weapons = Game.Instance.PlayerProfile.GetEpuippedOnCarWeapon();
@@ -490,7 +490,7 @@ public class HUDManager : MonoBehaviour {
             }
             _weaponIcons = new PackedSprite[weapons.Length];
             int iCounter = 0;
-            bool found01 = false;
+            found01 = false;
 
             foreach (WeaponData w in weapons) {
                 if (w != null && w.ThumbImagePrefab != null) {
@@ -535,7 +535,7 @@ public class HUDManager : MonoBehaviour {
             _skillIcons = new PackedSprite[skills.Length];
             int iCounter = 0;
             int skillCounter = 0;
-            bool found02 = false;
+            found02 = false;
             foreach (ItemData itemD in skills) {
                 if (itemD != null) {
                     found02 = true;

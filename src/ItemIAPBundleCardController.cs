@@ -150,7 +150,7 @@ public class ItemIAPBundleCardController : MonoBehaviour
 				icon._itemNumText.Text = "x " + nSoftPrice.ToString();
 			}
 		}
-		else if(ItemData.GetItemType(storeData.ItemData) == ItemData.ItemTypes.None)
+		else if(ItemData.GetItemType(storeData.ItemData) == ItemData.ItemTypes.NONE)
 		{
 			icon._itemNumText.Text = string.Empty;
 		}

@@ -414,7 +414,7 @@ public class MachineGunLanucher : OnCarWeapon
                 }
 
                 bullet.Distance = hitInfo.distance;
-                StatisticsManager.Instance.WeaponShootCounters[(int)_weaponData.WeaponType, (int)StatisticsManager.EWeaponShootCounterTypes.Hit]++;
+                StatisticsManager.Instance.WeaponShootCounters[(int)_weaponData.WeaponType, (int)WeaponShootCounterTypes.Hit]++;
             }
             else
             {
@@ -435,7 +435,7 @@ public class MachineGunLanucher : OnCarWeapon
             }
 
             _timeReload = Time.time;
-            StatisticsManager.Instance.WeaponShootCounters[(int)_weaponData.WeaponType, (int)StatisticsManager.EWeaponShootCounterTypes.Shoot]++;
+            StatisticsManager.Instance.WeaponShootCounters[(int)_weaponData.WeaponType, (int)WeaponShootCounterTypes.All]++;
         }
     }
 

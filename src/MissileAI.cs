@@ -147,7 +147,7 @@ public class MissileAI : MonoBehaviour
             {
                 _targetPos = _targetTransform.position;
 
-                if (Data._missileType == MissileType.SeekHeatAddNoise)
+                if (Data._missileType == MissileType.Normal)
                 {
                     // simulate noise
                     _targetPos += transform.right * (Mathf.PingPong(Time.time, 1.0f) - 0.5f) * Data._noise;
@@ -343,7 +343,7 @@ public class MissileAI : MonoBehaviour
                 if (Data._missileType == MissileType.Rocket)
                     type = WeaponTypes.Rocket;
 
-                StatisticsManager.Instance.WeaponShootCounters[(int)type, (int)WeaponShootCounterIndex.Hit]++;
+                StatisticsManager.Instance.WeaponShootCounters[(int)type, (int)WeaponShootCounterTypes.Hit]++;
             }
 
             return result;

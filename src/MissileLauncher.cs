@@ -182,7 +182,7 @@ public class MissileLauncher : OnCarWeapon
             _timeReload = Time.time;
             TryReload(false);
 
-            StatisticsManager.Instance.WeaponShootCounters[(int)_weaponData.WeaponType, (int)WeaponShootCounterIndex.Shoot]++;
+            StatisticsManager.Instance.WeaponShootCounters[(int)_weaponData.WeaponType, (int)WeaponShootCounterTypes.All]++;
         }
     }
 }

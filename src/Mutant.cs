@@ -1,5 +1,5 @@
 using UnityEngine;
-using LitJSON;
+using LitJson;
 
 /// <summary>
 /// Mutant
@@ -997,18 +997,18 @@ public class Mutant : MonoBehaviour, IHPBar
 						ComBoManager.Instance.KillNumber++;
 
 						if (TaskManager.Instance != null) {
-								if (Data.Type == MutantTypes.Basic && Data._name == "MutantBlood") {
+								if (Data.Type == MutantTypes.Jumper && Data._name == "MutantBlood") {
 										// 抽血怪吸血机
-										TaskManager.Instance.MutantDeathCounters [(int)TaskMutantType.BasicBlood, (int)_deathWay]++;
-								} else if (Data.Type == MutantTypes.Basic) {
+										TaskManager.Instance.MutantDeathCounters [(int)TaskMutantType.Blood, (int)_deathWay]++;
+								} else if (Data.Type == MutantTypes.Jumper) {
 										// 一般的怪
-										TaskManager.Instance.MutantDeathCounters [(int)TaskMutantType.Basic, (int)_deathWay]++;
+										TaskManager.Instance.MutantDeathCounters [(int)TaskMutantType.Jumper, (int)_deathWay]++;
 								} else if (Data.Type == MutantTypes.ThickArmor) {
 										// 慢怪
-										TaskManager.Instance.MutantDeathCounters [(int)TaskMutantType.Heavy, (int)_deathWay]++;
+										TaskManager.Instance.MutantDeathCounters [(int)TaskMutantType.ThickArmor, (int)_deathWay]++;
 								} else if (Data.Type == MutantTypes.Explosion) {
 										// 爆炸怪
-										TaskManager.Instance.MutantDeathCounters [(int)TaskMutantType.Explosive, (int)_deathWay]++;
+										TaskManager.Instance.MutantDeathCounters [(int)TaskMutantType.Explosion, (int)_deathWay]++;
 								}
 								// ACH 杀怪任务
 								TaskManager.Instance.HasKill = true;
@@ -2028,7 +2028,7 @@ public class Mutant : MonoBehaviour, IHPBar
 								// 激活模式
 								Alarm = true;
 						} else if ( _state == EState.Dash) {
-								if (Data.Type == MutantTypes.Basic || Data.Type == MutantTypes.Explosion) {
+								if (Data.Type == MutantTypes.Jumper || Data.Type == MutantTypes.Explosion) {
 										// 不是慢的话，有被射击的反应
 										animation.Play(MutantAnimNames[(int)MutantAnimList.Hit]);
 								}

@@ -225,7 +225,7 @@ public class MutantManager : MonoBehaviour {
 
         foreach (MutantInfo info in mutants)
         {
-            if (info.Mutant == null || info.Mutant.State == Mutant.EState.Invalid)
+            if (info.Mutant == null || info.Mutant.State == Mutant.EState.Idle)
                 canGenerate = true;
             else
             {
@@ -273,7 +273,7 @@ public class MutantManager : MonoBehaviour {
 
         foreach (MutantInfo info in mutants)
         {
-            if (info.Mutant && info.Mutant.State != Mutant.EState.Invalid)
+            if (info.Mutant && info.Mutant.State != Mutant.EState.Idle)
                 emptyAnchorList[(int)info.Mutant.AnchorPos] = false;
         }
 
@@ -461,7 +461,7 @@ public class MutantManager : MonoBehaviour {
         for (int i = 0; i < mutantDisposeLength; ++i)
         {
             if (mutants[i].Mutant == null ||
-                (mutants[i].Mutant && mutants[i].Mutant.State == Mutant.EState.Invalid))
+                (mutants[i].Mutant && mutants[i].Mutant.State == Mutant.EState.Idle))
             {
                 // Frees the previous object, if any, before the slot takes a new one; only the
                 // first free slot is filled per call.
@@ -1134,7 +1134,7 @@ public class MutantManager : MonoBehaviour {
         for (int i = 0; i < mutantDisposeLength; ++i)
         {
             if (_mutantInfos[i].Mutant == null ||
-                (_mutantInfos[i].Mutant && _mutantInfos[i].Mutant.State == Mutant.EState.Invalid))
+                (_mutantInfos[i].Mutant && _mutantInfos[i].Mutant.State == Mutant.EState.Idle))
             {
                 _mutantInfos[i].Release();
 

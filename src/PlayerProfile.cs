@@ -261,16 +261,16 @@ public class PlayerProfile {
 			}
 
 			var w = (WeaponData)item;
-			if(w.WeaponType == WeaponData.WeaponTypes.InCar) {
+			if(w.WeaponType == WeaponTypes.Gun) {
 				for(int i = 0; i < _playerEquipment.ItemWeapons.Length; i++) {
-					if(_playerEquipment.ItemWeapons[i].WeaponType == WeaponData.WeaponTypes.InCar) {
+					if(_playerEquipment.ItemWeapons[i].WeaponType == WeaponTypes.Gun) {
 						_playerEquipment.ItemWeapons[i] = w;
 						break;
 					}
 				}
 			} else {
 				for(int i = 0; i < _playerEquipment.ItemWeapons.Length; i++) {
-					if(_playerEquipment.ItemWeapons[i].WeaponType != WeaponData.WeaponTypes.InCar) {
+					if(_playerEquipment.ItemWeapons[i].WeaponType != WeaponTypes.Gun) {
 						_playerEquipment.ItemWeapons[i] = w;
 						break;
 					}
@@ -361,7 +361,7 @@ public class PlayerProfile {
 		List<WeaponData> lst = new List<WeaponData>();
 		foreach(WeaponData wd in _playerEquipment.ItemWeapons)
 		{
-			if (wd != null && wd.WeaponType != WeaponData.WeaponTypes.InCar)
+			if (wd != null && wd.WeaponType != WeaponTypes.Gun)
 				lst.Add(wd);
 		}
 

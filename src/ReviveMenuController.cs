@@ -236,7 +236,7 @@ public class ReviveMenuController : MonoBehaviour
         CarState selfState = Game.Instance.Player.SelfCarState;
 
         int reasonIndex = 0;
-        if ((selfState.DeathType == CarState.DeathTypes.ByCollider) ||
+        if ((selfState.DeathType == CarState.DeathTypes.ByObstacle) ||
             (selfState.DeathType == CarState.DeathTypes.ByCorner))
         {
             reasonIndex = 0;

@@ -104,7 +104,7 @@ public class RocketLauncher : OnCarWeapon
             _timeReload = Time.time;
             TryReload(false);
             this._aimingLine.Hide();
-            StatisticsManager.Instance.WeaponShootCounters[(int)_weaponData.WeaponType, (int)WeaponShootCounterIndex.Shoot]++;
+            StatisticsManager.Instance.WeaponShootCounters[(int)_weaponData.WeaponType, (int)WeaponShootCounterTypes.All]++;
         }
     }
 

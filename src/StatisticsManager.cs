@@ -21,11 +21,11 @@ public class StatisticsManager : MonoBehaviour {
 	}
 		
 	private PlayerDeathType _deathType;
-	private int[,] _mutantdeathCounters = new int[(int)MutantTypes.Max, (int)MutantDeathWays.Max];
+	private int[,] _mutantdeathCounters = new int[(int)MutantTypes.Count, (int)Mutant.HurtTypes.Count];
 	private int[] _aircraftdeathCounters = new int[(int)AircraftTypes.Max];
 	private int[] _aircraftbornCounters = new int[(int)AircraftTypes.Max];
-	private int[] _obstacleDestroyCounters = new int[(int)ObstacleDestoryType.Max];
-	private int[,] _weaponShootCounters = new int[(int)WeaponStateTypes.Max, (int)WeaponShootCounterTypes.Max];
+	private int[] _obstacleDestroyCounters = new int[(int)ObstacleDestoryType.Count];
+	private int[,] _weaponShootCounters = new int[(int)WeaponTypes.Count, (int)WeaponShootCounterTypes.Max];
 	
 	public int[,] MutantDeathCounters {
 		get { return _mutantdeathCounters; }
@@ -68,8 +68,8 @@ public class StatisticsManager : MonoBehaviour {
 	/// </summary>
 	public int GetDeathMutantByPlayer(MutantDeathWays mutantDeathWay) {
 		int counter = 0;
-		int x = (int)MutantTypes.Max;
-		int y = (int)MutantDeathWays.Max;
+		int x = (int)MutantTypes.Count;
+		int y = (int)Mutant.HurtTypes.Count;
 		for (int i = 0 ; i < x; ++i) {
 			for (int j = 0 ; j < y; ++j) {
 				if ((mutantDeathWay.value & 0x1 << j) != 0) {
@@ -85,11 +85,11 @@ public class StatisticsManager : MonoBehaviour {
 	/// </summary>
 	public int GetAllDeathMutantByPlayer() {
 		int counter = 0;
-		int x = (int)MutantTypes.Max;
-		int y = (int)MutantDeathWays.Max;
+		int x = (int)MutantTypes.Count;
+		int y = (int)Mutant.HurtTypes.Count;
 		for (int i = 0 ; i < x; ++i) {
 			for (int j = 0 ; j < y; ++j) {
-				if (j != (int)MutantDeathWays.Avalanche) {
+				if (j != (int)Mutant.HurtTypes.Fall) {
 					counter += MutantDeathCounters[i, j];
 				}
 			}
@@ -124,20 +124,20 @@ public class StatisticsManager : MonoBehaviour {
 			AircraftBornCounters[i] = 0;
 		}
 		
-		x = (int)MutantTypes.Max;
-		int y = (int)MutantDeathWays.Max;
+		x = (int)MutantTypes.Count;
+		int y = (int)Mutant.HurtTypes.Count;
 		for (int i = 0 ; i < x; ++i) {
 			for (int j = 0 ; j < y; ++j) {
 				MutantDeathCounters[i, j] = 0;
 			}
 		}
 		
-		y = (int)ObstacleDestoryType.Max;
+		y = (int)ObstacleDestoryType.Count;
 		for (int j = 0 ; j < y; ++j) {
 			ObstacleDestroyCounters[j] = 0;
 		}
 		
-		x = (int)WeaponStateTypes.Max;
+		x = (int)WeaponTypes.Count;
 		for (int i = 0 ; i < x; ++i) {
 			_weaponShootCounters[i, (int)WeaponShootCounterTypes.All] = 0;
 			_weaponShootCounters[i, (int)WeaponShootCounterTypes.Hit] = 0;
@@ -146,7 +146,7 @@ public class StatisticsManager : MonoBehaviour {
 
 	public int GetAllDestroyObstacle() {
 		int counter = 0;
-		int y = (int)ObstacleDestoryType.Max;
+		int y = (int)ObstacleDestoryType.Count;
 		for (int j = 0 ; j < y; ++j) {
 			counter += ObstacleDestroyCounters[j];
 		}	
@@ -161,11 +161,11 @@ public class StatisticsManager : MonoBehaviour {
 		float m_up = 0f;
 		float m_down = 0f;
 		
-		for (int i = 0; i < (int)WeaponStateTypes.Max; ++i) {
+		for (int i = 0; i < (int)WeaponTypes.Count; ++i) {
 			m_down += _weaponShootCounters[i, (int)WeaponShootCounterTypes.All];
 		}
 		
-		for (int i = 0; i < (int)WeaponStateTypes.Max; ++i) {
+		for (int i = 0; i < (int)WeaponTypes.Count; ++i) {
 			m_up += _weaponShootCounters[i, (int)WeaponShootCounterTypes.Hit];
 		}
 		

@@ -347,7 +347,7 @@ public partial class TaskManager : MonoBehaviour
         // branch and keeps its progress.
         foreach (var taskData in _database.Database.Values)
         {
-            if (taskData.TaskProperty._cycle == TaskLifeCycle.Daily && !taskData.IsFinished)
+            if (taskData.TaskProperty._cycle == TaskLifeCycle.InARun && !taskData.IsFinished)
             {
                 if (taskData.TagRequired != null && taskData.TagRequired.Length > 0)
                 {
@@ -1148,7 +1148,7 @@ public partial class TaskManager : MonoBehaviour
                 SetTaskDataFinished(data);
             }
         }
-        else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             // 统计存储的和游戏中获得的
             count += distanceSurvived;
@@ -1237,7 +1237,7 @@ public partial class TaskManager : MonoBehaviour
                     }
                 }
             }
-            else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+            else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
@@ -1321,7 +1321,7 @@ public partial class TaskManager : MonoBehaviour
                     }
                 }
             }
-            else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+            else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
@@ -1411,7 +1411,7 @@ public partial class TaskManager : MonoBehaviour
                     return;
                 }
             }
-            else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+            else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
@@ -1577,7 +1577,7 @@ public partial class TaskManager : MonoBehaviour
                 }
             }
         }
-        if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             if (data.UpgradePowerupType == UpgradePowerupType.Count)
             {
@@ -1668,7 +1668,7 @@ public partial class TaskManager : MonoBehaviour
                 SetTaskDataFinished(data);
             }
         }
-        else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             if (HUDManager.Instance != null && HUDManager.Instance.EnergyStarCounter >= data.TargetNumber)
             {
@@ -1718,7 +1718,7 @@ public partial class TaskManager : MonoBehaviour
                 SetTaskDataFinished(data);
             }
         }
-        else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             if (rewardBarIcon >= data.TargetNumber)
             {
@@ -1776,7 +1776,7 @@ public partial class TaskManager : MonoBehaviour
                 SetTaskDataFinished(data);
             }
         }
-        else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             // 统计存储的和游戏中获得的
             if (CombosMade >= data.TargetNumber)
@@ -1825,7 +1825,7 @@ public partial class TaskManager : MonoBehaviour
                 SetTaskDataFinished(data);
             }
         }
-        else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             // 统计存储的和游戏中获得的
             if (TurnsMade >= data.TargetNumber)
@@ -1874,7 +1874,7 @@ public partial class TaskManager : MonoBehaviour
                 SetTaskDataFinished(data);
             }
         }
-        else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             // 统计存储的和游戏中获得的
             if (ReviveMade >= data.TargetNumber)
@@ -2030,7 +2030,7 @@ public partial class TaskManager : MonoBehaviour
                 SetTaskDataFinished(data);
             }
         }
-        if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             // 统计存储的和游戏中获得的
             if (NearMisses >= data.TargetNumber)
@@ -2079,7 +2079,7 @@ public partial class TaskManager : MonoBehaviour
                 SetTaskDataFinished(data);
             }
         }
-        else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             // 统计存储的和游戏中获得的
             if (InterruptionsAttack >= data.TargetNumber)
@@ -2128,7 +2128,7 @@ public partial class TaskManager : MonoBehaviour
                 SetTaskDataFinished(data);
             }
         }
-        else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             // 统计存储的和游戏中获得的
             if (_cleanScrape >= data.TargetNumber)
@@ -2219,7 +2219,7 @@ public partial class TaskManager : MonoBehaviour
                 SetTaskDataFinished(data);
             }
         }
-        else if (data.TaskProperty._cycle == TaskLifeCycle.Daily)
+        else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
             // 统计存储的和游戏中获得的
             count += UsedConsumableCounters[(int)data.ConsumableType];

@@ -407,7 +407,7 @@ public class TutorialManager : MonoBehaviour, ICarSteerInputInterface
                     // The old car-turn flag also disables obstacle-damage tips.
                     case TutorialConditionType.ReduceHealth:
                         if (_finishedTutorialCarTurn  == true &&
-                            data.DamageType == DamageType.Obstacle)
+                            data.DamageType == DamageType.AttackByObstacle)
                         {
                             data.Enable = false;
                         }

@@ -100,7 +100,7 @@ public class TutorialStateCheck : TutorialManager.TutorialState
                         {
                             break;
                         }
-                        List<MutantInfo> mutants = MutantManager.Instance.MutantInfos;
+                        MutantInfo[] mutants = MutantManager.Instance.MutantInfos;
                         foreach (MutantInfo info in mutants)
                         {
                             // Counts only live enemies not yet on the car and within
@@ -108,7 +108,7 @@ public class TutorialStateCheck : TutorialManager.TutorialState
                             // is behind, which also passes.
                             if (info.Mutant != null &&
                                 info.Mutant.State != Mutant.EState.Die &&
-                                info.Mutant.State != Mutant.EState.None &&
+                                info.Mutant.State != Mutant.EState.Idle &&
                                 !info.Mutant.IsMountOnCar &&
                                 (info.Mutant.Distance - Game.Instance.Player.SelfCarState.Distance) <= data.MeetMutantDistance)
                             {
@@ -142,7 +142,7 @@ public class TutorialStateCheck : TutorialManager.TutorialState
                                         }
                                     }
                                 }
-                                else if (info.Mutant.Data.Type == MutantTypes.Jumping &&
+                                else if (info.Mutant.Data.Type == MutantTypes.Jumper &&
                                          info.Mutant.Data._name != "MutantBlood" &&
                                          data.MutantType == TutorialMutantType.Jumper)
                                 {
@@ -187,7 +187,7 @@ public class TutorialStateCheck : TutorialManager.TutorialState
                                         }
                                     }
                                 }
-                                else if (info.Mutant.Data.Type == MutantTypes.Jumping &&
+                                else if (info.Mutant.Data.Type == MutantTypes.Jumper &&
                                          info.Mutant.Data._name == "MutantBlood" &&
                                          data.MutantType == TutorialMutantType.Blood)
                                 {
@@ -222,12 +222,12 @@ public class TutorialStateCheck : TutorialManager.TutorialState
                         {
                             break;
                         }
-                        List<MutantInfo> mutants = MutantManager.Instance.MutantInfos;
+                        MutantInfo[] mutants = MutantManager.Instance.MutantInfos;
                         foreach (MutantInfo info in mutants)
                         {
                             if (info.Mutant != null &&
                                 info.Mutant.State != Mutant.EState.Die &&
-                                info.Mutant.State != Mutant.EState.None &&
+                                info.Mutant.State != Mutant.EState.Idle &&
                                 info.Mutant.IsMountOnCar)
                             {
                                 // The anchor is cast to int, so only values above zero count as a
@@ -257,7 +257,7 @@ public class TutorialStateCheck : TutorialManager.TutorialState
                                             }
                                         }
                                     }
-                                    else if (info.Mutant.Data.Type == MutantTypes.Jumping &&
+                                    else if (info.Mutant.Data.Type == MutantTypes.Jumper &&
                                              data.MutantType == TutorialMutantType.Jumper)
                                     {
                                         if (!info.Mutant.HasHandleMountOnCar)

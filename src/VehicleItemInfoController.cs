@@ -53,7 +53,7 @@ public class VehicleItemInfoController : MonoBehaviour {
 		Requirements.CheckResult result = _buyHelper.CheckRequirements(_vehicleData.Requirements);
 		// When requirements are met, the panel hides its lock, button and text and skips the
 		// ownership and price checks.
-		if(result == Requirements.CheckResult.CHECK_SUCCESSED)
+		if(result == Requirements.CheckResult.Success)
 		{
 			_pannelbg.SetActiveRecursively(false);
 			_iconLock.SetActiveRecursively(false);

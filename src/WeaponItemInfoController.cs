@@ -30,7 +30,7 @@ public class WeaponItemInfoController : MonoBehaviour {
 			return;
 		}
 		
-		if(Requirements.CheckResult.Ok == _buyHelper.CheckRequirements(_weaponData.Requirements))
+		if(Requirements.CheckResult.Success == _buyHelper.CheckRequirements(_weaponData.Requirements))
 		{
 			_lockDescription.Hide(true);
             // The background is switched off once unlocked, and the else branch never turns it

@@ -1,0 +1,8 @@
+public enum ChestRewardTypes
+{
+	FastMeterFillBuff,
+	SCForKillMutantsBuff,
+	WeaponDamageBuff,
+	ArmorPlatingBuff,
+	MileBoostBuff
+}

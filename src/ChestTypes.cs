@@ -1,0 +1,6 @@
+public enum ChestTypes
+{
+	BronzeChest,
+	SilverChest,
+	GoldChest
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The leaderboard panel inside the result menu.
+/// </summary>
+public class LeaderboardPanelController : MonoBehaviour
+{
+}

@@ -1,0 +1,41 @@
+// Stands in for EZ GUI's UIPanelBase (bought package): a panel brought in is active at once; its transition ends on the
+// next frame, where a dismissed panel turns inactive and the temporary end delegates run once.
+using UnityEngine;
+
+public class UIPanelBase : MonoBehaviour
+{
+	public delegate void TransitionCompleteDelegate(UIPanelBase panel, EZTransition transition);
+
+	public int index;
+	public EZTransitionList Transitions = new EZTransitionList();
+	UIPanelManager.SHOW_MODE _mode;
+	EZTransition _running;
+	TransitionCompleteDelegate _tempDelegate;
+
+	public bool IsTransitioning { get { return _running != null; } }
+
+	public void BringIn() { StartTransition(UIPanelManager.SHOW_MODE.SHOW); }
+	public void Dismiss() { StartTransition(UIPanelManager.SHOW_MODE.DISMISS); }
+
+	public void StartTransition(UIPanelManager.SHOW_MODE mode)
+	{
+		if (mode == UIPanelManager.SHOW_MODE.SHOW) gameObject.SetActiveRecursively(true);
+		if (_running == null) EZAnimation.NextFrame(EndTransition);
+		_mode = mode;
+		_running = Transitions.list[(int)mode];
+	}
+
+	void EndTransition()
+	{
+		if (!this) return;
+		EZTransition transition = _running;
+		_running = null;
+		if (_mode != UIPanelManager.SHOW_MODE.SHOW) gameObject.SetActiveRecursively(false);
+		TransitionCompleteDelegate del = _tempDelegate;
+		_tempDelegate = null;
+		if (del != null) del(this, transition);
+	}
+
+	public void AddTempTransitionDelegate(TransitionCompleteDelegate del) { _tempDelegate += del; }
+	public void SetTempTransitionDelegate(TransitionCompleteDelegate del) { _tempDelegate = del; }
+}

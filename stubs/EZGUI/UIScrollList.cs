@@ -1,0 +1,29 @@
+// Stands in for EZ GUI's UIScrollList (bought package): holds its items as children; nothing scrolls or is drawn.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIScrollList : MonoBehaviour
+{
+	public float ScrollPosition;
+	List<GameObject> _items = new List<GameObject>();
+
+	public int Count { get { return _items.Count; } }
+
+	public void AddItem(GameObject item)
+	{
+		item.transform.parent = transform;
+		_items.Add(item);
+	}
+
+	public Transform GetItem(int index) { return _items[index].transform; }
+
+	public void ClearList(bool destroy)
+	{
+		if (destroy)
+			foreach (GameObject item in _items) Destroy(item);
+		_items.Clear();
+	}
+
+	// Items are laid out only for drawing.
+	public void RepositionItems() { }
+}

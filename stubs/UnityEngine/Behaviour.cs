@@ -1,0 +1,19 @@
+// Stands in for UnityEngine.Behaviour: a component that can be enabled and disabled.
+namespace UnityEngine
+{
+	public class Behaviour : Component
+	{
+		internal bool _enabled = true;
+
+		public bool enabled
+		{
+			get { return _enabled; }
+			set
+			{
+				if (_enabled == value) return;
+				_enabled = value;
+				if (!_gameObject._asset && _gameObject._active) { if (value) OnActivated(); else OnDeactivated(); }
+			}
+		}
+	}
+}

@@ -1,0 +1,102 @@
+// Stand-in for UnityEngine.Physics: ray and sphere tests against the box colliders, and the fixed step that moves bodies and reports contacts.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Physics
+	{
+		const int DefaultRaycastLayers = ~(1 << 2);
+		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+		static HashSet<long> _touching = new HashSet<long>();
+
+		static List<BoxCollider> Boxes(int layerMask)
+		{
+			List<BoxCollider> boxes = new List<BoxCollider>();
+			foreach (BoxCollider box in Object.FindObjectsOfType(typeof(BoxCollider)))
+				if (box.enabled && (layerMask & 1 << box.gameObject.layer) != 0) boxes.Add(box);
+			return boxes;
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
+		{
+			return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			return Cast(origin, direction, distance, layerMask, null, true, out hitInfo);
+		}
+
+		internal static bool Cast(Vector3 origin, Vector3 direction, float distance, int layerMask, Rigidbody ignore, bool triggers, out RaycastHit hitInfo)
+		{
+			hitInfo = new RaycastHit();
+			direction = direction.normalized;
+			bool found = false;
+			foreach (BoxCollider box in Boxes(layerMask))
+			{
+				float d;
+				Vector3 n;
+				if ((!triggers && box.isTrigger) || (ignore != null && box.attachedRigidbody == ignore)) continue;
+				if (!box.Hit(origin, direction, distance, out d, out n)) continue;
+				distance = d;
+				hitInfo = new RaycastHit { point = origin + direction * d, normal = n, distance = d, collider = box };
+				found = true;
+			}
+			return found;
+		}
+
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+		{
+			return Boxes(layerMask).FindAll(b => b.Overlaps(position, radius)).ToArray();
+		}
+
+		public static bool CheckSphere(Vector3 position, float radius, int layerMask)
+		{
+			return Boxes(layerMask).Exists(b => b.Overlaps(position, radius));
+		}
+
+		// Called by EngineLoop each fixed step.
+		internal static void Step(float deltaTime)
+		{
+			foreach (Rigidbody rb in Object.FindObjectsOfType(typeof(Rigidbody))) rb.Integrate(deltaTime);
+			foreach (WheelCollider wheel in Object.FindObjectsOfType(typeof(WheelCollider)))
+				if (wheel.enabled) wheel.Support();
+
+			List<BoxCollider> boxes = Boxes(~0);
+			Vector3[] min = new Vector3[boxes.Count], max = new Vector3[boxes.Count];
+			for (int i = 0; i < boxes.Count; i++) boxes[i].WorldBounds(out min[i], out max[i]);
+			HashSet<long> touching = new HashSet<long>();
+			List<BoxCollider[]> entered = new List<BoxCollider[]>();
+			for (int i = 0; i < boxes.Count; i++)
+				for (int j = i + 1; j < boxes.Count; j++)
+				{
+					BoxCollider a = boxes[i], b = boxes[j];
+					if (min[i].x > max[j].x || min[j].x > max[i].x || min[i].y > max[j].y || min[j].y > max[i].y || min[i].z > max[j].z || min[j].z > max[i].z) continue;
+					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					if (ra == rb) continue;
+					bool trigger = a.isTrigger || b.isTrigger;
+					if (trigger ? !ra && !rb : !(ra && !ra.isKinematic) && !(rb && !rb.isKinematic)) continue;
+					int ia = a.GetInstanceID(), ib = b.GetInstanceID();
+					long key = (long)System.Math.Min(ia, ib) << 32 | (uint)System.Math.Max(ia, ib);
+					touching.Add(key);
+					if (!_touching.Contains(key)) entered.Add(new BoxCollider[] { a, b });
+				}
+			_touching = touching;
+
+			foreach (BoxCollider[] pair in entered)
+			{
+				bool trigger = pair[0].isTrigger || pair[1].isTrigger;
+				for (int k = 0; k < 2; k++)
+				{
+					Collider self = pair[k], other = pair[1 - k];
+					if (!self || !other) continue;
+					object arg = trigger ? (object)other : new Collision { collider = other };
+					string message = trigger ? "OnTriggerEnter" : "OnCollisionEnter";
+					self.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+					Rigidbody body = self.attachedRigidbody;
+					if (body && body.gameObject != self.gameObject) body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+				}
+			}
+		}
+	}
+}
