@@ -39,7 +39,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 	private const float k_shake_time = 0.5f;
 	public const int k_NOS_rush_speed = 300;
 
-	private CarControllerData _data;
+	[SerializeField] private CarControllerData _data;
 	private Transform _centerOfMass;
 	private Level _level;
 

@@ -2,12 +2,16 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// An enemy's fire control. It binds the weapon commands under it, has the current weapon (and the
-/// aids that are no weapon, such as the laser scope) lock and attack, and tells its HelicopterAI
-/// when that weapon's attack is over; the next attack uses the next weapon.
+/// An enemy's fire control. It binds the weapon commands under it (giving the missile rack and the
+/// laser scope their data), has the current weapon (and the aids that are no weapon, such as the
+/// laser scope) lock and attack, and tells its HelicopterAI when that weapon's attack is over; the
+/// next attack uses the next weapon.
 /// </summary>
 public class FirepowerSystem : MonoBehaviour
 {
+	public MissileRackData _missileRackData;
+	public LaserScopeData _laserScopeData;
+
 	private HelicopterAI _owner;
 	private List<IWeaponCommand> _commands = new List<IWeaponCommand>();
 	private List<AutonomousWeapon> _weapons = new List<AutonomousWeapon>();
@@ -40,6 +44,8 @@ public class FirepowerSystem : MonoBehaviour
 					weapon.WeaponID = _weapons.Count;
 					_weapons.Add(weapon);
 				}
+				if (command is MissileRack) ((MissileRack)command).Data = _missileRackData;
+				if (command is LaserScope) ((LaserScope)command).Data = _laserScopeData;
 				_commands.Add(command);
 				command.Init(this);
 			}

@@ -34,15 +34,13 @@ public static class Utils
     }
 
     /// <summary>
-    /// Destroys every child of slot. They are taken off it first, so the slot is empty at once.
+    /// Takes every child off slot; they stay in the scene, as a weapon's model that is mounted again later.
     /// </summary>
     public static void ClearChild(Transform slot)
     {
         while (slot.GetChildCount() > 0)
         {
-            Transform child = slot.GetChild(0);
-            child.parent = null;
-            Object.Destroy(child.gameObject);
+            slot.GetChild(0).parent = null;
         }
     }
 
@@ -220,7 +218,10 @@ public static class Utils
     public static GameObject GetCarGameObject(VehicleData data)
     {
         GameObject go = GameObject.Instantiate(data.GameObjectPrefab) as GameObject;
-        go.GetComponent<CarState>().InUseVehicleData = data;
+        CarState state = go.GetComponent<CarState>();
+        state.InUseVehicleData = data;
+        // The copy looks up its own mutant slots by the names in its data.
+        state.Data = state.Data;
         return go;
     }
 

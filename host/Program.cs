@@ -1,0 +1,80 @@
+// The start: registers the scenes, builds the first one, runs the frame loop and plays the typed commands from stdin.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+static class Program
+{
+	static void Main()
+	{
+		foreach ((string name, Action build) in new (string, Action)[] { ("firstScene", FirstScene.Build), ("emptyScene", FirstScene.BuildEmpty), ("combatScene", CombatScene.Build) })
+			Application.RegisterScene(name, () => { Console.WriteLine("[scene " + name + "]"); build(); });
+		FirstScene.Build();
+		EngineLoop.RunSeconds(10f);
+		string line;
+		while (!EngineLoop.HasQuit && (line = Console.ReadLine()) != null)
+		{
+			string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0) continue;
+			Console.WriteLine("> " + line);
+			try
+			{
+				Run(w);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine(e is IndexOutOfRangeException || e is FormatException ? "? commands: tap PATH | send PATH METHOD | back | touch X Y | swipe left|right|up|down | tilt X | wait SECONDS | screen | quit" : e is MissingMemberException ? "? " + e.Message : "Error: " + e);
+			}
+			EngineLoop.RunFrames(5);
+		}
+		if (!EngineLoop.HasQuit) Application.Quit();
+	}
+
+	static void Run(string[] w)
+	{
+		switch (w[0])
+		{
+			case "tap": (Find(w[1]).GetComponent<UIButton>() ?? throw new MissingMemberException(w[1] + " is no button")).Tap(); break;
+			case "send": Find(w[1]).SendMessage(w[2]); break;
+			case "back": Input.SetKeyUp(KeyCode.Escape); break;
+			case "touch":
+				Vector2 at = new Vector2(Num(w[1]), Num(w[2]));
+				Touches(at, at);
+				break;
+			case "swipe":
+				Vector2 from = new Vector2(Screen.width / 2, Screen.height / 2);
+				Vector2 d = w[1] == "left" ? new Vector2(-200, 0) : w[1] == "right" ? new Vector2(200, 0) : w[1] == "up" ? new Vector2(0, 200) : w[1] == "down" ? new Vector2(0, -200) : throw new FormatException();
+				Touches(from, from + d);
+				break;
+			case "tilt": Input.acceleration = new Vector3(0f, -Num(w[1]), -1f); break;
+			case "wait": EngineLoop.RunSeconds(Num(w[1])); break;
+			case "screen": Show(); break;
+			case "quit": Application.Quit(); break;
+			default: throw new FormatException();
+		}
+	}
+
+	static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	static GameObject Find(string path) { return GameObject.Find(path) ?? throw new MissingMemberException("no active object " + path); }
+
+	// One finger: down at from, moved to to, lifted there; a frame each.
+	static void Touches(Vector2 from, Vector2 to)
+	{
+		Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began, tapCount = 1 });
+		EngineLoop.Frame();
+		Input.SetTouches(new Touch { position = to, deltaPosition = to - from, phase = TouchPhase.Moved, tapCount = 1 });
+		EngineLoop.Frame();
+		Input.SetTouches(new Touch { position = to, phase = TouchPhase.Ended, tapCount = 1 });
+	}
+
+	static void Show()
+	{
+		foreach (UIPanelBase panel in UnityEngine.Object.FindObjectsOfType(typeof(UIPanelBase)))
+			Console.WriteLine("panel " + PathOf(panel.transform));
+		foreach (SpriteText text in UnityEngine.Object.FindObjectsOfType(typeof(SpriteText)))
+			if (!text.IsHidden() && text.Text != "") Console.WriteLine("text " + PathOf(text.transform) + ": " + text.Text);
+	}
+
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+}
