@@ -3,31 +3,41 @@ using System;
 using System.Globalization;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static void Main()
+	{
+		Start();
+		string line;
+		while (!EngineLoop.HasQuit && (line = Console.ReadLine()) != null)
+			Run(line);
+		if (!EngineLoop.HasQuit) Application.Quit();
+	}
+
+	// Registers the scenes, builds the first one and lets it run 10 s.
+	public static void Start()
 	{
 		foreach ((string name, Action build) in new (string, Action)[] { ("firstScene", FirstScene.Build), ("emptyScene", FirstScene.BuildEmpty), ("combatScene", CombatScene.Build) })
 			Application.RegisterScene(name, () => { Console.WriteLine("[scene " + name + "]"); build(); });
 		FirstScene.Build();
 		EngineLoop.RunSeconds(10f);
-		string line;
-		while (!EngineLoop.HasQuit && (line = Console.ReadLine()) != null)
+	}
+
+	// One typed command, then a few frames for the game to react.
+	public static void Run(string line)
+	{
+		string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0) return;
+		Console.WriteLine("> " + line);
+		try
 		{
-			string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0) continue;
-			Console.WriteLine("> " + line);
-			try
-			{
-				Run(w);
-			}
-			catch (Exception e)
-			{
-				Console.WriteLine(e is IndexOutOfRangeException || e is FormatException ? "? commands: tap PATH | send PATH METHOD | back | touch X Y | swipe left|right|up|down | tilt X | wait SECONDS | screen | quit" : e is MissingMemberException ? "? " + e.Message : "Error: " + e);
-			}
-			EngineLoop.RunFrames(5);
+			Run(w);
 		}
-		if (!EngineLoop.HasQuit) Application.Quit();
+		catch (Exception e)
+		{
+			Console.WriteLine(e is IndexOutOfRangeException || e is FormatException ? "? commands: tap PATH | send PATH METHOD | back | touch X Y | swipe left|right|up|down | tilt X | wait SECONDS | screen | quit" : e is MissingMemberException ? "? " + e.Message : "Error: " + e);
+		}
+		EngineLoop.RunFrames(5);
 	}
 
 	static void Run(string[] w)
