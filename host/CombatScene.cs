@@ -12,23 +12,33 @@ public static partial class CombatScene
 	static List<GameObject> _built;
 	static List<Component> _added;
 	static HashSet<GameObject> _asleep;
-	// Fields the scene left empty (the code checks them for null).
-	static readonly string[] Unset = { "IAPBankController._list" };
 
 	public static void Build()
+	{
+		Build(() =>
+		{
+			Transform root = Node(null, "CombatSceneRoot");
+			BuildRun(root);
+			BuildHud(root);
+			BuildMenus(root);
+			BuildStore(root);
+			BuildTasks(root);
+		});
+	}
+
+	// The popup and window managers are built with the first scene: they have started before a level's
+	// OnLevelWasLoaded opens a popup.
+	public static void BuildPopupManagers()
+	{
+		Build(BuildPopups);
+	}
+
+	static void Build(Action build)
 	{
 		_built = new List<GameObject>();
 		_added = new List<Component>();
 		_asleep = new HashSet<GameObject>();
-
-		Transform root = Node(null, "CombatSceneRoot");
-		BuildRun(root);
-		BuildHud(root);
-		BuildMenus(root);
-		BuildStore(root);
-		BuildTasks(root);
-		BuildPopups();
-
+		build();
 		for (int i = 0; i < _added.Count; i++)
 			Fill(_added[i]);
 		foreach (GameObject go in _built)
@@ -45,6 +55,7 @@ public static partial class CombatScene
 		Add<LootManager>(root, "LootManager");
 		Add<CollectiblesManager>(root, "CollectiblesManager");
 		Add<SpecialLevelManager>(root, "SpecialLevelManager");
+		Add<CarSteerGesture>(root, "CarSteerGesture");
 		Add<ComBoManager>(root, "ComBoManager")._comboTime = 3f;
 		Add<Skidmarks>(root, "Skidmarks");
 
@@ -60,7 +71,7 @@ public static partial class CombatScene
 		effects._groundScratchPrefab = (GameObject)Resources.Load("Effects/GroundScratch");
 		effects._obstacleBrokenPrefabs = new GameObject[4];
 		for (int i = 0; i < 4; i++) effects._obstacleBrokenPrefabs[i] = (GameObject)Resources.Load("Effects/ObstacleBroken");
-		effects.CornerTiltingCurveNormal = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 8f), new Keyframe(1f, 0f));
+		effects.CornerTiltingCurveNormal = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.09f), new Keyframe(1f, 0f));
 		effects.CornerDriftingCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.25f), new Keyframe(1f, 0f));
 
 		Add<HPBarManager>(root, "HPBarManager")._barPrefabs = new[] { (GameObject)Resources.Load("HPBars/Small"), (GameObject)Resources.Load("HPBars/Large") };
@@ -169,7 +180,7 @@ public static partial class CombatScene
 			{
 				string name = f.Name.TrimStart('_');
 				if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false) || f.IsDefined(typeof(HideInInspector), false)
-					|| name.ToLower().Contains("prefab") || name.ToLower().Contains("perfab") || Array.IndexOf(Unset, t.Name + "." + f.Name) >= 0)
+					|| name.ToLower().Contains("prefab") || name.ToLower().Contains("perfab"))
 					continue;
 				name = char.ToUpper(name[0]) + name.Substring(1);
 				Array array = f.GetValue(c) as Array;

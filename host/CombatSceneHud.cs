@@ -110,6 +110,10 @@ public static partial class CombatScene
 		Add<UIProgressBar>(root, "PlayerHPBar");
 
 		Add<HUDCornerTips>(root, "CornerTips");
+		// The arrows are art; a label on each lets the screen show them.
+		Label(root, "CornerTips/LeftTip/Text", "<< Turn left");
+		Label(root, "CornerTips/RightTip/Text", "Turn right >>");
+		Label(root, "CornerTips/DeathTip/Text", "Missed the turn!");
 
 		TrailerDialogManager dialog = Add<TrailerDialogManager>(root, "TrailerDialog");
 		dialog._dialogPanel = Asleep(Add<UIPanel>(root, "TrailerDialog/Panel"));

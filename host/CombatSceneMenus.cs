@@ -1,4 +1,4 @@
-// "combatScene": the main menu, the pause, option, result and revive menus, the task UI and the popups.
+// "combatScene": the main menu, the pause, option, result and revive menus and the task UI; the popup managers (first scene).
 using UnityEngine;
 
 public static partial class CombatScene
@@ -34,6 +34,12 @@ public static partial class CombatScene
 		Button(root, "PauseMenu/Store", Game.Instance, "GoToStore");
 		inGame._optionMenuPanel = Asleep(Add<UIPanel>(root, "OptionMenu"));
 		Button(root, "OptionMenu/Back", inGame, "CloseOptionMenu");
+		Button(root, "OptionMenu/Sound", inGame, "ToggleSound");
+		inGame._soundText = Add<SpriteText>(root, "OptionMenu/Sound/Text");
+		Button(root, "OptionMenu/Control", inGame, "ToggleControl");
+		inGame._controlText = Add<SpriteText>(root, "OptionMenu/Control/Text");
+		Button(root, "OptionMenu/Notifications", inGame, "ToggleNotifications");
+		inGame._notificationsText = Add<SpriteText>(root, "OptionMenu/Notifications/Text");
 
 		inGame._resultMenuPanel = Asleep(Add<UIPanel>(root, "ResultMenu"));
 		ResultMenuController result = inGame._resultMenu = Add<ResultMenuController>(root, "ResultMenu");
@@ -50,8 +56,10 @@ public static partial class CombatScene
 		Add<UIPanel>(root, "ReviveMenu");
 		Node(revive, "Picture");
 		reviveMenu._useMoneyRevive = Node(revive, "UseMoney").gameObject;
+		reviveMenu._reviveCost = Add<SpriteText>(revive, "UseMoney/Cost");
 		Button(revive, "UseMoney/Revive", reviveMenu, "Revive");
 		reviveMenu._useSkillRevive = Node(revive, "UseSkill").gameObject;
+		reviveMenu._reviveSkillCount = Add<SpriteText>(revive, "UseSkill/Count");
 		Button(revive, "UseSkill/Revive", reviveMenu, "Revive");
 		Button(revive, "Cancel", reviveMenu, "Cancel");
 		reviveMenu._pic_01_Prefab = reviveMenu._pic_02_Prefab = reviveMenu._pic_03_Prefab = reviveMenu._pic_04_Prefab = (GameObject)Resources.Load("Prefabs/Blank");
@@ -76,7 +84,7 @@ public static partial class CombatScene
 		ui._softCurrencyText = Add<SpriteText>(tasks, "All/Coins");
 		ui._hardCurrencyText = Add<SpriteText>(tasks, "All/Gems");
 		ui._btnCurrentTaskTip = Add<UIButton>(tasks, "CurrentTip");
-		ui._btnTapjoy = Add<UIButton>(tasks, "Tapjoy");
+		ui._btnTapjoy = Asleep(Add<UIButton>(tasks, "Tapjoy")); // hidden by its Awake
 		ui._itemTaskCarPrefab = Prefab("ItemTaskCard");
 		ui._rewardTypeIcon = new[] { Prefab("Sprite"), Prefab("Sprite"), Prefab("Sprite") };
 		ui._showMile = 0.3f;
@@ -87,7 +95,6 @@ public static partial class CombatScene
 	// The popup and window managers live across loads, each on its own root object.
 	static void BuildPopups()
 	{
-		if (PopupManager.Instance != null) return;
 		Add<WindowManager>(null, "WindowManager");
 		PopupManager popups = Add<PopupManager>(null, "PopupManager");
 		popups._popupPrefabs = System.Array.ConvertAll(new[] { "Small", "Medium", "Big", "Loading", "Info", "ItemInfo" }, n =>

@@ -22,6 +22,7 @@ public static partial class CombatScene
 			filter._panel = Add<UIPanel>(store, tab);
 		}
 		controller._vehicleCardPrefab = Prefab("ItemVehicleCard");
+		controller._weaponCardPrefab = Prefab("ItemWeaponCard");
 		controller._skillCardPrefab = Prefab("ItemSkillCard");
 		controller._iapCardPrefab = Prefab("ItemIAPCard");
 		controller._iapBundleCardPrefab = Prefab("ItemIAPBundleCard");
@@ -48,8 +49,9 @@ public static partial class CombatScene
 		offers._storeOfferItemPrefabe = new[] { Prefab("StoreOffer"), Prefab("StoreOfferTutorial") };
 		offers._interval = 5f;
 
-		Asleep(Add<UIPanel>(store, "WeaponDetail"));
-		Add<WeaponDetailController>(store, "WeaponDetail");
+		// Awake from the start: the controller takes its panel in Awake.
+		Add<UIPanel>(store, "WeaponDetail");
+		controller._weaponDetailController = Add<WeaponDetailController>(store, "WeaponDetail");
 		Asleep(Add<VehicleItemInfoController>(store, "VehicleInfo"))._starPerfab = Prefab("Sprite");
 		Asleep(Add<WeaponItemInfoController>(store, "WeaponInfo"));
 	}

@@ -1,4 +1,5 @@
 // The first scene and "emptyScene". The first scene holds:
+// - "WindowManager" and "PopupManager" (kept across loads; built by CombatScene.BuildPopupManagers);
 // - "Download": the loading display (DownloadController, LoadingTip; Bg/LoadingPercent, Bg/progressBar);
 // - "Game": DontDestroy, SettingsManager, RateManager, FlurryManager, RemotePurchase, TutorialManager, SceneManager
 //   and Game, awake in that order (Game.Awake loads the save into the managers before it);
@@ -13,6 +14,7 @@ public static class FirstScene
 
 	public static void Build()
 	{
+		CombatScene.BuildPopupManagers();
 		GameObject download = new GameObject("Download");
 		download.AddComponent<DontDestroy>();
 		GameObject bg = Child(download, "Bg");
@@ -35,7 +37,7 @@ public static class FirstScene
 		Game game = go.AddComponent<Game>();
 		game.mainCameraObject = (GameObject)Resources.Load("Prefabs/MainCamera");
 		game._simpleSkyPrefabId = "Sky/SimpleSky";
-		game.airflow = (GameObject)Resources.Load("Prefabs/BlankEffect");
+		game.airflow = (GameObject)Resources.Load("Effects/Airflow");
 		game._areaList = new[] { (AreaData)Resources.Load("Areas/Area0"), (AreaData)Resources.Load("Areas/Area1") };
 		game._itemDataList = System.Array.ConvertAll(new[] { "Vehicles", "Weapons", "Skills", "Consumables", "Bank" }, n => (ItemDataList)Resources.Load("Items/" + n));
 		game._reviveData = (ReviveData)Resources.Load("ReviveData");

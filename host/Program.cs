@@ -14,11 +14,11 @@ public static class Program
 		if (!EngineLoop.HasQuit) Application.Quit();
 	}
 
-	// Registers the scenes, builds the first one and lets it run 10 s.
+	// Registers the scenes, builds the first one and lets it run 10 s. Each load shows the screen as it starts (the loading display).
 	public static void Start()
 	{
 		foreach ((string name, Action build) in new (string, Action)[] { ("firstScene", FirstScene.Build), ("emptyScene", FirstScene.BuildEmpty), ("combatScene", CombatScene.Build) })
-			Application.RegisterScene(name, () => { Console.WriteLine("[scene " + name + "]"); build(); });
+			Application.RegisterScene(name, () => { Console.WriteLine("[scene " + name + "]"); Show(); build(); });
 		FirstScene.Build();
 		EngineLoop.RunSeconds(10f);
 	}
@@ -84,6 +84,10 @@ public static class Program
 			Console.WriteLine("panel " + PathOf(panel.transform));
 		foreach (SpriteText text in UnityEngine.Object.FindObjectsOfType(typeof(SpriteText)))
 			if (!text.IsHidden() && text.Text != "") Console.WriteLine("text " + PathOf(text.transform) + ": " + text.Text);
+		foreach (UIButton button in UnityEngine.Object.FindObjectsOfType(typeof(UIButton)))
+			if (!button.IsHidden() && button.Text != "") Console.WriteLine("button " + PathOf(button.transform) + ": " + button.Text);
+		foreach (UIProgressBar bar in UnityEngine.Object.FindObjectsOfType(typeof(UIProgressBar)))
+			if (!bar.IsHidden()) Console.WriteLine("bar " + PathOf(bar.transform) + ": " + bar.Value.ToString("0.##", CultureInfo.InvariantCulture));
 	}
 
 	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }

@@ -74,7 +74,10 @@ public class BuyHelper
             sc.Currency = money;
             Cost.CheckResult res = CheckCost(sc);
             if (res == Cost.CheckResult.Success)
+            {
+                _playerProfile.ApplyCost(sc);
                 return true;
+            }
         }
 
         return false;

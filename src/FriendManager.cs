@@ -19,6 +19,11 @@ public class FriendManager : MonoBehaviour
         _instance = this;
     }
 
+    void Start()
+    {
+        LoadFriendList();
+    }
+
     /// <summary>
     /// Without a sign-in there are no friends to load, so the sign-in is asked for first; Game
     /// calls this again once it succeeds.

@@ -70,7 +70,7 @@ public class IAPBankController : MonoBehaviour
 		
 		if(null != _playerProfile)
 		{
-			_buyHelper = new BuyHelper(_playerProfile);
+			_buyHelper = StoreController.Instance.BuyHelper;
 		}
 
 		if(storeDatabase != null)
@@ -95,9 +95,7 @@ public class IAPBankController : MonoBehaviour
 				GameObject iapCard = Instantiate(_iapCardPrefab) as GameObject;
 				
 				ItemIAPCardController itemIAPCardController = iapCard.GetComponent<ItemIAPCardController>();
-				// Passing null as the controller makes the card's FillData skip every setup step,
-				// so the card keeps only the buy callback set below.
-				itemIAPCardController.FillData(storeData,null);
+				itemIAPCardController.FillData(storeData,StoreController.Instance);
 				itemIAPCardController.EventBuy = BuyItem;
 				
 				_list.AddItem(iapCard);

@@ -9,6 +9,9 @@ public class InGameMenuController : MonoBehaviour
     public UIPanel _pauseMenuPanel;
     public UIPanel _optionMenuPanel;
     public UIPanel _resultMenuPanel;
+    public SpriteText _soundText;
+    public SpriteText _controlText;
+    public SpriteText _notificationsText;
     public ResultMenuController _resultMenu;
     public SfxPlayer _btnTapSfx;
 
@@ -86,8 +89,76 @@ public class InGameMenuController : MonoBehaviour
             InGameTaskUIController.Instance.CloseCurrentTask();
         }
         isShowingOptionMenu = true;
+        ShowOptions();
         _optionMenuPanel.BringIn();
         _btnTapSfx.Play();
+    }
+
+    /// <summary>
+    /// Effects and music go on and off together; turning sound on restarts nothing, so the music
+    /// starts again here.
+    /// </summary>
+    public void ToggleSound()
+    {
+        SettingsManager.Instance.SoundEnabled = !SettingsManager.Instance.SoundEnabled;
+        _btnTapSfx.Play();
+        if (SettingsManager.Instance.SoundEnabled)
+        {
+            if (_bIsMainMenu)
+            {
+                BGMusic.Instance.PlayOnMainMenu();
+            }
+            else
+            {
+                BGMusic.Instance.PlayRandom();
+            }
+        }
+        ShowOptions();
+    }
+
+    /// <summary>
+    /// Tilt steers with the phone; otherwise the HUD's stick steers, so it shows only then.
+    /// </summary>
+    public void ToggleControl()
+    {
+        SettingsManager.Instance.UseAccControl = !SettingsManager.Instance.UseAccControl;
+        if (SettingsManager.Instance.UseAccControl)
+        {
+            HUDManager.Instance.DisableShowCarController();
+        }
+        else
+        {
+            HUDManager.Instance.ActiveShowCarController();
+        }
+        _btnTapSfx.Play();
+        ShowOptions();
+    }
+
+    /// <summary>
+    /// Kept in the preferences as Game's notification alert keeps it; unset is on.
+    /// </summary>
+    public void ToggleNotifications()
+    {
+        string enabled = NotificationsEnabled ? "false" : "true";
+        ANotificationManager.ToggleEnabled(enabled == "true");
+        PlayerPrefs.SetString("AndroidNotifications", enabled);
+        PlayerPrefs.Save();
+        AFlurry.LogEvent("NOTIFICATIONS_TOGGLED", enabled);
+        _btnTapSfx.Play();
+        ShowOptions();
+    }
+
+    bool NotificationsEnabled
+    {
+        get { return PlayerPrefs.GetString("AndroidNotifications", "true") == "true"; }
+    }
+
+    void ShowOptions()
+    {
+        LocaleManager locale = LocaleManager.Instance;
+        _soundText.Text = locale.GetString(SettingsManager.Instance.SoundEnabled ? "STR_OPTION_SOUND_ON" : "STR_OPTION_SOUND_OFF");
+        _controlText.Text = locale.GetString(SettingsManager.Instance.UseAccControl ? "STR_OPTION_CONTROL_TILT" : "STR_OPTION_CONTROL_STICK");
+        _notificationsText.Text = locale.GetString(NotificationsEnabled ? "STR_OPTION_NOTIFICATIONS_ON" : "STR_OPTION_NOTIFICATIONS_OFF");
     }
 
     /// <summary>

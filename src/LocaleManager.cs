@@ -26,6 +26,8 @@ public class LocaleManager : MonoBehaviour
     {
         _instance = this;
         Load(_lang);
+        // Labels given a key show its text.
+        SpriteText.Translate = GetString;
     }
 
     public string CurrentLang

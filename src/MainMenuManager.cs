@@ -366,7 +366,7 @@ public class MainMenuManager : MonoBehaviour
                 AAds.Custom.Hide("prestitial-iap-1");
                 AAds.Custom.Hide("prestitial-benefits");
                 AAds.Custom.Hide("prestitial-bg");
-                SendMessage("onGWalletDisplayDismissed", true);
+                Game.Instance.SendMessage("onGWalletDisplayDismissed", true);
             }
             else if (PopupManager.Instance != null)
             {

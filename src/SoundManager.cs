@@ -170,7 +170,7 @@ public class SoundManager : MonoBehaviour {
 		for (int i = 0;i<playingArray.Length;++i){
 			// The null check is needed because a paused channel's player can be destroyed before
 			// Resume runs.
-			if (pauseState[i] && null != playingArray[i]){//Because component reference may be destroyed even when state has been set to paused, hence so to TRUE, in the same frame. (eg agents anim where disabled as had been destroyed)
+			if (pauseState[i] && null != playingArray[i] && SettingsManager.Instance.SoundEnabled){//Because component reference may be destroyed even when state has been set to paused, hence so to TRUE, in the same frame. (eg agents anim where disabled as had been destroyed)
 				playingArray[i].audio.Play();				
 			}
 			

@@ -2,12 +2,15 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Object pool: Spawn reuses a despawned copy of the prefab or instantiates a new one, under the
-/// game's spawn pool root; Destroy deactivates a pooled copy and keeps it for the next Spawn.
+/// Object pool: Spawn reuses a despawned copy of a cached prefab or instantiates a new one, under the
+/// game's spawn pool root; Destroy deactivates a cached copy and keeps it for the next Spawn. Copies
+/// of other prefabs are destroyed for real, so each Spawn of them is a fresh copy.
 /// </summary>
 public class Spawner : MonoBehaviour
 {
     public static Spawner spawner;
+
+    public GameObject[] _caches;
 
     // prefab -> its despawned copies; copy -> its prefab
     private Dictionary<GameObject, Stack<GameObject>> _freeLists = new Dictionary<GameObject, Stack<GameObject>>();
@@ -38,7 +41,8 @@ public class Spawner : MonoBehaviour
         {
             go = Instantiate(prefab) as GameObject;
             go.name = prefab.name;
-            spawner._prefabs[go] = prefab;
+            if (System.Array.IndexOf(spawner._caches, prefab) >= 0)
+                spawner._prefabs[go] = prefab;
         }
 
         Transform trans = go.transform;

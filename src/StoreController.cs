@@ -13,6 +13,7 @@ public class StoreController : MonoBehaviour
 	public StoreFilterHandle[] _filters;
 
 	public GameObject _vehicleCardPrefab;
+	public GameObject _weaponCardPrefab;
 	public GameObject _skillCardPrefab;
 	public GameObject _iapCardPrefab;
 	public GameObject _iapBundleCardPrefab;
@@ -20,6 +21,7 @@ public class StoreController : MonoBehaviour
 	public UIPanel _iapPanel;
 	public IAPBankController _iapBankController;
 	public NewUnlockPanelController _newUnlockPanelController;
+	public WeaponDetailController _weaponDetailController;
 
 	public SfxPlayer _panelBringInSfx;
 	public SfxPlayer _btnTapSfx;
@@ -181,6 +183,14 @@ public class StoreController : MonoBehaviour
 			vehicleCard.EventBuy = BuyItem;
 			vehicleCard.EventUse = EquipVehicle;
 			break;
+		case ItemData.ItemTypes.Weapon:
+			card = Instantiate(_weaponCardPrefab) as GameObject;
+			ItemWeaponCardController weaponCard = card.GetComponent<ItemWeaponCardController>();
+			weaponCard.FillData(storeData, _playerProfile);
+			weaponCard.EventBuy = BuyItem;
+			weaponCard.EventEquip = EquipWeapon;
+			weaponCard.EventDetail = _weaponDetailController.ShowWeaponDetail;
+			break;
 		case ItemData.ItemTypes.Currency:
 			card = Instantiate(_iapCardPrefab) as GameObject;
 			ItemIAPCardController iapCard = card.GetComponent<ItemIAPCardController>();
@@ -225,6 +235,11 @@ public class StoreController : MonoBehaviour
 		ForEachCard<ItemVehicleCardController>(card => card.UpdateItem());
 	}
 
+	public void UpdateAllWeaponItemState()
+	{
+		ForEachCard<ItemWeaponCardController>(card => card.UpdateComponents());
+	}
+
 	public void UpdateAllIapItemState()
 	{
 		ForEachCard<ItemIAPCardController>(card => card.UpdateItem());
@@ -250,6 +265,7 @@ public class StoreController : MonoBehaviour
 	{
 		UpdateAllSkillItemState();
 		UpdateAllVehicleItemState();
+		UpdateAllWeaponItemState();
 		UpdateAllIapItemState();
 		_list.RepositionItems();
 	}
@@ -281,6 +297,14 @@ public class StoreController : MonoBehaviour
 		_playerProfile.EpuipItemVehicle(storeData.ItemData);
 		Game.Instance.Save();
 		UpdateAllVehicleItemState();
+	}
+
+	// A weapon takes the slot of its kind (in-car gun or on-car weapon).
+	public void EquipWeapon(ItemData item)
+	{
+		_playerProfile.EquipItemWeapon(item);
+		Game.Instance.Save();
+		UpdateAllWeaponItemState();
 	}
 
 	// True when the player cannot get more of the entry: a vehicle or weapon already owned, or an

@@ -250,6 +250,7 @@ public class WindowManager : UIPanelManager
 	{
 		// The queue is cleared first so the dismiss delegates below do not open queued popups.
 		_queueWindows.Clear();
+		_listPopupInfo.Clear();
 
 		for( int i = _listWindows.Count - 1; i >= 0; i-- )
 		{
@@ -267,6 +268,7 @@ public class WindowManager : UIPanelManager
 		DisableCollider();
 
 		_listWindows.Clear();
+		_currentZ = _minRange;
 
 		_window = null;
 		_windowPanel = null;

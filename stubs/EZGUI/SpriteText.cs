@@ -1,9 +1,12 @@
-// Stands in for EZ GUI's SpriteText (bought package): a text label that keeps its text, colour and clipping.
+// Stands in for EZ GUI's SpriteText (bought package): a text label that keeps its text, colour and clipping;
+// a text that is a string key is shown as the game's text for it (Translate, set by the game's LocaleManager).
 using UnityEngine;
 
 public class SpriteText : MonoBehaviour
 {
-	public string Text = "";
+	public static System.Func<string, string> Translate;
+	string _text = "";
+	public string Text { get { return _text; } set { _text = Translate == null ? value : Translate(value); } }
 	public float characterSize = 1f;
 	public Color color = Color.white;
 	public Rect3D ClippingRect;

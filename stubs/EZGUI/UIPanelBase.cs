@@ -1,5 +1,6 @@
-// Stands in for EZ GUI's UIPanelBase (bought package): a panel brought in is active at once; its transition ends on the
-// next frame, where a dismissed panel turns inactive and the temporary end delegates run once.
+// Stands in for EZ GUI's UIPanelBase (bought package): an inactive panel brought in turns active at once with all under
+// it (an active one keeps what its script hid); its transition ends on the next frame, where a dismissed panel turns
+// inactive and the temporary end delegates run once.
 using UnityEngine;
 
 public class UIPanelBase : MonoBehaviour
@@ -19,7 +20,7 @@ public class UIPanelBase : MonoBehaviour
 
 	public void StartTransition(UIPanelManager.SHOW_MODE mode)
 	{
-		if (mode == UIPanelManager.SHOW_MODE.SHOW) gameObject.SetActiveRecursively(true);
+		if (mode == UIPanelManager.SHOW_MODE.SHOW && !gameObject.active) gameObject.SetActiveRecursively(true);
 		if (_running == null) EZAnimation.NextFrame(EndTransition);
 		_mode = mode;
 		_running = Transitions.list[(int)mode];

@@ -29,7 +29,12 @@ public class UIPanelManager : MonoBehaviour
 		}
 	}
 
-	public void AddChild(GameObject go) { Panels.Add(go.GetComponent<UIPanelBase>()); }
+	// A child already under the manager is in the list once.
+	public void AddChild(GameObject go)
+	{
+		UIPanelBase panel = go.GetComponent<UIPanelBase>();
+		if (!Panels.Contains(panel)) Panels.Add(panel);
+	}
 
 	public void RemoveChild(GameObject go)
 	{

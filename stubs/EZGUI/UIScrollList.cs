@@ -1,4 +1,5 @@
-// Stands in for EZ GUI's UIScrollList (bought package): holds its items as children; nothing scrolls or is drawn.
+// Stands in for EZ GUI's UIScrollList (bought package): holds its items as children (an item added to a hidden list
+// hides with it); nothing scrolls or is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,6 +13,7 @@ public class UIScrollList : MonoBehaviour
 	public void AddItem(GameObject item)
 	{
 		item.transform.parent = transform;
+		if (!gameObject.active) item.SetActiveRecursively(false);
 		_items.Add(item);
 	}
 

@@ -1,10 +1,16 @@
 // Stand-in for UnityEngine.BoxCollider: a box (center, size) in the object's local space.
+using System;
+
 namespace UnityEngine
 {
 	public class BoxCollider : Collider
 	{
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
+		// The world box as last worked out, kept while the transforms, center and size stay.
+		long _boundsAt = -1;
+		Vector3 _boundsCenter, _boundsSize, _min, _max;
+		float _span;
 
 		public Vector3 extents { get { return size * 0.5f; } }
 
@@ -46,6 +52,35 @@ namespace UnityEngine
 			Vector3 closest = new Vector3(Mathf.Clamp(p.x, -e.x, e.x), Mathf.Clamp(p.y, -e.y, e.y), Mathf.Clamp(p.z, -e.z, e.z));
 			return (t.TransformPoint(closest + center) - sphereCenter).sqrMagnitude <= radius * radius;
 		}
+
+		internal void KeptBounds(out Vector3 min, out Vector3 max)
+		{
+			long moved = transform.LastMove();
+			if (moved > _boundsAt || !Same(center, _boundsCenter) || !Same(size, _boundsSize))
+			{
+				WorldBounds(out _min, out _max);
+				_span = Size(_min) + Size(_max);
+				_boundsAt = moved;
+				_boundsCenter = center;
+				_boundsSize = size;
+			}
+			min = _min;
+			max = _max;
+		}
+
+		static bool Same(Vector3 a, Vector3 b) { return a.x == b.x && a.y == b.y && a.z == b.z; }
+
+		// True when the box spanned by a and b is clear of the world box by more than rounding could blur (Hit and
+		// Overlaps would miss it).
+		internal bool Apart(Vector3 a, Vector3 b)
+		{
+			Vector3 min, max;
+			KeptBounds(out min, out max);
+			float m = 0.01f + 1e-4f * (Size(a) + Size(b) + _span);
+			return Math.Min(a.x, b.x) > max.x + m || Math.Max(a.x, b.x) < min.x - m || Math.Min(a.y, b.y) > max.y + m || Math.Max(a.y, b.y) < min.y - m || Math.Min(a.z, b.z) > max.z + m || Math.Max(a.z, b.z) < min.z - m;
+		}
+
+		static float Size(Vector3 v) { return Math.Abs(v.x) + Math.Abs(v.y) + Math.Abs(v.z); }
 
 		// The world-space axis-aligned box around the turned box.
 		internal void WorldBounds(out Vector3 min, out Vector3 max)

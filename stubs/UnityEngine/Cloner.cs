@@ -47,6 +47,7 @@ namespace UnityEngine
 			GameObject go = t.gameObject;
 			go._asset = false;
 			GameObject._scene.Add(go);
+			GameObject._version++;
 			foreach (Component c in go._components.ToArray())
 			{
 				c.OnAdded();

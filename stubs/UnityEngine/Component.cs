@@ -37,6 +37,7 @@ namespace UnityEngine
 			if (_destroyed) return;
 			OnDeactivated();
 			_gameObject._components.Remove(this);
+			GameObject._version++;
 			_destroyed = true;
 		}
 	}

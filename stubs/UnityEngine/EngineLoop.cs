@@ -7,6 +7,11 @@ namespace UnityEngine
 	{
 		public const float FrameTime = 1f / 30f;
 		internal static List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
+		// The scripts whose Start has not run yet, in _behaviours order.
+		internal static List<MonoBehaviour> _unstarted = new List<MonoBehaviour>();
+		// Goes up when a script joins _behaviours; Receivers keeps its lists until then.
+		internal static int _added;
+		static Dictionary<string, KeyValuePair<int, MonoBehaviour[]>> _receivers = new Dictionary<string, KeyValuePair<int, MonoBehaviour[]>>();
 		internal static List<Coroutine> _coroutines = new List<Coroutine>();
 		internal static List<MonoBehaviour.Invocation> _invokes = new List<MonoBehaviour.Invocation>();
 		internal static List<Object> _destroys = new List<Object>();
@@ -16,10 +21,20 @@ namespace UnityEngine
 
 		static bool Runs(MonoBehaviour mb) { return !mb._destroyed && mb._enabled && mb._gameObject._active; }
 
+		// The scripts (in _behaviours order) whose class has the method.
+		static MonoBehaviour[] Receivers(string message)
+		{
+			KeyValuePair<int, MonoBehaviour[]> kept;
+			if (_receivers.TryGetValue(message, out kept) && kept.Key == _added) return kept.Value;
+			MonoBehaviour[] found = _behaviours.FindAll(mb => mb.FindMethod(message) != null).ToArray();
+			_receivers[message] = new KeyValuePair<int, MonoBehaviour[]>(_added, found);
+			return found;
+		}
+
 		static void Each(string message, bool started)
 		{
-			foreach (MonoBehaviour mb in _behaviours.ToArray())
-				if (Runs(mb) && mb._started == started && mb.FindMethod(message) != null) mb.Call(message);
+			foreach (MonoBehaviour mb in Receivers(message))
+				if (Runs(mb) && mb._started == started) mb.Call(message);
 		}
 
 		public static void Frame()
@@ -31,7 +46,8 @@ namespace UnityEngine
 			Time._realtime += FrameTime;
 			_behaviours.RemoveAll(mb => mb._destroyed);
 
-			foreach (MonoBehaviour mb in _behaviours.ToArray())
+			_unstarted.RemoveAll(mb => mb._started || mb._destroyed);
+			foreach (MonoBehaviour mb in _unstarted.ToArray())
 			{
 				if (!Runs(mb) || mb._started) continue;
 				mb._started = true;
@@ -96,7 +112,9 @@ namespace UnityEngine
 			foreach (GameObject go in GameObject._scene.ToArray())
 				if (go && go.transform._parent == null) go.DestroyNow();
 			GameObject._scene.Clear();
+			GameObject._version++;
 			_behaviours.Clear();
+			_unstarted.Clear();
 			_coroutines.Clear();
 			_invokes.Clear();
 			_destroys.Clear();

@@ -7,6 +7,9 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal static List<GameObject> _scene = new List<GameObject>();
+		// Goes up whenever the scene's objects, their components, active flags or parents change (FindObjectsOfType and
+		// Collider.attachedRigidbody keep their answers until then).
+		internal static int _version;
 		internal List<Component> _components = new List<Component>();
 		internal bool _active = true, _asset, _keepOnLoad;
 		Transform _transform;
@@ -24,6 +27,7 @@ namespace UnityEngine
 			_asset = asset;
 			_transform = (Transform)AddRaw(typeof(Transform));
 			if (!asset) _scene.Add(this);
+			_version++;
 		}
 
 		public Transform transform { get { return _transform; } }
@@ -38,6 +42,7 @@ namespace UnityEngine
 		{
 			if (_active == value) return;
 			_active = value;
+			_version++;
 			if (_asset) return;
 			foreach (Component c in _components.ToArray())
 			{
@@ -56,6 +61,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type);
 			c._gameObject = this;
 			_components.Add(c);
+			_version++;
 			return c;
 		}
 
@@ -143,6 +149,7 @@ namespace UnityEngine
 			_transform._destroyed = true;
 			_destroyed = true;
 			_scene.Remove(this);
+			_version++;
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
 		public static Vector3 acceleration = new Vector3(0f, 0f, -1f);
 		public static DeviceOrientation deviceOrientation = DeviceOrientation.FaceUp;
 
-		public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
+		public static Touch[] touches { get { return _touches.Length == 0 ? _touches : (Touch[])_touches.Clone(); } }
 		public static int touchCount { get { return _touches.Length; } }
 
 		public static bool GetKeyUp(KeyCode key) { return _keysUp.Contains(key); }

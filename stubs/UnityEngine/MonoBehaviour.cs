@@ -10,19 +10,19 @@ namespace UnityEngine
 	{
 		static Dictionary<Type, Dictionary<string, MethodInfo>> _methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 		internal bool _awake, _started, _enabledSent;
+		Dictionary<string, MethodInfo> _byName;
 
 		public bool useGUILayout = true;
 
 		internal MethodInfo FindMethod(string methodName)
 		{
-			Dictionary<string, MethodInfo> byName;
-			if (!_methods.TryGetValue(GetType(), out byName)) _methods[GetType()] = byName = new Dictionary<string, MethodInfo>();
+			if (_byName == null && !_methods.TryGetValue(GetType(), out _byName)) _methods[GetType()] = _byName = new Dictionary<string, MethodInfo>();
 			MethodInfo found;
-			if (byName.TryGetValue(methodName, out found)) return found;
+			if (_byName.TryGetValue(methodName, out found)) return found;
 			for (Type t = GetType(); found == null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 					if (m.Name == methodName && m.GetParameters().Length <= (found == null ? 1 : 0)) found = m;
-			return byName[methodName] = found;
+			return _byName[methodName] = found;
 		}
 
 		// Calls the named method (any visibility) with the value if it takes one; false if there is none.
@@ -53,7 +53,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal override void OnAdded() { EngineLoop._behaviours.Add(this); }
+		internal override void OnAdded()
+		{
+			EngineLoop._behaviours.Add(this);
+			EngineLoop._unstarted.Add(this);
+			EngineLoop._added++;
+		}
 
 		internal override void OnActivated()
 		{
@@ -91,6 +96,7 @@ namespace UnityEngine
 			StopAllCoroutines();
 			CancelInvoke();
 			_gameObject._components.Remove(this);
+			GameObject._version++;
 			_destroyed = true;
 		}
 

@@ -21,7 +21,7 @@ namespace UnityEngine
 
 		public static bool operator ==(Object a, Object b)
 		{
-			bool aNull = !a, bNull = !b;
+			bool aNull = (object)a == null || a._destroyed, bNull = (object)b == null || b._destroyed;
 			if (aNull || bNull) return aNull && bNull;
 			return ReferenceEquals(a, b);
 		}
@@ -55,20 +55,29 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (Object o in FindObjectsOfType(type)) return o;
-			return null;
+			Object[] found = Found(type);
+			return found.Length > 0 ? found[0] : null;
 		}
 
-		public static Object[] FindObjectsOfType(Type type)
+		public static Object[] FindObjectsOfType(Type type) { return (Object[])Found(type).Clone(); }
+
+		static Dictionary<Type, KeyValuePair<int, Object[]>> _found = new Dictionary<Type, KeyValuePair<int, Object[]>>();
+
+		// The active scene objects' components of the type, in scene order, kept while GameObject._version stays; not to be changed.
+		internal static Object[] Found(Type type)
 		{
+			KeyValuePair<int, Object[]> kept;
+			if (_found.TryGetValue(type, out kept) && kept.Key == GameObject._version) return kept.Value;
 			List<Object> found = new List<Object>();
-			foreach (GameObject go in GameObject._scene.ToArray())
+			foreach (GameObject go in GameObject._scene)
 			{
 				if (!go || !go.active) continue;
 				foreach (Component c in go._components)
 					if (type.IsInstanceOfType(c)) found.Add(c);
 			}
-			return found.ToArray();
+			Object[] all = found.ToArray();
+			_found[type] = new KeyValuePair<int, Object[]>(GameObject._version, all);
+			return all;
 		}
 	}
 }

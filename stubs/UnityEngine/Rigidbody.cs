@@ -56,7 +56,8 @@ namespace UnityEngine
 			AddForce(dir * explosionForce * falloff);
 		}
 
-		internal void Integrate(float dt)
+		// The step's forces into velocity (Physics.Step, before the wheels' contacts).
+		internal void Accelerate(float dt)
 		{
 			if (!isKinematic)
 			{
@@ -64,6 +65,21 @@ namespace UnityEngine
 				velocity = (velocity + _force / mass * dt + _dv) * Mathf.Clamp01(1f - drag * dt);
 				angularVelocity = (angularVelocity + _torque / mass * dt + _dw) * Mathf.Clamp01(1f - angularDrag * dt);
 				if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
+			}
+			_force = _torque = _dv = _dw = Vector3.zero;
+		}
+
+		// A push that changes the motion at once: an impulse at a world point.
+		internal void Push(Vector3 impulse, Vector3 worldPoint)
+		{
+			velocity += impulse / mass;
+			angularVelocity += Vector3.Cross(worldPoint - worldCenterOfMass, impulse) / mass;
+		}
+
+		internal void Move(float dt)
+		{
+			if (!isKinematic)
+			{
 				Transform t = transform;
 				Vector3 com = worldCenterOfMass;
 				if (angularVelocity.sqrMagnitude > 0f)
@@ -74,7 +90,6 @@ namespace UnityEngine
 				}
 				t.position += velocity * dt;
 			}
-			_force = _torque = _dv = _dw = Vector3.zero;
 		}
 	}
 }

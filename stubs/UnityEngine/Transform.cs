@@ -11,22 +11,34 @@ namespace UnityEngine
 		Vector3 _localPosition;
 		Quaternion _localRotation = Quaternion.identity;
 		Vector3 _localScale = Vector3.one;
+		// Stand-in bookkeeping: the count of local changes (values or parent) so far, and this transform's last one.
+		static long _moves;
+		long _moved;
 
-		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
-		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
-		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
+		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; _moved = ++_moves; } }
+		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; _moved = ++_moves; } }
+		public Vector3 localScale { get { return _localScale; } set { _localScale = value; _moved = ++_moves; } }
+		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); _moved = ++_moves; } }
+
+		// The last local change of this transform or its parents: the world values stay the same as long as it does.
+		internal long LastMove()
+		{
+			long last = _moved;
+			for (Transform t = _parent; (object)t != null; t = t._parent)
+				if (t._moved > last) last = t._moved;
+			return last;
+		}
 
 		public Vector3 position
 		{
 			get { return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
-			set { _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
+			set { _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); _moved = ++_moves; }
 		}
 
 		public Quaternion rotation
 		{
 			get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
-			set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+			set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; _moved = ++_moves; }
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
@@ -67,7 +79,7 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Rotate(Vector3 eulerAngles) { _localRotation = _localRotation * Quaternion.Euler(eulerAngles); }
+		public void Rotate(Vector3 eulerAngles) { _localRotation = _localRotation * Quaternion.Euler(eulerAngles); _moved = ++_moves; }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
@@ -88,6 +100,8 @@ namespace UnityEngine
 			Quaternion rot = rotation;
 			if ((object)_parent != null) _parent._children.Remove(this);
 			_parent = newParent;
+			_moved = ++_moves;
+			GameObject._version++;
 			if ((object)newParent != null) newParent._children.Add(this);
 			if (!keepWorld) return;
 			position = pos;

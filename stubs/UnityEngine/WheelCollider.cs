@@ -29,6 +29,24 @@ namespace UnityEngine
 			return found;
 		}
 
+		// Called by Physics.Step before the bodies move: a wheel over the ground within its suspension's reach pushes
+		// its body back at the contact point as far as that point would sink in this step, so the ground also stops
+		// the body rolling into it.
+		internal bool Touches(out RaycastHit ray)
+		{
+			Rigidbody rb = attachedRigidbody;
+			ray = new RaycastHit();
+			return rb && !rb.isKinematic && Physics.Cast(transform.position, -transform.up, radius + suspensionDistance, ~0, rb, false, out ray);
+		}
+
+		internal void Contact(RaycastHit ray, float dt)
+		{
+			Rigidbody rb = attachedRigidbody;
+			float into = Vector3.Dot(rb.GetPointVelocity(ray.point), ray.normal) + Mathf.Max(ray.distance - radius, 0f) / dt;
+			// The body's inertia is taken as its mass about every axis (as Rigidbody does).
+			if (into < 0f) rb.Push(ray.normal * (-into * rb.mass / (1f + Vector3.Cross(ray.point - rb.worldCenterOfMass, ray.normal).sqrMagnitude)), ray.point);
+		}
+
 		// Called by Physics.Step: a wheel sunk into the ground lifts its body out and stops it falling further.
 		internal void Support()
 		{

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The rookie tutorial of a first start: its tips on their events, and no tutorial once it is done.
+public class TutorialTests
+{
+	static string Tip()
+	{
+		GameObject text = GameObject.Find("TutorialTextbox(Clone)/bg/text");
+		return text == null ? null : text.GetComponent<SpriteText>().Text;
+	}
+
+	[Fact]
+	public void TheRookieRunShowsEachTipOnItsEventAndAFinishedTutorialIsNotShownAgain()
+	{
+		GameSession.Start(true);
+		Assert.True(TutorialManager.Instance.IsInTutorialRun);
+
+		// Each tip as the player meets it: a stopping tip waits for its answer, a tap, its button or the turn's swipe.
+		List<string> seen = new List<string>();
+		for (int i = 0; i < 60 && TaskManager.Instance.TurnsMade == 0; i++)
+		{
+			string tip = Tip();
+			if (tip != null && !seen.Contains(tip)) seen.Add(tip);
+			if (tip != null && tip.StartsWith("Swipe"))
+			{
+				Assert.True(Game.Instance.IsPause());
+				GameSession.Run("touch 100 100", "wait 1");
+				Assert.Equal(tip, Tip());
+				GameSession.Run(tip.StartsWith("Swipe left") ? "swipe left" : "swipe right", "wait 2");
+				Assert.False(Game.Instance.IsPause());
+			}
+			else if (GameObject.Find("TutorialButtonTip(Clone)/button"))
+			{
+				Assert.True(Game.Instance.IsPause());
+				GameSession.Run("tap TutorialButtonTip(Clone)/button");
+			}
+			else if (tip != null && Game.Instance.IsPause())
+			{
+				float miles = Game.Instance.Player.SelfCarState.GetMiles;
+				GameSession.Run("wait 1");
+				Assert.Equal(miles, Game.Instance.Player.SelfCarState.GetMiles);
+				GameSession.Run("touch 100 100");
+			}
+			GameSession.Run("wait 0.5");
+		}
+		Assert.Equal(1, TaskManager.Instance.TurnsMade);
+		Assert.Equal("Welcome, driver! The road is full of mutants. Tap the screen to go.", seen[0]);
+		Assert.Contains("Mutants ahead! Shoot them or run them over.", seen);
+		Assert.Contains("A mutant is on your car! Shoot it or scrape it off on an obstacle.", seen);
+		Assert.Contains("Tilt the device to steer.", seen);
+		Assert.StartsWith("Swipe", seen[seen.Count - 1]);
+
+		GameSession.Start(false);
+		Assert.Equal(Game.GameState.GS_MainMenu, Game.Instance.gameState);
+		Assert.False(TutorialManager.Instance.IsInTutorialRun);
+		GameSession.Run("wait 10", "tap CombatSceneRoot/MainMenu/PlayBtn", "wait 4");
+		Assert.Equal(Game.GameState.GS_Play, Game.Instance.gameState);
+		Assert.Null(Tip());
+		Assert.False(Game.Instance.IsPause());
+	}
+}
