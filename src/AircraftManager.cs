@@ -72,8 +72,10 @@ public class AircraftManager : MonoBehaviour
 
     void Update()
     {
+        // A turn already laid on the road is let pass first: the helicopter cancels the turns to come.
         if (Game.Instance.IsPause() || Game.Instance.gameState != Game.GameState.GS_Play ||
-            _bornPoints == null || _bornIndex >= _bornPoints.Length || IsHaveAircraftInScene())
+            _bornPoints == null || _bornIndex >= _bornPoints.Length || IsHaveAircraftInScene() ||
+            Game.Instance.CurLevel.NextTurn != null || Game.Instance.CurLevel.IsInCorner())
             return;
 
         CarController player = Game.Instance.Player;
