@@ -1,4 +1,4 @@
-// "combatScene": the HUD of a run, the player's HP bar, the corner tips and the trailer dialog.
+// "combatScene": the HUD of a run, the player's HP bar, and the corner tips.
 using UnityEngine;
 
 public static partial class CombatScene
@@ -56,15 +56,15 @@ public static partial class CombatScene
 		hud._breakRecordPanel = Asleep(Add<UIPanel>(t, "Record/Slide/BreakRecord"));
 		Transition(hud._breakRecordPanel, UIPanelManager.SHOW_MODE.SHOW, Anim(new Vector3(0f, 90f, 0f), 0f, 0.5f), Anim(new Vector3(0f, 200f, 0f), 0f, 2.5f));
 
-		// The label reads "<Left> <distance> <Right>"; it comes and goes on its own, apart from the distance panel.
+		// The label reads "<Left> <distance> <Right>"; HideAll hides it with the distance panel.
 		hud._distancePanel = Add<UIPanel>(t, "Distance");
 		hud._distanceBGPanel = Add<UIPanel>(t, "Distance/BG");
 		Transition(hud._distanceBGPanel, UIPanelManager.SHOW_MODE.SHOW, Anim(Vector3.zero, 0f, 0.3f));
 		Transition(hud._distanceBGPanel, UIPanelManager.SHOW_MODE.DISMISS, Anim(Vector3.zero, 0f, 0.3f));
-		hud._distanceLablePanel = Add<UIPanel>(t, "DistanceLabel");
-		Add<SpriteText>(t, "DistanceLabel/Left");
-		hud._distanceText = Add<SpriteText>(t, "DistanceLabel/Text");
-		Add<SpriteText>(t, "DistanceLabel/Right");
+		hud._distanceLablePanel = Add<UIPanel>(t, "Distance/Label");
+		Add<SpriteText>(t, "Distance/Label/Left");
+		hud._distanceText = Add<SpriteText>(t, "Distance/Label/Text");
+		Add<SpriteText>(t, "Distance/Label/Right");
 
 		// The pick-up banner: icon and name come in, the power-up is readied, then used as they go.
 		hud._pickUpItemPanel = Asleep(Add<UIPanel>(t, "PickUpItem"));
@@ -114,15 +114,6 @@ public static partial class CombatScene
 		Label(root, "CornerTips/LeftTip/Text", "<< Turn left");
 		Label(root, "CornerTips/RightTip/Text", "Turn right >>");
 		Label(root, "CornerTips/DeathTip/Text", "Missed the turn!");
-
-		TrailerDialogManager dialog = Add<TrailerDialogManager>(root, "TrailerDialog");
-		dialog._dialogPanel = Asleep(Add<UIPanel>(root, "TrailerDialog/Panel"));
-		dialog._text = Add<SpriteText>(root, "TrailerDialog/Panel/Text");
-		dialog._npcAnchor = Node(root, "TrailerDialog/Panel/Npc");
-		dialog._data = new TrailerDialogData();
-		dialog._data._icon = (GameObject)Resources.Load("Prefabs/Blank");
-		dialog._data._text = "Here they come!";
-		dialog._data._sfx = Prefab("Sfx");
 	}
 
 	static InvokeData Call(float delay, string method)

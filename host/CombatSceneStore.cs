@@ -52,7 +52,5 @@ public static partial class CombatScene
 		// Awake from the start: the controller takes its panel in Awake.
 		Add<UIPanel>(store, "WeaponDetail");
 		controller._weaponDetailController = Add<WeaponDetailController>(store, "WeaponDetail");
-		Asleep(Add<VehicleItemInfoController>(store, "VehicleInfo"))._starPerfab = Prefab("Sprite");
-		Asleep(Add<WeaponItemInfoController>(store, "WeaponInfo"));
 	}
 }

@@ -35,7 +35,7 @@ public static class Program
 		}
 		catch (Exception e)
 		{
-			Console.WriteLine(e is IndexOutOfRangeException || e is FormatException ? "? commands: tap PATH | send PATH METHOD | back | touch X Y | swipe left|right|up|down | tilt X | wait SECONDS | screen | quit" : e is MissingMemberException ? "? " + e.Message : "Error: " + e);
+			Console.WriteLine(e is IndexOutOfRangeException || e is FormatException ? "? commands: tap PATH [N] | send PATH METHOD [N] | back | touch X Y | swipe left|right|up|down | tilt X | wait SECONDS | screen | quit" : e is MissingMemberException ? "? " + e.Message : "Error: " + e);
 		}
 		EngineLoop.RunFrames(5);
 	}
@@ -44,8 +44,8 @@ public static class Program
 	{
 		switch (w[0])
 		{
-			case "tap": (Find(w[1]).GetComponent<UIButton>() ?? throw new MissingMemberException(w[1] + " is no button")).Tap(); break;
-			case "send": Find(w[1]).SendMessage(w[2]); break;
+			case "tap": (Find(w[1], w.Length > 2 ? w[2] : "1").GetComponent<UIButton>() ?? throw new MissingMemberException(w[1] + " is no button")).Tap(); break;
+			case "send": Find(w[1], w.Length > 3 ? w[3] : "1").SendMessage(w[2]); break;
 			case "back": Input.SetKeyUp(KeyCode.Escape); break;
 			case "touch":
 				Vector2 at = new Vector2(Num(w[1]), Num(w[2]));
@@ -66,7 +66,12 @@ public static class Program
 
 	static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	static GameObject Find(string path) { return GameObject.Find(path) ?? throw new MissingMemberException("no active object " + path); }
+	// The n-th active object, in scene order, whose path ends with the typed one (cards in a list share a name).
+	static GameObject Find(string path, string n)
+	{
+		UnityEngine.Object[] found = Array.FindAll(UnityEngine.Object.FindObjectsOfType(typeof(Transform)), t => ("/" + PathOf((Transform)t)).EndsWith("/" + path.Trim('/')));
+		return found.Length >= int.Parse(n) ? ((Transform)found[int.Parse(n) - 1]).gameObject : throw new MissingMemberException("no active object " + path + " " + n);
+	}
 
 	// One finger: down at from, moved to to, lifted there; a frame each.
 	static void Touches(Vector2 from, Vector2 to)

@@ -143,7 +143,7 @@ public class SoundManager : MonoBehaviour {
 		for (int i = 0; i<playingArray.Length;i++){
 			pauseState[i] = false;
 			// Stopped channels are marked in pauseState, so a later Resume restarts them from the
-			// beginning.
+			// beginning when sound is on (with sound off, Resume only clears the marks).
 			if (playingArray[i] && playingArray[i].audio.isPlaying){			
 				playingArray[i].audio.Stop();
 				pauseState[i] = true;

@@ -263,6 +263,7 @@ public class StoreController : MonoBehaviour
 
 	public void UpdateStoreItemInfo()
 	{
+		TaskManager.Instance.CheckTaskInStroe();
 		UpdateAllSkillItemState();
 		UpdateAllVehicleItemState();
 		UpdateAllWeaponItemState();

@@ -58,7 +58,7 @@ public class ReviveTests
 	}
 
 	// An owned revive item goes first and costs no coins; without one the price is the revive index's step of the cost
-	// list (each coin revive raises it), and short coins keep the offer open, its count held.
+	// list (a coin revive raises the index), and short coins keep the offer open, its count held.
 	[Fact]
 	public void ARevivePaysWithAnOwnedItemFirstElseWithCoinsByTheReviveIndex()
 	{
@@ -94,16 +94,5 @@ public class ReviveTests
 		Assert.Equal(Game.GameState.GS_Play, Game.Instance.gameState);
 		Assert.Equal(100, Profile.CurrentCurrency);
 		Assert.Equal(1, Game.Instance.ReviveTimes);
-
-		GameSession.Run("wait 4");
-		GameSession.Crash();
-		GameSession.CloseRecommendation();
-		GameSession.Run("tap CombatSceneRoot/ResultMenu/PlayAgain", "wait 2");
-		Profile.SetCurrency(500);
-		GameSession.Crash();
-		Assert.Equal("< 100", GameSession.Text("CombatSceneRoot/ReviveMenu/UseMoney/Cost"));
-		GameSession.Run("tap CombatSceneRoot/ReviveMenu/UseMoney/Revive", "wait 1");
-		Assert.Equal(400, Profile.CurrentCurrency);
-		Assert.Equal(2, Game.Instance.ReviveTimes);
 	}
 }

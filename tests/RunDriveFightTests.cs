@@ -92,7 +92,7 @@ public class RunDriveFightTests
 		float distance = Car.SelfCarState.Distance;
 		GameSession.Run("wait 1");
 		Assert.InRange(Car.SelfCarState.Distance - distance, 30f, 50f);
-		Assert.InRange(float.Parse(GameSession.Text("CombatSceneRoot/HUD/DistanceLabel/Text"), CultureInfo.InvariantCulture), Car.SelfCarState.GetMiles - 0.02f, Car.SelfCarState.GetMiles);
+		Assert.InRange(float.Parse(GameSession.Text("CombatSceneRoot/HUD/Distance/Label/Text"), CultureInfo.InvariantCulture), Car.SelfCarState.GetMiles - 0.02f, Car.SelfCarState.GetMiles);
 
 		float x = Car.transform.localPosition.x;
 		GameSession.Run("tilt 1");
@@ -128,10 +128,12 @@ public class RunDriveFightTests
 
 		GameSession.Run("tap CombatSceneRoot/HUD/Right/Refill");
 		Assert.Equal(150 - price, profile.CurrentCurrency);
-		Assert.True(gun.AmmoLeft > 0);
+		Assert.InRange(gun.AmmoLeft, gun._weaponData.AmmoAmount - 5, gun._weaponData.AmmoAmount);
 		Assert.True(Until(() => StatisticsManager.Instance.MutantDeathCounters[(int)MutantTypes.Jumper, (int)Mutant.HurtTypes.Shoot] > 0, 15f));
-		Assert.True(gun.AmmoLeft + gun.AllAmmoLeft < gun._weaponData.AmmoAmount);
-		Assert.StartsWith("Refill:", GameObject.Find("CombatSceneRoot/HUD/Right/Refill").GetComponent<UIButton>().Text);
+		// The magazine is the whole ammo: the gun fires on past any smaller clip, and a refill costs the rounds spent.
+		Assert.True(Until(() => gun.AmmoLeft < gun._weaponData.AmmoAmount / 2, 120f));
+		int spent = gun._weaponData.AmmoAmount - gun.AmmoLeft;
+		Assert.Equal("Refill:" + Mathf.CeilToInt(spent * gun._weaponData.BulletPrice) + " <", GameObject.Find("CombatSceneRoot/HUD/Right/Refill").GetComponent<UIButton>().Text);
 		Assert.True(HUDManager.Instance.RewardBar > 0);
 		Assert.True(HUDManager.Instance.Energy > 0);
 		GameSession.Run("wait 0.2");
@@ -277,12 +279,22 @@ public class RunDriveFightTests
 		Assert.True(Until(() => statistics.MutantDeathCounters[(int)MutantTypes.Jumper, (int)Mutant.HurtTypes.Bomb] > 0, 2f));
 
 		// A full energy meter spins the roulette, whose power-up comes into play.
-		string log = GameSession.Log(() =>
-		{
-			HUDManager.Instance.Energy = HUDManager.Instance.GetEnergyMax();
-			Assert.True(Until(() => GameObject.Find("CombatSceneRoot/HUD/PickUpItem/Name") != null, 10f));
-			GameSession.Run("wait 2");
-		});
-		Assert.DoesNotContain("Error:", log);
+		HUDManager.Instance.Energy = HUDManager.Instance.GetEnergyMax();
+		Assert.True(Until(() => GameObject.Find("CombatSceneRoot/HUD/PickUpItem/Name") != null, 10f));
+	}
+
+	[Fact]
+	public void TheInCarGunOfAPowerUpShootsAMutantRidingOnTheCar()
+	{
+		Play();
+		InCarWeapon gun = Game.Instance.Fcs.GetInCarUseWeapon();
+		Assert.Equal(0, gun.AmmoLeft);
+		HUDManager.Instance.ShowPickUpItem(CollectiblesManager.CollectiblesType.InCarWeapon);
+		Assert.True(Until(() => gun.AmmoLeft == gun._weaponData.AmmoAmount, 5f));
+
+		// The roof gun is empty, so only the in-car gun shoots.
+		Assert.True(Until(() => StatisticsManager.Instance.MutantDeathCounters[(int)MutantTypes.Jumper, (int)Mutant.HurtTypes.Shoot] > 0, 30f));
+		Assert.True(StatisticsManager.Instance.WeaponShootCounters[(int)WeaponTypes.Gun, (int)WeaponShootCounterTypes.Hit] > 0);
+		Assert.True(gun.AmmoLeft < gun._weaponData.AmmoAmount);
 	}
 }

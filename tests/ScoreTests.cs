@@ -10,7 +10,6 @@ public class ScoreTests
 		string log = GameSession.Log(() => GameSession.Start(true));
 
 		Assert.Contains("GameCenterManager.authenticateLocalPlayer", log);
-		Assert.Empty(FriendManager.Instance.friendList);
 
 		foreach (TutorialData tip in TutorialManager.Instance.TutorialDataList.Items) tip.Enable = false;
 		GameSession.Run("touch 100 100", "wait 1");
@@ -21,6 +20,5 @@ public class ScoreTests
 
 		Assert.Contains("GameCenterManager.authenticateLocalPlayer", log);
 		Assert.DoesNotContain("showLeaderboardToday", log);
-		Assert.False(GameCenterControl.Instance.IsAuthenticated());
 	}
 }

@@ -175,4 +175,15 @@ public class StoreTests
 		Assert.EndsWith("Upgrade", Cards()[4]);
 		Assert.EndsWith("Unlock", Cards()[5]);
 	}
+
+	[Fact]
+	public void BuyingTheSecondCarFinishesTheOwnCarMissionInTheStore()
+	{
+		OpenStore(150, 0);
+		TaskData mission = TaskManager.Instance.Database["own_car02"];
+		Assert.False(mission.IsFinished);
+
+		GameSession.Run("tap " + List + "ItemVehicleCard(Clone)/Buy");
+		Assert.True(mission.IsFinished);
+	}
 }

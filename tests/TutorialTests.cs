@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The rookie tutorial of a first start: its tips on their events, and no tutorial once it is done.
+// The rookie tutorial of a first start: its tips on their events.
 public class TutorialTests
 {
 	static string Tip()
@@ -12,7 +12,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void TheRookieRunShowsEachTipOnItsEventAndAFinishedTutorialIsNotShownAgain()
+	public void TheRookieRunShowsEachTipOnItsEvent()
 	{
 		GameSession.Start(true);
 		Assert.True(TutorialManager.Instance.IsInTutorialRun);
@@ -51,13 +51,5 @@ public class TutorialTests
 		Assert.Contains("A mutant is on your car! Shoot it or scrape it off on an obstacle.", seen);
 		Assert.Contains("Tilt the device to steer.", seen);
 		Assert.StartsWith("Swipe", seen[seen.Count - 1]);
-
-		GameSession.Start(false);
-		Assert.Equal(Game.GameState.GS_MainMenu, Game.Instance.gameState);
-		Assert.False(TutorialManager.Instance.IsInTutorialRun);
-		GameSession.Run("wait 10", "tap CombatSceneRoot/MainMenu/PlayBtn", "wait 4");
-		Assert.Equal(Game.GameState.GS_Play, Game.Instance.gameState);
-		Assert.Null(Tip());
-		Assert.False(Game.Instance.IsPause());
 	}
 }

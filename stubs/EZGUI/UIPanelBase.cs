@@ -1,6 +1,6 @@
 // Stands in for EZ GUI's UIPanelBase (bought package): an inactive panel brought in turns active at once with all under
 // it (an active one keeps what its script hid); its transition ends on the next frame, where a dismissed panel turns
-// inactive and the temporary end delegates run once.
+// inactive with all under it but the panels under it that are coming in, and the temporary end delegates run once.
 using UnityEngine;
 
 public class UIPanelBase : MonoBehaviour
@@ -31,10 +31,18 @@ public class UIPanelBase : MonoBehaviour
 		if (!this) return;
 		EZTransition transition = _running;
 		_running = null;
-		if (_mode != UIPanelManager.SHOW_MODE.SHOW) gameObject.SetActiveRecursively(false);
+		if (_mode != UIPanelManager.SHOW_MODE.SHOW) Deactivate(transform);
 		TransitionCompleteDelegate del = _tempDelegate;
 		_tempDelegate = null;
 		if (del != null) del(this, transition);
+	}
+
+	void Deactivate(Transform t)
+	{
+		UIPanelBase panel = t.GetComponent<UIPanelBase>();
+		if (t != transform && panel != null && panel._running != null && panel._mode == UIPanelManager.SHOW_MODE.SHOW) return;
+		t.gameObject.active = false;
+		for (int i = 0; i < t.GetChildCount(); i++) Deactivate(t.GetChild(i));
 	}
 
 	public void AddTempTransitionDelegate(TransitionCompleteDelegate del) { _tempDelegate += del; }

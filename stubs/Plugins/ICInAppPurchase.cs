@@ -1,5 +1,5 @@
 // Stand-in for the in-app purchase plug-in that the game polls: nothing is paid here, so a purchase
-// fails unless a test sets PurchaseAnswer, and receipt verification never passes.
+// fails and receipt verification never passes.
 using UnityEngine;
 
 public class ICInAppPurchase
@@ -20,9 +20,6 @@ public class ICInAppPurchase
         SUCCESS,
         FAILED,
     }
-
-    // For tests only: how the store answers the next purchases.
-    public static TRANSACTION_STATE PurchaseAnswer = TRANSACTION_STATE.FAILED;
 
     private static ICInAppPurchase _instance = new ICInAppPurchase();
 
@@ -61,7 +58,7 @@ public class ICInAppPurchase
     public void BuyProduct(string productId)
     {
         _product = productId;
-        _transactionState = PurchaseAnswer;
+        _transactionState = TRANSACTION_STATE.FAILED;
         Debug.Log("ICInAppPurchase.BuyProduct " + productId + ": " + _transactionState);
     }
 

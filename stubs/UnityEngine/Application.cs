@@ -22,7 +22,6 @@ namespace UnityEngine
 			_builders[name] = build;
 		}
 
-		public static void LoadLevel(string name) { Queue(name, false); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Queue(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Queue(name, true); }
 

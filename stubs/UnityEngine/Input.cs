@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: touches, keys, mouse buttons and tilt that the host and tests feed in.
+// Stand-in for UnityEngine.Input: touches, keys and tilt that the host and tests feed in; a phone has no mouse.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		static Touch[] _touches = new Touch[0];
 		static readonly HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
-		static readonly HashSet<int> _mouseDown = new HashSet<int>(), _mouseUp = new HashSet<int>();
 
 		public static bool multiTouchEnabled = true;
 		// The device lies flat: no tilt.
@@ -18,21 +17,18 @@ namespace UnityEngine
 		public static int touchCount { get { return _touches.Length; } }
 
 		public static bool GetKeyUp(KeyCode key) { return _keysUp.Contains(key); }
-		public static bool GetMouseButtonDown(int button) { return _mouseDown.Contains(button); }
-		public static bool GetMouseButtonUp(int button) { return _mouseUp.Contains(button); }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
 
 		// Stand-in only: what the device reports this frame; cleared by EndFrame.
 		public static void SetTouches(params Touch[] touches) { _touches = touches; }
 		public static void SetKeyUp(KeyCode key) { _keysUp.Add(key); }
-		public static void SetMouseButton(int button, bool down) { (down ? _mouseDown : _mouseUp).Add(button); }
 
 		// Called by EngineLoop at the end of each frame.
 		internal static void EndFrame()
 		{
 			_touches = new Touch[0];
 			_keysUp.Clear();
-			_mouseDown.Clear();
-			_mouseUp.Clear();
 		}
 	}
 }

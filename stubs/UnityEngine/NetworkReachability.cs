@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.NetworkReachability: how the device reaches the internet.
 namespace UnityEngine
 {
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 }

@@ -26,7 +26,6 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { Prefs[key] = value; }
 		public static string GetString(string key, string defaultValue) { string v; return Prefs.TryGetValue(key, out v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 
 		public static void Save() { File.WriteAllText(Path.Combine(Device.FilesDir, "playerprefs.json"), JsonSerializer.Serialize(Prefs)); }
 	}

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.RenderSettings and FogMode: the scene's fog.
 namespace UnityEngine
 {
-	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
+	public enum FogMode { Linear, ExponentialSquared }
 
 	public static class RenderSettings
 	{

@@ -1,9 +1,10 @@
 // Stand-in for UnityEngine.Screen and its enums: the device screen.
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
+	public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
 
-	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+	// 0 is no reading yet: CarController starts from it, so that a first Portrait reading still counts as a change.
+	public enum DeviceOrientation { Portrait = 1, PortraitUpsideDown, FaceUp }
 
 	public static class SleepTimeout
 	{

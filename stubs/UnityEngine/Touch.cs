@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Touch and TouchPhase: one finger on the screen.
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
 
 	public struct Touch
 	{

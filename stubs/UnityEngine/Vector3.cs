@@ -6,7 +6,6 @@ namespace UnityEngine
 		public float x, y, z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
@@ -52,7 +51,7 @@ namespace UnityEngine
 			Vector3 axis = Cross(a, b);
 			if (ma < 1e-5f || mb < 1e-5f || axis.sqrMagnitude < 1e-10f)
 				return Lerp(a, b, t);
-			Vector3 dir = Quaternion.AngleAxis(Angle(a, b) * t, axis) * (a / ma);
+			Vector3 dir = Quaternion.AngleAxis(Mathf.Atan2(axis.magnitude, Dot(a, b)) * Mathf.Rad2Deg * t, axis) * (a / ma);
 			return dir * (ma + (mb - ma) * t);
 		}
 
@@ -64,11 +63,5 @@ namespace UnityEngine
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-
-		public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
-		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 }

@@ -4,9 +4,7 @@ namespace UnityEngine
 	public class WheelCollider : Collider
 	{
 		public float radius = 0.5f, suspensionDistance = 0.1f;
-		public float motorTorque, brakeTorque, steerAngle;
-
-		public bool isGrounded { get { WheelHit hit; return GetGroundHit(out hit); } }
+		public float steerAngle;
 
 		// Turns a minute at the speed the body moves along the wheel.
 		public float rpm
