@@ -32,7 +32,7 @@ public class ResultTests
 		Assert.True(badge.IsHidden());
 		profile.SetCurrency(150 + gold);
 
-		GameSession.Run("tap CombatSceneRoot/ResultMenu/PlayAgain", "wait 3");
+		GameSession.Run("tap CombatSceneRoot/ResultMenu/PlayAgain", "wait 4");
 		Assert.Equal(Game.GameState.GS_Play, Game.Instance.gameState);
 		Assert.True(car.GetMiles < miles);
 		Assert.Equal(car.MaxHP, car.HealthPoint);

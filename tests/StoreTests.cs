@@ -100,7 +100,7 @@ public class StoreTests
 		Assert.NotNull(GameObject.Find("CombatSceneRoot/Store/Bank/List/ItemIAPCard(Clone)"));
 		GameSession.Run("tap CombatSceneRoot/Store/Bank/Back", "tap CombatSceneRoot/Store/Panel/Tab1");
 		Assert.EndsWith("Unlock", Cards()[4]);
-		Card<ItemSkillCardController>(4)._btnUpgrade.Tap();
+		GameSession.Run("tap " + List + "ItemSkillCard(Clone)/Upgrade 5");
 
 		Assert.NotNull(GameObject.Find("Popup(Clone)"));
 		Assert.Equal(99, profile.CurrentCurrency);

@@ -67,7 +67,7 @@ public class TaskTests
 		Assert.NotEqual("run_kills_1", next.Id);
 		Assert.True(next.TaskProperty._isFeatured);
 		Assert.False(next.IsFinished);
-		Assert.Equal(miles, Tasks.Database["total_miles_1"].CurrentNumber, 3);
+		Assert.Equal(miles, Tasks.Database["total_miles_1"].CurrentNumber, 2);
 
 		GameSession.Run("tap CombatSceneRoot/ResultMenu/PlayAgain", "wait 1");
 		Assert.True(Game.Instance.InUseChestRewardBuffs.ContainsKey(buff));

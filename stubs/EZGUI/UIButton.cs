@@ -14,12 +14,18 @@ public class UIButton : AutoSpriteControlBase
 
 	public void AddInputDelegate(EZInputDelegate del) { _inputDelegate += del; }
 
-	// Stand-in only (for the host and tests): a finger pressing the button and lifting on it. A hidden or inactive
-	// button, or one whose collider is off, takes no input.
+	// Stand-in only (for the host and tests): a finger pressing the button through a frame and lifting on it. A hidden
+	// or inactive button, or one whose collider is off, takes no input.
 	public void Tap()
 	{
 		if (!gameObject.active || IsHidden() || collider != null && !collider.enabled) return;
 		controlState = CONTROL_STATE.ACTIVE;
+		EZAnimation.NextFrame(() => EZAnimation.NextFrame(Release));
+	}
+
+	void Release()
+	{
+		if (!this) return;
 		SendInput(POINTER_INFO.INPUT_EVENT.RELEASE);
 		SendInput(POINTER_INFO.INPUT_EVENT.TAP);
 		controlState = CONTROL_STATE.NORMAL;
