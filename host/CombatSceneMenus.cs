@@ -75,7 +75,10 @@ public static partial class CombatScene
 		ui._list = Add<UIScrollList>(tasks, "Complete/List");
 		Button(tasks, "Complete/Close", ui, "CloseCompleteTaskPanel");
 		ui._taskComleteTipPanel = Asleep(Add<UIPanel>(tasks, "MissionCompleteTip"));
-		Add<ItemTaskCardController>(tasks, "MissionCompleteTip/panel/ItemTaskCard")._cornerIcon = new GameObject[0];
+		ItemTaskCardController tip = Add<ItemTaskCardController>(tasks, "MissionCompleteTip/panel/ItemTaskCard");
+		tip._cornerIcon = new GameObject[0];
+		tip._featuredTaskTagPrefab = Prefab("TaskTag");
+		tip._finishCheckPrefab = Prefab("Sprite");
 		ui._allTaskListPanel = Asleep(Add<UIPanel>(tasks, "All"));
 		ui._allTaskList = Add<UIScrollList>(tasks, "All/List");
 		ui._btnAllTaskListClose = Add<UIButton>(tasks, "All/Close");

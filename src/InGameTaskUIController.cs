@@ -416,10 +416,8 @@ public class InGameTaskUIController : MonoBehaviour
             setFirst = false;
             foreach (TaskData i in sortTask)
             {
-                // Assumes CurrentTaskList holds at least three entries; fewer would throw.
-                if (i.Id == TaskManager.Instance.CurrentTaskList[0].Id ||
-                    i.Id == TaskManager.Instance.CurrentTaskList[1].Id ||
-                    i.Id == TaskManager.Instance.CurrentTaskList[2].Id)
+                // Missions already listed above are skipped; empty slots match none.
+                if (TaskManager.Instance.CurrentTaskList.Exists(t => t != null && t.Id == i.Id))
                 {
                     continue;
                 }

@@ -17,10 +17,9 @@ public class ItemDatabase : IEnumerable<ItemData>
 		{
 			foreach (ItemData item in itemDataList.Items)
 			{
-                // Logs the list name to help find a null entry; the Validate call after it still
-                // throws on that entry.
+                // Logs the list name to help find a null entry, which is then skipped.
                 if (item == null)   UnityEngine.Debug.Log(itemDataList.name);
-				if (!item.Validate())
+				if (item == null || !item.Validate())
 					continue;
 
 				// When an id is a duplicate, the first item is kept and the error is logged; its

@@ -180,6 +180,10 @@ public class ItemIAPBundleCardController : MonoBehaviour
 			bItemMax = (CheckItemMax(itemIAP._bundleInfo1)? true : bItemMax);
 			bItemMax = (CheckItemMax(itemIAP._bundleInfo2)? true : bItemMax);
 			
+			// A bundle holding an item the player cannot get more of is not bought.
+			if(bItemMax)
+				return;
+			
 			// The purchase is refused when the store reports it cannot take IAP right now.
 			if(!StoreController.Instance.CheckIapState())
 				return;

@@ -296,7 +296,6 @@ public class ItemSkillCardController : MonoBehaviour
                 _itemDes.Text = string.Format(LocaleManager.Instance.GetString(itemshocktype.UpdateData[itemshocklevel - 1].UpdateDes), finalResultitemshock);
             }
             
-            _itemDes.Text = _storeItemData.ItemData.Description;
             _itemButtonText.Text = "STR_STORE_POWERUPS_UPDATE";
             
             _itemGiveNumber.Text = string.Empty;
@@ -583,7 +582,7 @@ public class ItemSkillCardController : MonoBehaviour
                     _btnUpgrade.collider.enabled = false;
 					_btnUpgrade.Hide (true);
                     _itemButtonText.Text = string.Empty;
-                    _container.RemoveChild(_btnBuy.gameObject);
+                    _container.RemoveChild(_btnUpgrade.gameObject);
                 }
                 else
                 {
@@ -664,12 +663,11 @@ public class ItemSkillCardController : MonoBehaviour
             _itemDes.Text = _storeItemData.ItemData.Description;
             _itemButtonText.Text = "STR_STORE_BUY";
 
-            // This is the first-time fill for a consumable. It puts the localized count text into
-            // the give label and the raw owned count into the owned label, and UpdateComponents
-            // later writes these the other way round.
-            _itemGiveNumber.Text = string.Format(LocaleManager.Instance.GetString("STR_STORE_POWERUPS_OWNED"), _storeItemData.GiveNumber);
+            // This is the first-time fill for a consumable. It shows the pack size as "X n" and the
+            // owned count through the localized format, as UpdateComponents does.
+            _itemGiveNumber.Text = "X " + _storeItemData.GiveNumber.ToString();
             int count = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(_storeItemData.ItemData); 
-            _itemOwnNumber.Text = count.ToString();
+            _itemOwnNumber.Text = string.Format(LocaleManager.Instance.GetString("STR_STORE_POWERUPS_OWNED"), count);
             _btnBuy.scriptWithMethodToInvoke = this;
             // Consumables keep both buttons in the container during setup, and only the buy button
             // is wired. UpdateComponents is what removes the upgrade button for them.

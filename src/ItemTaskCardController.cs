@@ -16,12 +16,16 @@ public class ItemTaskCardController : MonoBehaviour {
 	public GameObject _featuredTaskTagPrefab;	
 	public GameObject _finishCheckPrefab;
 	private GameObject _rewardIcon;		
+	private GameObject _featuredTag;
+	private GameObject _finishCheck;
 	
 	// destroys the previously created icons
 	public void DestroyIcon()
 	{
 		Destroy(_rewardIcon);
 		Destroy (_taskIcon);	
+		Destroy(_featuredTag);
+		Destroy(_finishCheck);
 	}
 		
 	private GameObject _taskIcon;				
@@ -63,12 +67,13 @@ public class ItemTaskCardController : MonoBehaviour {
 		
 		// instanceObject is reused for each spawned piece, so after the switch it holds the reward
 		// chest. When no chest is spawned it holds the last thing created before it, possibly the
-		// featured tag, and that is what DestroyIcon later removes.
+		// featured tag, which DestroyIcon also removes through _featuredTag.
 		if (addFeaturedTag && _featuredTaskTagPrefab != null)
 		{
 				instanceObject = Instantiate(_featuredTaskTagPrefab) as GameObject;
 				instanceObject.transform.parent = _anchorFeaturedIcon;
 				instanceObject.transform.localPosition = Vector3.zero;
+				_featuredTag = instanceObject;
 			
 				// The tag's child must be named exactly "label" and carry a SpriteText component;
 				// without that child the prefab's own text is kept.
@@ -115,7 +120,7 @@ public class ItemTaskCardController : MonoBehaviour {
 			break;			
 		}
 		
-		// Only the last instance is tracked for destruction on the next refresh.
+		// The last instance is tracked as the reward icon; the tag is tracked on its own.
 		_rewardIcon = instanceObject;
 	}
 
@@ -159,6 +164,7 @@ public class ItemTaskCardController : MonoBehaviour {
                 instanceObject = Instantiate(_finishCheckPrefab) as GameObject;
                 instanceObject.transform.parent = _anchorCheckIcon;
                 instanceObject.transform.localPosition = Vector3.zero;
+                _finishCheck = instanceObject;
             }
         }
 
@@ -170,6 +176,7 @@ public class ItemTaskCardController : MonoBehaviour {
                 instanceObject = Instantiate(_finishCheckPrefab) as GameObject;
                 instanceObject.transform.parent = _anchorCheckIcon;
                 instanceObject.transform.localPosition = Vector3.zero;
+                _finishCheck = instanceObject;
             }
         }
 
@@ -178,6 +185,7 @@ public class ItemTaskCardController : MonoBehaviour {
 				instanceObject = Instantiate(_featuredTaskTagPrefab) as GameObject;
 				instanceObject.transform.parent = _anchorFeaturedIcon;
 				instanceObject.transform.localPosition = Vector3.zero;
+				_featuredTag = instanceObject;
 			
 				if (tagName != string.Empty)
 				{

@@ -400,9 +400,9 @@ public class ItemVehicleCardController : MonoBehaviour
         }
         
         _itemDiscountBg.SetActiveRecursively(false);
-        // The animation flag is not cleared, so the discount pulse can keep playing until the next
-        // CheckDiscountInfo.
+        // Both flags are cleared so the countdown and the discount pulse stop.
         _isShowDiscountTime = false;
+        _isDiscountTime = false;
     }
 
     public void UpdateDiscountTime()

@@ -100,6 +100,10 @@ public class ItemWeaponCardController : MonoBehaviour
             _itemIcon.transform.parent = _itemIconAnchor;
 			_itemIcon.transform.localPosition = Vector3.zero;
 		}
+		else if (_itemIcon != null)
+		{
+			GameObject.Destroy(_itemIcon);
+		}
 		
 		UpdateComponents();
 	}

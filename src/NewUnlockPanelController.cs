@@ -651,7 +651,7 @@ public class NewUnlockPanelController : MonoBehaviour
             Utils.SetParent(go.transform, _iconAnchorTwo);
             // The power-up icon is parented to the second anchor. Unlike the vehicle icon, its
             // scale is not reset.
-            go.transform.localPosition = new Vector3(1,1,1);
+            go.transform.localPosition = new Vector3(0,0,0);
         }
         
         _currentStoreData = sd;

@@ -25,7 +25,7 @@ public class StoreOfferControl : MonoBehaviour {
 	
 	public GameObject[] _storeOfferItemPrefabe;
 	
-	GameObject[] _itemList;
+	GameObject[] _itemList = new GameObject[0];
 	int _itemLength;
 	int _displayIndex;
 	
@@ -84,15 +84,14 @@ public class StoreOfferControl : MonoBehaviour {
 				}
 			}
 			
-			// If no prefabs are set, _itemList stays null and this loop, and BeginDisplayBanner
-			// after it, fail.
+			// If no prefabs are set, _itemList stays empty and no banner is shown.
 			foreach(GameObject g in _itemList)
 			{
 				g.SetActiveRecursively(false);
 			}
 		}
 		
-		// Runs even without an anchor, which needs _itemList to exist already.
+		// Runs even without an anchor; with no banners it does nothing.
 		BeginDisplayBanner();
 	}
 	
@@ -120,6 +119,9 @@ public class StoreOfferControl : MonoBehaviour {
 	
 	public void BeginDisplayBanner()
 	{
+		if(_itemList.Length == 0)
+			return;
+		
 		_beginSwitch = true;
 		_displayIndex = 0;
 		

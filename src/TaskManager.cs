@@ -617,6 +617,12 @@ public partial class TaskManager : MonoBehaviour
                 continue;
             }
 
+            // 若已经在列表中，则跳过
+            if (_currentTaskList.Exists(ii => ii != null && ii.Id == i.Id))
+            {
+                continue;
+            }
+
             datas.Add(i);
         }
 
@@ -669,6 +675,7 @@ public partial class TaskManager : MonoBehaviour
         }
 
         _totalTurnsMade += _turnsMade;
+        _totalCombosMade += _combosMade;
         _totalReviveMade += _reviveMade;
         _totalNearMisses += _nearMisses;
         _totalInterruptionsAttack += _interruptionsAttack;

@@ -186,4 +186,30 @@ public class StoreTests
 		GameSession.Run("tap " + List + "ItemVehicleCard(Clone)/Buy");
 		Assert.True(mission.IsFinished);
 	}
+
+	// A bundle holding a car the player owns is not sent to billing; a bundle with nothing owned still is.
+	[Fact]
+	public void ABundleWithAnOwnedCarIsNotBought()
+	{
+		PlayerProfile profile = OpenStore(0, 3);
+		profile.PlayerInventory.AddItem(Game.Instance.ItemDatabase["car02"]);
+
+		string log = GameSession.Log(() => GameSession.Run("tap " + List + "ItemIAPBundleCard(Clone)/Buy", "wait 4"));
+		Assert.DoesNotContain("BuyProduct bundle_starter", log);
+		Assert.Null(GameObject.Find("Popup(Clone)"));
+		log = GameSession.Log(() => GameSession.Run("tap " + List + "ItemIAPBundleCard(Clone)/Buy 2", "wait 4"));
+		Assert.Contains("BuyProduct bundle_big", log);
+	}
+
+	// An empty slot in an item list, as a deleted asset leaves, is passed over and the items after it load.
+	[Fact]
+	public void AnEmptySlotInAnItemListIsPassedOver()
+	{
+		GameSession.Start(true, () =>
+		{
+			ItemDataList list = (ItemDataList)Resources.Load("Items/Consumables");
+			list._items = new ItemData[] { null }.Concat(list._items).ToArray();
+		});
+		Assert.NotNull(Game.Instance.ItemDatabase["SuperShock"]);
+	}
 }

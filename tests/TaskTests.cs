@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -106,5 +107,41 @@ public class TaskTests
 		GameSession.CloseRecommendation();
 		GameSession.Run("tap CombatSceneRoot/ResultMenu/PlayAgain", "wait 1");
 		Assert.False(Game.Instance.InUseChestRewardBuffs.ContainsKey(buff));
+	}
+
+	// Two tasks finish in one run: the tip card shows the second with one check mark, and the slot the all-time task
+	// leaves takes no task that another slot holds, so no run is counted twice.
+	[Fact]
+	public void TheTipCardKeepsOneCheckAndARefilledSlotTakesNoListedTask()
+	{
+		GameSession.StartRun();
+		SetTasks("total_combos_1", "run_kills_1", "total_miles_1");
+		Tasks.Database["total_miles_1"].CurrentNumber = 9.95f;
+		GameSession.Run("wait 1");
+		Assert.True(Tasks.Database["total_miles_1"].IsFinished);
+		KillFor(Tasks.Database["run_kills_1"]);
+		GameSession.Run("wait 3");
+		Transform card = InGameTaskUIController.Instance.transform.Find("MissionCompleteTip/panel/ItemTaskCard");
+		Assert.Equal("Road Kill", card.Find("Title").GetComponent<SpriteText>().Text);
+		Assert.Equal(1, card.Find("AnchorCheckIcon").childCount);
+
+		GameSession.Crash();
+		GameSession.Run("tap CombatSceneRoot/ReviveMenu/Cancel", "wait 1");
+		Assert.Equal(3, Tasks.CurrentTaskList.Select(task => task.Id).Distinct().Count());
+	}
+
+	// A slot that found no task stays empty; the panel of the current and unlocked missions lists the rest.
+	[Fact]
+	public void TheUnlockedMissionsPanelPassesOverAnEmptySlot()
+	{
+		GameSession.Start(true);
+		GameSession.Start(false);
+		GameSession.Run("wait 1");
+		SetTasks("run_kills_1", "run_miles_1");
+		Tasks.CurrentTaskList[2] = null;
+		InGameTaskUIController.Instance.ShowUnlockOrFinishedTaskPanel();
+		List<string> titles = Titles("CombatSceneRoot/Tasks/All/List");
+		Assert.Equal(new List<string> { "Road Kill", "Road Runner" }, titles.GetRange(0, 2));
+		Assert.Contains("Long Haul", titles);
 	}
 }
