@@ -126,7 +126,9 @@ public class TaskTests
 		Assert.Equal(1, card.Find("AnchorCheckIcon").childCount);
 
 		GameSession.Crash();
-		GameSession.Run("tap CombatSceneRoot/ReviveMenu/Cancel", "wait 1");
+		GameSession.Run("tap CombatSceneRoot/ReviveMenu/Cancel", "wait 1", "tap Popup(Clone)/One", "tap Popup(Clone)/One",
+			"tap CombatSceneRoot/Tasks/Complete/Close", "wait 1");
+		Assert.Equal(Game.GameState.GS_Lose, Game.Instance.gameState);
 		Assert.Equal(3, Tasks.CurrentTaskList.Select(task => task.Id).Distinct().Count());
 	}
 
