@@ -77,7 +77,6 @@ public static partial class CombatScene
 		ui._taskComleteTipPanel = Asleep(Add<UIPanel>(tasks, "MissionCompleteTip"));
 		ItemTaskCardController tip = Add<ItemTaskCardController>(tasks, "MissionCompleteTip/panel/ItemTaskCard");
 		tip._cornerIcon = new GameObject[0];
-		tip._featuredTaskTagPrefab = Prefab("TaskTag");
 		tip._finishCheckPrefab = Prefab("Sprite");
 		ui._allTaskListPanel = Asleep(Add<UIPanel>(tasks, "All"));
 		ui._allTaskList = Add<UIScrollList>(tasks, "All/List");
