@@ -33,7 +33,7 @@ public static partial class CombatScene
 		bank._iapCardPrefab = Prefab("ItemIAPCard");
 
 		NewUnlockPanelController unlock = controller._newUnlockPanelController = Add<NewUnlockPanelController>(store, "NewUnlock");
-		Add<UIPanel>(store, "NewUnlock");
+		Add<UIPanel>(store, "NewUnlock").deactivateAllOnDismiss = false;
 		unlock._btnOK = Add<UIButton>(store, "NewUnlock/OK");
 		Button(store, "NewUnlock/Buy", unlock, "BuyNewUnlockItem");
 		unlock._recommendVehiclePrefab = Prefab("RecommendVehicle");

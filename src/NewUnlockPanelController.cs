@@ -81,14 +81,14 @@ public class NewUnlockPanelController : MonoBehaviour
     }
     
     /// <summary>
-    /// Goes straight to the recommendation step. Without Init and a profile, it moves directly to
-    /// the lose state.
+    /// Grants and shows what the stars newly unlock, else goes to the recommendation step. Without
+    /// Init and a profile, it moves directly to the lose state.
     /// </summary>
     public void ChechNewLock()
     {
         if (_initialized)
         {
-            StartCoroutine(OpenRecommendStoreItem());
+            StartCoroutine(CheckNewLockInternal());
         }
         else
         {

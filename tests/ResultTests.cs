@@ -52,4 +52,21 @@ public class ResultTests
 		Assert.Equal(miles, Game.Instance.PlayerProfile.PlayerAchievement.BestMile);
 		Assert.Equal(coins, Game.Instance.PlayerProfile.CurrentCurrency);
 	}
+
+	[Fact]
+	public void StarsGainedSinceTheLastRunUnlockACarShownBeforeTheResult()
+	{
+		GameSession.StartRun();
+		PlayerProfile profile = Game.Instance.PlayerProfile;
+		profile.AddStar(6);
+		GameSession.Run("wait 2");
+		GameSession.Crash();
+		GameSession.Run("tap CombatSceneRoot/ReviveMenu/Cancel", "wait 1");
+
+		Assert.Equal(1, profile.PlayerInventory.GetItemAmount(Game.Instance.ItemDatabase["car02"]));
+		Assert.True(StoreController.Instance._newUnlockPanelController.IsMenuOpen);
+		GameSession.Run("tap CombatSceneRoot/Store/NewUnlock/OK", "wait 1");
+		Assert.Equal(Game.GameState.GS_Lose, Game.Instance.gameState);
+		Assert.Equal(6, profile.PlayerAchievement._lastChangeStar);
+	}
 }

@@ -1,6 +1,7 @@
 // Stands in for EZ GUI's UIPanelBase (bought package): an inactive panel brought in turns active at once with all under
 // it (an active one keeps what its script hid); its transition ends on the next frame, where a dismissed panel turns
-// inactive with all under it but the panels under it that are coming in, and the temporary end delegates run once.
+// inactive with all under it but the panels under it that are coming in (unless the scene unticked deactivateAllOnDismiss,
+// as for a panel whose own script runs on after its dismissal), and the temporary end delegates run once.
 using UnityEngine;
 
 public class UIPanelBase : MonoBehaviour
@@ -8,6 +9,7 @@ public class UIPanelBase : MonoBehaviour
 	public delegate void TransitionCompleteDelegate(UIPanelBase panel, EZTransition transition);
 
 	public int index;
+	public bool deactivateAllOnDismiss = true;
 	public EZTransitionList Transitions = new EZTransitionList();
 	UIPanelManager.SHOW_MODE _mode;
 	EZTransition _running;
@@ -31,7 +33,7 @@ public class UIPanelBase : MonoBehaviour
 		if (!this) return;
 		EZTransition transition = _running;
 		_running = null;
-		if (_mode != UIPanelManager.SHOW_MODE.SHOW) Deactivate(transform);
+		if (_mode != UIPanelManager.SHOW_MODE.SHOW && deactivateAllOnDismiss) Deactivate(transform);
 		TransitionCompleteDelegate del = _tempDelegate;
 		_tempDelegate = null;
 		if (del != null) del(this, transition);
