@@ -1144,7 +1144,8 @@ public class Game : MonoBehaviour
 		
 		RateManager.Instance.Load(saveObject[SAVE_TAG_RATE_MANAGER] as SaveObject, document);
 		
-		_reviveTimes = (int)saveObject[SAVE_TAG_REVIVE_INDEX];
+		if (saveObject[SAVE_TAG_REVIVE_INDEX] != null)
+			_reviveTimes = (int)saveObject[SAVE_TAG_REVIVE_INDEX];
 		
 		SaveArray hv = (SaveArray)saveObject[SAVE_TAG_HISTORY_VERSION];
 		if (hv != null)
@@ -1155,7 +1156,8 @@ public class Game : MonoBehaviour
 				_historyVersion.Add((int)v);
 			}
 		}
-		m_nStartGameCount = (int)((SaveNumber)saveObject[SAVE_TAG_START_GAME_COUNT]).Value;
+		if (saveObject[SAVE_TAG_START_GAME_COUNT] != null)
+			m_nStartGameCount = (int)((SaveNumber)saveObject[SAVE_TAG_START_GAME_COUNT]).Value;
 		UnityEngine.Debug.Log("Load  m_nStartGameCount = " + m_nStartGameCount);
 	}
 

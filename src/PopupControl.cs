@@ -238,15 +238,14 @@ public class PopupControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// On DismissForward every panel gets a one-time callback into
-	/// PopupManager.CloseByWindowManager. With N animated panels the window is closed N times, once
-	/// as each transition ends.
+	/// On DismissForward the first panel gets a one-time callback into
+	/// PopupManager.CloseByWindowManager, so the window is closed once, as that transition ends.
 	/// </summary>
 	public void PlayTransition(UIPanelManager.SHOW_MODE mode)
 	{
 		foreach(UIPanel panel in _animatedPanels)
 		{
-			if (mode == UIPanelManager.SHOW_MODE.DismissForward)
+			if (mode == UIPanelManager.SHOW_MODE.DismissForward && panel == _animatedPanels[0])
 			{
 				panel.AddTempTransitionDelegate(PopupManager.Instance.CloseByWindowManager);
 			}

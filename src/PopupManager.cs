@@ -84,7 +84,8 @@ public class PopupManager : MonoBehaviour
 
 	private void OnDestroy() 
 	{
-		_instance = null;
+		if (_instance == this)
+			_instance = null;
 	}
 
 	private void Awake()
@@ -94,7 +95,8 @@ public class PopupManager : MonoBehaviour
 			_instance = FindObjectOfType(typeof(PopupManager)) as PopupManager;
 		}
 		// The manager lives across scene loads, so Instance keeps working after a level change.
-		DontDestroyOnLoad(gameObject);
+		if (_instance == this)
+			DontDestroyOnLoad(gameObject);
 	}
 
 	public void ShowPopup(PopupInfo info)
@@ -347,17 +349,20 @@ public class PopupManager : MonoBehaviour
 
 		ShowPopup(info);
 		
-		StartCoroutine(CloseInSec(time));
+		StartCoroutine(CloseInSec(time, _currentPopup));
 	}
 	
 	/// <summary>
-	/// This closes whatever popup is current when the time runs out, which may not be the one it
-	/// was started for.
+	/// When the time runs out this closes the given popup, once it is on top again if another popup
+	/// was opened over it.
 	/// </summary>
-	private IEnumerator CloseInSec(float time)
+	private IEnumerator CloseInSec(float time, GameObject popup)
 	{
 		yield return new WaitForSeconds(time);
-		ClosePopup();
+		while (popup && WindowManager.Instance.Window != popup)
+			yield return null;
+		if (popup)
+			ClosePopup();
 	}
 	
 	//Generic close popup, must be called once per popup

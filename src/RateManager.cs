@@ -58,7 +58,7 @@ public class RateManager : MonoBehaviour
 			// The distance is only stored when a prompt is due, so runs below the next threshold
 			// leave it as it is.
 			_lastMile = reachMile;
-			HandleMilePopUp();
+			MilePopUp();
 		}
 	}
 	

@@ -369,7 +369,7 @@ public class ReviveMenuController : MonoBehaviour
             FlurryManager.Instance.AddEvent(new FlurryEventGamePlayRevive(new CarType(carType), new DeadType(deadString), Game.Instance.ReviveTimes, miles));
         }
         FlurryManager.Instance.AddEvent(new FlurryEvent1stRevive(hasEnoughCoinToRevive, new DeadType(deadString), miles));
-        if (TaskManager.Instance != null)
+        if (TaskManager.Instance != null && (hasEnoughCoinToRevive || numCount > 0))
             TaskManager.Instance.ReviveMade++;
     }
 

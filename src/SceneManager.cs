@@ -242,7 +242,7 @@ public class SceneManager : MonoBehaviour
                 _loadStatus[i++] = Application.LoadLevelAdditiveAsync(name);
             }
         }
-        _checkSceneLoaded = true;
+        _checkSceneLoaded = loadStatus != null;
     }
 
 	IEnumerator DelayHideAll()

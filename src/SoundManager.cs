@@ -43,7 +43,8 @@ public class SoundManager : MonoBehaviour {
 	private void OnDestroy()
 	{
 		//Static member null to ensure that it will initialize shortly after that
-		_instant = null;
+		if (_instant == this)
+			_instant = null;
 	}
 	
 	/// <summary>
@@ -86,8 +87,8 @@ public class SoundManager : MonoBehaviour {
 				}
 				else{
 					// Lower audio.priority values are more important, so bestChannel ends up on
-					// the least important playing sound, or on a stopped channel.
-					if (playingArray[index].audio.priority > playingArray[bestChannel].audio.priority){//since this value can be sent by the designer as a smaller priority to indicate a more important sound
+					// a stopped channel, or else on the least important playing sound.
+					if (playingArray[bestChannel].audio.isPlaying && playingArray[index].audio.priority > playingArray[bestChannel].audio.priority){//since this value can be sent by the designer as a smaller priority to indicate a more important sound
 						bestChannel = index;
 					}		
 				}
@@ -97,7 +98,7 @@ public class SoundManager : MonoBehaviour {
 			// taken as is.
 			if (index == channels){
 				//there are some sounds playing but with lower priority
-				if (playingArray[bestChannel].audio.priority >= player.audio.priority){
+				if (!playingArray[bestChannel].audio.isPlaying || playingArray[bestChannel].audio.priority >= player.audio.priority){
 					// The evicted player is told it no longer owns the channel, so its next Play
 					// searches again instead of reusing this slot.
 					playingArray[bestChannel].Channel=-1;//free that channel

@@ -80,7 +80,7 @@ public class SpotlightsUI : MonoBehaviour
 					// Euler z is read back as 0 to 360, so negative targets are shifted up by 360
 					// before comparing. A new target is picked once the light is within 2 degrees.
 					float targetAngle2 = _targetAngle[i] > 0 ? _targetAngle[i] : 360 + _targetAngle[i];
-					if (Mathf.Abs(_spotlightList[i].localRotation.eulerAngles.z - targetAngle2) < 2f)
+					if (Mathf.Abs(Mathf.DeltaAngle(_spotlightList[i].localRotation.eulerAngles.z, targetAngle2)) < 2f)
 					{
 						_targetAngle[i] = UnityEngine.Random.Range(-_angleRange/2, +_angleRange/2);
 						_speed[i] = UnityEngine.Random.Range(0.5f, 2f);

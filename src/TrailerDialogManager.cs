@@ -37,8 +37,9 @@ public class TrailerDialogManager : MonoBehaviour {
 	public void Reset()
 	{
 		CancelInvoke();
-		// This destroys the SfxPlayer component, not its instantiated GameObject.
-		Destroy(_sfx);
+		// This destroys the SfxPlayer's instantiated GameObject.
+		if (_sfx)
+			Destroy(_sfx.gameObject);
 		_text.Text = string.Empty;
 		Hide();
 	}

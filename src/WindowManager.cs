@@ -73,7 +73,8 @@ public class WindowManager : UIPanelManager
 			_instance = FindObjectOfType(typeof(WindowManager)) as WindowManager;
 		}
 		// Keeps the manager and its window stack across scene loads.
-		DontDestroyOnLoad(gameObject);
+		if (_instance == this)
+			DontDestroyOnLoad(gameObject);
 	}
 
 	// Use this for initialization
@@ -143,7 +144,8 @@ public class WindowManager : UIPanelManager
 			data.Z = zOffset;
 			_listWindows[ i ] = data;
 
-			SetTransitionZOrder( _listWindows[ i ].Panel, _listWindows[ i ].Z );
+			if( _listWindows[ i ].Panel != null )
+				SetTransitionZOrder( _listWindows[ i ].Panel, _listWindows[ i ].Z );
 
 			_currentZ = zOffset;
 			zOffset -= _offsetZ;
@@ -200,6 +202,10 @@ public class WindowManager : UIPanelManager
 			// The dismiss runs over time; the delegate destroys the panel's object when it ends.
 			_windowPanel.AddTempTransitionDelegate( DestroyWindowOnDismissDelegate );
 			_windowPanel.StartTransition( UIPanelManager.SHOW_MODE.DISMISS );
+		}
+		else
+		{
+			DestroyObject( _window );
 		}
 		_listWindows.RemoveAt( _listWindows.Count - 1 );
 

@@ -84,4 +84,52 @@ public class PopupTests
 		GameSession.Run("wait 0.1");
 		Assert.Equal("again 8", Message(windows.Window));
 	}
+
+	static GameObject PopupPrefab(PopupManager.PopupType type)
+	{
+		GameObject prefab = (GameObject)Object.Instantiate(Resources.Load("UI/Popup"));
+		prefab.active = false;
+		PopupManager.Instance._popupPrefabs[(int)type]._popupWindow = prefab;
+		return prefab;
+	}
+
+	// A popup closes only itself: one with two animated panels closes once, one without a panel leaves the screen, and
+	// an info popup whose time runs out under a newer popup closes when it is on top again.
+	[Fact]
+	public void APopupClosesOnlyItself()
+	{
+		GameSession.Start(true);
+		GameSession.Start(false);
+		PopupManager popups = PopupManager.Instance;
+		WindowManager windows = WindowManager.Instance;
+		PopupControl animated = PopupPrefab(PopupManager.PopupType.Big).GetComponent<PopupControl>();
+		animated._animatedPanels = new[] { new GameObject("In").AddComponent<UIPanel>(), new GameObject("Out").AddComponent<UIPanel>() };
+		foreach (UIPanel panel in animated._animatedPanels) panel.transform.parent = animated.transform;
+		Object.DestroyImmediate(PopupPrefab(PopupManager.PopupType.Small).GetComponent<UIPanel>());
+		int closed = 0;
+		popups.EventPopupClosed += type => closed++;
+
+		popups.ShowSimplePopup("A", "first", PopupManager.PopupType.Medium);
+		popups.ShowSimplePopup("B", "two panels", PopupManager.PopupType.Big);
+		GameSession.Run("wait 0.1");
+		popups.ClosePopup();
+		GameSession.Run("wait 0.1");
+		Assert.Equal(1, closed);
+		Assert.Equal("first", Message(windows.Window));
+
+		popups.ShowSimplePopup("C", "no panel", PopupManager.PopupType.Small);
+		GameObject noPanel = windows.Window;
+		popups.ClosePopup();
+		GameSession.Run("wait 0.1");
+		Assert.False(noPanel);
+		Assert.Equal("first", Message(windows.Window));
+
+		popups.ShowInfoPopup("info", 1f);
+		popups.ShowSimplePopup("D", "newer", PopupManager.PopupType.Medium);
+		GameSession.Run("wait 1.5");
+		Assert.Equal("newer", Message(windows.Window));
+		popups.ClosePopup();
+		GameSession.Run("wait 0.1");
+		Assert.Equal("first", Message(windows.Window));
+	}
 }

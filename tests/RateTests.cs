@@ -1,6 +1,7 @@
+using UnityEngine;
 using Xunit;
 
-// The distance check: a run past its thresholds is recorded, saved and restored.
+// The distance check: a run past its thresholds is recorded, saved and restored, and shows the mile popup.
 public class RateTests
 {
 	static float Check(float reachMile)
@@ -35,5 +36,20 @@ public class RateTests
 		Assert.Equal(301f, Check(301f));
 		Assert.Equal(301f, Check(501f));
 		Assert.Equal(502f, Check(502f));
+	}
+
+	[Fact]
+	public void ARunPastAThresholdShowsTheMilePopupAndItsButtonClosesIt()
+	{
+		GameSession.Start(true);
+
+		RateManager.Instance.Check(10f);
+		Assert.Null(GameObject.Find("Popup(Clone)"));
+		RateManager.Instance.Check(25f);
+		GameSession.Run("wait 0.1");
+		Assert.Equal("Great Drive!", GameSession.Text("Popup(Clone)/Title"));
+		Assert.Equal("You drove 25.00 miles!", GameSession.Text("Popup(Clone)/Message"));
+		GameSession.Run("tap Popup(Clone)/One", "wait 0.1");
+		Assert.Null(GameObject.Find("Popup(Clone)"));
 	}
 }

@@ -58,7 +58,7 @@ public class ReviveTests
 	}
 
 	// An owned revive item goes first and costs no coins; without one the price is the revive index's step of the cost
-	// list (a coin revive raises the index), and short coins keep the offer open, its count held.
+	// list (a coin revive raises the index), and short coins keep the offer open, its count held and no revive counted.
 	[Fact]
 	public void ARevivePaysWithAnOwnedItemFirstElseWithCoinsByTheReviveIndex()
 	{
@@ -83,16 +83,19 @@ public class ReviveTests
 		GameSession.Crash();
 		Assert.False(Shown("CombatSceneRoot/ReviveMenu/UseSkill/Revive"));
 		Assert.Equal("< 50", GameSession.Text("CombatSceneRoot/ReviveMenu/UseMoney/Cost"));
+		int made = TaskManager.Instance.ReviveMade;
 		GameSession.Run("tap CombatSceneRoot/ReviveMenu/UseMoney/Revive", "wait 2");
 		Assert.True(Shown("Popup(Clone)"));
 		Assert.Equal(Game.GameState.GS_Revive, Game.Instance.gameState);
 		Assert.Equal(40, Profile.CurrentCurrency);
 		Assert.Equal("5", GameSession.Text("CombatSceneRoot/ReviveMenu/CountdownNumber"));
+		Assert.Equal(made, TaskManager.Instance.ReviveMade);
 		GameSession.Run("tap Popup(Clone)/One");
 		Profile.SetCurrency(150);
 		GameSession.Run("tap CombatSceneRoot/ReviveMenu/UseMoney/Revive", "wait 1");
 		Assert.Equal(Game.GameState.GS_Play, Game.Instance.gameState);
 		Assert.Equal(100, Profile.CurrentCurrency);
 		Assert.Equal(1, Game.Instance.ReviveTimes);
+		Assert.Equal(made + 1, TaskManager.Instance.ReviveMade);
 	}
 }

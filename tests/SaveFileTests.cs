@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -62,5 +63,31 @@ public class SaveFileTests
 		Assert.Equal((byte)SaveValueType.Number, withValue[kindAt]);
 		withValue[kindAt] = (byte)SaveValueType.Invalid;
 		Assert.Throws<InvalidDataException>(() => SaveDocument.FromRawBytes(withValue));
+	}
+
+	// A save of an earlier version, written before the start count and the revive index were kept, loads its progress.
+	[Fact]
+	public void AnEarlierSaveWithoutStartCountOrReviveIndexLoads()
+	{
+		GameSession.Start(true);
+		Game.Instance.PlayerProfile.SetCurrency(321);
+		Game.Instance.SaveImmediately();
+		SaveDocument saved = SaveDocument.Load(Game.SaveFilePath);
+		SaveDocument earlier = new SaveDocument();
+		earlier.Version = Game.SAVE_VERSION_090;
+		foreach (string key in saved.Root.Keys)
+			if (key != "StartGameCount" && key != "ReviveIndex")
+				earlier.Root[key] = saved.Root[key];
+		Assert.True(earlier.Save(Game.SaveFilePath));
+
+		GameSession.Start(false);
+
+		Assert.Equal(Game.GameState.GS_MainMenu, Game.Instance.gameState);
+		Assert.Equal(321, Game.Instance.PlayerProfile.CurrentCurrency);
+		Assert.Equal(0, Game.Instance.ReviveTimes);
+		// The rest of the start ran: the machine gun fires by itself, and the earlier version is kept in the history.
+		Assert.True(Game.Instance.GameConfigData._smartMachineGun);
+		Game.Instance.SaveImmediately();
+		Assert.Contains(Game.SAVE_VERSION_090, ((SaveArray)SaveDocument.Load(Game.SaveFilePath).Root["HistoryVersion"]).Select(v => (int)v));
 	}
 }

@@ -34,6 +34,11 @@ namespace UnityEngine
 			t = Repeat(t, length * 2f);
 			return length - Abs(t - length);
 		}
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = Repeat(target - current, 360f);
+			return d > 180f ? d - 360f : d;
+		}
 		public static float LerpAngle(float a, float b, float t)
 		{
 			float d = Repeat(b - a, 360f);
