@@ -86,9 +86,8 @@ public class InCarPlayerAI : MonoBehaviour {
     void Update()
     {
         Gun gun = Game.Instance.Fcs.GetInCarUseWeapon() as Gun;
-        // Does nothing while both the reserve and the magazine are empty. A null gun here throws,
-        // unlike in the other methods.
-        if(0==gun.AllAmmoLeft&&0==gun.AmmoLeft)
+        // Does nothing without a gun, or while both the reserve and the magazine are empty.
+        if(gun == null || (0==gun.AllAmmoLeft&&0==gun.AmmoLeft))
         {
             return;
         }

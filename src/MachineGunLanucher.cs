@@ -233,6 +233,8 @@ public class MachineGunLanucher : OnCarWeapon
         else
         {
             _curAngle = 0.0f;
+            _assistAimAngle = 0.0f;
+            _findAutoFireTarget = false;
         }
 
         // Without an assisted target, pitch falls back to a value derived from the slot's
@@ -295,7 +297,7 @@ public class MachineGunLanucher : OnCarWeapon
 
                         ShootOneBullet(_transAmmoSlot.position, shootDir, shootRot);
 
-                        if (_transAmmoSlot1)
+                        if (_transAmmoSlot1 && AmmoLeft > 0)
                         {
                             ShootOneBullet(_transAmmoSlot1.position, shootDir, shootRot);
                         }

@@ -139,7 +139,12 @@ public class MissileAI : MonoBehaviour
             if (Time.time > _spawnTime + Data._lifeTime)
             {
                 // The missile is destroyed but the rest of this frame still runs, so it can still
-                // collide and explode once more this frame.
+                // collide and explode once more this frame. Its sight goes with it.
+                if (_transTargetSight)
+                {
+                    Spawner.Destroy(_targetSight);
+                    _transTargetSight = null;
+                }
                 Spawner.Destroy(gameObject);
             }
 
@@ -400,6 +405,7 @@ public class MissileAI : MonoBehaviour
                         transform.rotation);
                     if (_targetSight)
                     {
+                        _targetPos = _targetTransform.position;
                         _transTargetSight = _targetSight.transform;
                         _transTargetSight.position = GetVirtualTargetPos();
                         _transTargetSight.rotation = Quaternion.identity;

@@ -75,7 +75,7 @@ public class MissileLauncher : OnCarWeapon
                     }
 
                     // A lock begins once the car is within 3 units of the helicopter on x. Locking
-                    // drops back to Idle past 3 units.
+                    // drops back to Idle past 3 units, or once the helicopter is destroyed.
                     if (Mathf.Abs(_transPlayer.position.x - _target.transform.position.x) < 3.0f)
                     {
                         _timerLockingTarget = 0.0f;
@@ -87,7 +87,7 @@ public class MissileLauncher : OnCarWeapon
 
             case WeaponStates.Locking:
 
-                if (Mathf.Abs(_transPlayer.position.x - _target.transform.position.x) > 3.0f)
+                if (_target == null || Mathf.Abs(_transPlayer.position.x - _target.transform.position.x) > 3.0f)
                 {
                     State = WeaponStates.Idle;
                     break;
@@ -172,7 +172,8 @@ public class MissileLauncher : OnCarWeapon
             // one.
             _projectile = null;
 
-            _gameObject.animation.Play("Fire");
+            if (_gameObject.animation != null)
+                _gameObject.animation.Play("Fire");
 
             _sfxPlayer.Play();
 

@@ -248,11 +248,11 @@ public class Mutant : MonoBehaviour, IHPBar
 								
 								if (_blinkAnimation == null) {
 										_blinkAnimation = _meshRenderers [0].gameObject.AddComponent<Animation> ();
+								}
 										
-										for (int i = 1; i < _meshRenderers.Length; i++) {
-												if (_meshRenderers [i].animation == null) {
-														_meshRenderers [i].gameObject.AddComponent<Animation> ();
-												}
+								for (int i = 1; i < _meshRenderers.Length; i++) {
+										if (_meshRenderers [i].animation == null) {
+												_meshRenderers [i].gameObject.AddComponent<Animation> ();
 										}
 								}
 								
@@ -1014,7 +1014,7 @@ public class Mutant : MonoBehaviour, IHPBar
 								TaskManager.Instance.HasKill = true;
 
 								Weapon currentWeapon = Game.Instance.Fcs.GetInCarUseWeapon();
-								if (currentWeapon.AmmoLeft > 0) {
+								if (currentWeapon != null && currentWeapon.AmmoLeft > 0) {
 										// ACH 在使用机枪时杀怪
 										TaskManager.Instance.PowerupHasKill = true;
 								}
@@ -1026,7 +1026,7 @@ public class Mutant : MonoBehaviour, IHPBar
 								}
 
 								CarState playerCarState = Game.Instance.Player.GetComponent<CarState>();
-								if (playerCarState.NitrogenState == PowerUpStates.Burning || playerCarState.ShockState == PowerUpStates.CoolDown) {
+								if (playerCarState.NitrogenState == PowerUpStates.Burning || playerCarState.NitrogenState == PowerUpStates.CoolDown) {
 										// ACH 在使用电磁/氮气时杀怪
 										TaskManager.Instance.PowerupHasKill = true;
 								}

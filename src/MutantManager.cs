@@ -436,7 +436,7 @@ public class MutantManager : MonoBehaviour {
             // so the two kinds do not overlap.
             if (IsGenerateSpecialMutant())
             {
-                if (ValidSpecialDistance(pos.z))
+                if (ValidSpecialDistance(pos.z + baseDistance))
                     return;
             }
 
@@ -584,24 +584,25 @@ public class MutantManager : MonoBehaviour {
             // When both sides are ready the side alternates, so neither side attacks twice in a
             // row.
             _attackFromLeft = !_attackFromLeft;
-            ChangeState(EState.Attack);
         }
         else if (isLeftReady)
         {
             _attackFromLeft = true;
-            ChangeState(EState.Attack);
         }
         else if (isRightReady)
         {
             _attackFromLeft = false;
-            ChangeState(EState.Attack);
         }
 
-        // Runs even when no side was ready, updating the attack type for the side last chosen.
+        // Runs even when no side was ready, updating the attack type for the side last chosen;
+        // the attack starts only after it, with the type just picked.
         if (_attackFromLeft)
             CheckAttackType(attackTypes[0], attackTypes[1], ref _nextAttackType[0]);
         else
             CheckAttackType(attackTypes[2], attackTypes[3], ref _nextAttackType[1]);
+
+        if (isLeftReady || isRightReady)
+            ChangeState(EState.Attack);
     }
 
     // 检查一侧两只怪物 Mutant 攻击类型
@@ -1064,10 +1065,8 @@ public class MutantManager : MonoBehaviour {
 
     public bool ValidSpecialDistance(float distance)
     {
-        // The second test compares start with active end, not the distance, so it only rejects
-        // windows whose end lies before their start; the distance itself is bounded only from
-        // below.
-        return distance >= _specialStartDistance && _specialStartDistance <= _specialActiveDistance;
+        // True when the absolute distance lies inside the ambush window, from its start to its end.
+        return distance >= _specialStartDistance && distance <= _specialActiveDistance;
     }
 
     // 退出抢车模式

@@ -129,7 +129,9 @@ public abstract class OnCarWeapon : Weapon
             else
                 _gameObject.active = enable;
 
-            // Throws if the model has no Animation component.
+            // A model without an Animation component has nothing to play.
+            if (_gameObject.animation == null)
+                return;
             _gameObject.animation.Stop();
 
             AnimationState aniState = _gameObject.animation["transform"];
@@ -161,7 +163,7 @@ public abstract class OnCarWeapon : Weapon
     }
     public void DetachBase()
     {
-        if (_gameObject != null && !_gameObject.active && _gameObject.animation["detach_base"] != null)
+        if (_gameObject != null && !_gameObject.active && _gameObject.animation != null && _gameObject.animation["detach_base"] != null)
         {
 
             _gameObject.animation.Play("detach_base");

@@ -42,7 +42,7 @@ public class RocketLauncher : OnCarWeapon
                 HUDManager.Instance._weaponFireButton.Hide(false);
         }
         else if (!HUDManager.Instance._weaponFireButton.IsHidden())
-            HUDManager.Instance._weaponFireButton.Hide(false);
+            HUDManager.Instance._weaponFireButton.Hide(true);
 
         switch (State)
         {
@@ -98,7 +98,8 @@ public class RocketLauncher : OnCarWeapon
             this._projectile.GetComponent<MissileAI>().Attack(null);
             this._projectile.GetComponent<MissileAI>().Data.DamageAmount = _weaponData.DamagePerHit;
             this._projectile = null;
-            this._gameObject.animation.Play("Fire");
+            if (this._gameObject.animation != null)
+                this._gameObject.animation.Play("Fire");
             AmmoLeft--;
 
             _timeReload = Time.time;

@@ -297,4 +297,136 @@ public class RunDriveFightTests
 		Assert.True(StatisticsManager.Instance.WeaponShootCounters[(int)WeaponTypes.Gun, (int)WeaponShootCounterTypes.Hit] > 0);
 		Assert.True(gun.AmmoLeft < gun._weaponData.AmmoAmount);
 	}
+
+	// A run whose first weapon slot holds the given on-car weapon, with rounds for it.
+	static OnCarWeapon PlayWith(string weapon, int rounds)
+	{
+		StartAtMenu();
+		PlayerProfile profile = Game.Instance.PlayerProfile;
+		ItemData item = Game.Instance.ItemDatabase[weapon];
+		profile.PlayerInventory.AddItem(item);
+		profile.AddWeaponBullet(item, rounds);
+		profile.EquipItemWeapon(item);
+		GameSession.Run("tap CombatSceneRoot/MainMenu/PlayBtn", "wait 4");
+		Assert.Equal(weapon, Game.Instance.Fcs.GetUsingOnCarWeapon()._weaponData.Id);
+		return Game.Instance.Fcs.GetUsingOnCarWeapon();
+	}
+
+	[Fact]
+	public void TheRocketLaunchersFireButtonHidesOnceItsOneRoundIsFiredEvenWithAModelThatHasNoAnimation()
+	{
+		OnCarWeapon launcher = PlayWith("weapon02", 1);
+		UIActionBtn fire = HUDManager.Instance._weaponFireButton;
+		Assert.False(fire.IsHidden());
+		GameSession.Run("tap CombatSceneRoot/HUD/Right/Fire", "wait 0.2");
+		Assert.True(launcher.OutOfAmmo);
+		Assert.True(fire.IsHidden());
+
+		// A model without an Animation component is set up, shown and fired all the same.
+		WeaponData data = (WeaponData)Object.Instantiate(launcher._weaponData);
+		data._gameObjectPrefab = (GameObject)Object.Instantiate(launcher._weaponData.GameObjectPrefab);
+		Object.DestroyImmediate(data._gameObjectPrefab.animation);
+		data._gameObjectPrefab.active = false;
+		Game.Instance.Fcs.SetCarWeapon(new[] { data }, new[] { 1 });
+		launcher = Game.Instance.Fcs.GetUsingOnCarWeapon();
+		GameSession.Run("wait 0.2");
+		Assert.True(launcher.GameObject.active);
+		GameSession.Run("tap CombatSceneRoot/HUD/Right/Fire", "wait 0.2");
+		Assert.True(launcher.OutOfAmmo);
+		Assert.Equal(0, launcher.AmmoLeft);
+	}
+
+	static void LineUp(float x)
+	{
+		Vector3 at = Car.transform.position;
+		Car.transform.position = new Vector3(x, at.y, at.z);
+	}
+
+	[Fact]
+	public void TheMissileLauncherLocksOnTheHelicopterAndLetsItGoOnceItIsDestroyed()
+	{
+		PlayWith("weapon03", 1);
+		UIActionBtn fire = HUDManager.Instance._weaponFireButton;
+		Assert.True(fire.IsHidden());
+		float born = ((AircraftLevelData)Resources.Load("Aircraft/Level1")).AircraftBornPoints[0];
+		DriveTo(born - 50f);
+		DriveUntil(() => AircraftManager.Instance.Helicopter.State != HelicopterAI.EState.Idle);
+		HelicopterAI helicopter = AircraftManager.Instance.Helicopter;
+		// The car keeps under the helicopter until the launcher locks on, which shows the button.
+		Assert.True(Until(() => { LineUp(helicopter.transform.position.x); return !fire.IsHidden(); }, 40f));
+
+		float x = helicopter.transform.position.x;
+		Object.Destroy(helicopter.gameObject);
+		for (int i = 0; i < 10; i++)
+		{
+			LineUp(x);
+			EngineLoop.Frame();
+		}
+		Assert.True(fire.IsHidden());
+	}
+
+	[Fact]
+	public void ARunReArmedWithoutTheInCarGunGoesOnAndItsKillsCount()
+	{
+		Play();
+		Game.Instance.Fcs.SetCarWeapon(new[] { (WeaponData)Game.Instance.ItemDatabase["weapon01"] }, new[] { 0 });
+		Mutant mutant = System.Array.Find(MutantManager.Instance.MutantInfos, i => i.Mutant && i.Mutant.State == Mutant.EState.Patrol).Mutant;
+		string log = GameSession.Log(() =>
+		{
+			mutant.OnReceiveDamage(mutant.HP, Mutant.HurtTypes.Shoot);
+			GameSession.Run("wait 1");
+		});
+		// Only the in-car gun's own AI and the kill are asked here; the HUD still reads the gun.
+		Assert.DoesNotContain("at InCarPlayerAI.", log);
+		Assert.Equal(1, StatisticsManager.Instance.MutantDeathCounters[(int)MutantTypes.Jumper, (int)Mutant.HurtTypes.Shoot]);
+		Assert.True(TaskManager.Instance.HasKill);
+	}
+
+	[Fact]
+	public void TheCartoonShaderFadesInEveryRendererOfASelfExplodingMutant()
+	{
+		Play();
+		MutantData data = (MutantData)Object.Instantiate(Resources.Load("Mutants/Jumper"));
+		data._attackType = Mutant.AttackTypes.Explosive;
+		data._blinkAnimClip = new AnimationClip();
+		data._explosionFirePrefab = new GameObject("ExplosionFire");
+		GameObject go = (GameObject)Object.Instantiate(data._prefab);
+		GameObject arms = new GameObject("Arms");
+		arms.transform.parent = go.transform;
+		arms.AddComponent<SkinnedMeshRenderer>();
+		Mutant mutant = go.GetComponent<Mutant>();
+		mutant.Data = data;
+
+		mutant.UsingCartoonShader = true;
+		Assert.True(go.transform.FindChild("Body").animation.IsPlaying("FadeIn"));
+		Assert.True(arms.animation.IsPlaying("FadeIn"));
+	}
+
+	[Fact]
+	public void AnEnemyMissilesSightMarksWhereItMeetsTheCarAndGoesWithIt()
+	{
+		Play();
+		MoveTo(600f);
+		MissileData data = (MissileData)Resources.Load("Aircraft/HeliMissile");
+		GameObject missile = Utils.GetMissileGameObject(data);
+		GameSession.Run("wait 0.1");
+		Vector3 car = Car.transform.position;
+		missile.transform.position = car + new Vector3(10f, 20f, 80f);
+		missile.GetComponent<MissileAI>().Attack(Car.gameObject);
+		GameObject sight = GameObject.Find("Sight");
+		Assert.InRange(sight.transform.position.x, car.x - 10f, car.x + 10f);
+		Assert.InRange(sight.transform.position.z, car.z - 10f, car.z + 10f);
+
+		// A missile that runs out its life far from the car takes its sight with it.
+		Assert.True(Until(() => !missile, 5f));
+		missile = Utils.GetMissileGameObject(data);
+		GameSession.Run("wait 0.1");
+		missile.transform.position = Car.transform.position + new Vector3(0f, 300f, -2000f);
+		missile.GetComponent<MissileAI>().Attack(Car.gameObject);
+		sight = GameObject.Find("Sight");
+		Assert.True(sight.active);
+		Assert.True(Until(() => !missile, data._lifeTime + 1f));
+		GameSession.Run("wait 0.1");
+		Assert.False(sight && sight.active);
+	}
 }
