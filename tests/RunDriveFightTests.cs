@@ -355,11 +355,11 @@ public class RunDriveFightTests
 		// The car keeps under the helicopter until the launcher locks on, which shows the button.
 		Assert.True(Until(() => { LineUp(helicopter.transform.position.x); return !fire.IsHidden(); }, 40f));
 
-		float x = helicopter.transform.position.x;
+		// It lets go of the destroyed helicopter even with the car still lined up where it was.
 		Object.Destroy(helicopter.gameObject);
 		for (int i = 0; i < 10; i++)
 		{
-			LineUp(x);
+			LineUp(helicopter.transform.position.x);
 			EngineLoop.Frame();
 		}
 		Assert.True(fire.IsHidden());
