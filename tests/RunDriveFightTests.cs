@@ -429,4 +429,33 @@ public class RunDriveFightTests
 		GameSession.Run("wait 0.1");
 		Assert.False(sight && sight.active);
 	}
+
+	[Fact]
+	public void MutantsReadyOnTheCarAttackInTheirOwnWayAtTheFirstTry()
+	{
+		Play();
+		// The attacks are held back until every mutant riding the car is ready, and the Jumpers pound instead of dragging.
+		MutantLevelDispose wave = MutantManager.Instance.Data.MutantLevelDisposes[0];
+		MutantData jumper = (MutantData)Resources.Load("Mutants/Jumper");
+		float interval = wave._attackIntervalTime;
+		wave._attackIntervalTime = float.MaxValue;
+		try
+		{
+			System.Func<MutantInfo, bool> riding = i => i.Mutant && i.Mutant.IsMountOnCar;
+			Assert.True(Until(() => !Car.SelfCarState.IsInCorner && System.Array.Exists(MutantManager.Instance.MutantInfos, i => riding(i))
+				&& System.Array.TrueForAll(MutantManager.Instance.MutantInfos, i => !riding(i) || i.Mutant.State == Mutant.EState.AttackReady), 60f));
+			Mutant[] ready = System.Array.ConvertAll(System.Array.FindAll(MutantManager.Instance.MutantInfos, i => riding(i)), i => i.Mutant);
+			jumper._attackType = Mutant.AttackTypes.Pound;
+			// Two tries, one a side, as the sides take turns; an attacker goes on to hang on once its blow is over.
+			wave._attackIntervalTime = 0f;
+			EngineLoop.Frame();
+			EngineLoop.Frame();
+			Assert.Contains(ready, m => m.State == Mutant.EState.AttackAtcion || m.State == Mutant.EState.Hang);
+		}
+		finally
+		{
+			jumper._attackType = Mutant.AttackTypes.Drag;
+			wave._attackIntervalTime = interval;
+		}
+	}
 }
