@@ -412,6 +412,7 @@ public class RunDriveFightTests
 		GameSession.Run("wait 0.1");
 		Vector3 car = Car.transform.position;
 		missile.transform.position = car + new Vector3(10f, 20f, 80f);
+		// From its launch on, the sight shows where the missile meets the car.
 		missile.GetComponent<MissileAI>().Attack(Car.gameObject);
 		GameObject sight = GameObject.Find("Sight");
 		Assert.InRange(sight.transform.position.x, car.x - 10f, car.x + 10f);
