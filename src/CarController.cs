@@ -12,7 +12,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 
 	public const float k_max_offset_x = 12f;
 	
-	public const float k_damage_ratio_full = 0.6f;
+	public const float k_damage_ratio_full = 1f;
 	public const float k_damage_ratio_scratch = 0.6f;
 	
 	private const float k_compensation_force_factor = 1.0f;

@@ -710,11 +710,10 @@ public class CarState : MonoBehaviour
         {
             return;
         }
-        // Only a check that HP is below max comes before the add, so a repair can push HP above
-        // MaxHP.
+        // A repair never pushes HP above MaxHP.
         if (_healthPoint < MaxHP)
         {
-            _healthPoint += repairPoint;
+            _healthPoint = Mathf.Min(_healthPoint + repairPoint, MaxHP);
         }
         PlayerHPBarManager.Instance.UpdateHP(Mathf.FloorToInt(_healthPoint));
         CheckDamageEffect();
@@ -827,8 +826,7 @@ public class CarState : MonoBehaviour
                     {
                         if(tip.DamageType == DamageType.AttackByThickArmorMutant && damageType == DeathTypes.ByMutant)
                         {
-                            // Here go is dereferenced without a null check.
-                            Mutant mutant = go.GetComponent<Mutant>();
+                            Mutant mutant = go != null ? go.GetComponent<Mutant>() : null;
                             if(mutant != null && mutant.Data.Type == MutantTypes.ThickArmor)
                             {
                                 TutorialManager.Instance.ReduceHealthThickArmorEventCount ++;
@@ -845,7 +843,7 @@ public class CarState : MonoBehaviour
                         }
                         else if(tip.DamageType == DamageType.AttackByExplosionMutant && damageType == DeathTypes.ByMutant)
                         {
-                            Mutant mutant = go.GetComponent<Mutant>();
+                            Mutant mutant = go != null ? go.GetComponent<Mutant>() : null;
                             if(mutant != null && mutant.Data.Type == MutantTypes.Explosion)
                             {
                                 TutorialManager.Instance.ReduceHealthExplosionEventCount ++;
@@ -1149,7 +1147,7 @@ public class CarState : MonoBehaviour
 
     private void UpdateNitrogen()
     {
-        if (InUseNitrogenData == null)
+        if (InUseNitrogenData == null && State != EState.UsingSuperNitrogen)
             return;
 
         switch (_nitrogenState)
@@ -1177,10 +1175,12 @@ public class CarState : MonoBehaviour
                 // boosting; the flag clears once the angle reaches zero.
                 if (_needRecoverCar)
                     _needRecoverCar = UpdateMutantAttackRecovering();
-                _curNitrogenEnergy -= InUseNitrogenData._expendPreSecond * Time.deltaTime;
+                if (InUseNitrogenData != null)
+                    _curNitrogenEnergy -= InUseNitrogenData._expendPreSecond * Time.deltaTime;
                 // Slowdown phase: over k_slowdown_time (3 s) the max speed eases from the saved
                 // value down to MinSpeed, then the boost ends and cooldown starts. Example: 1.5 s
-                // in, the lerp factor is 0.5, halfway between MinSpeed and the saved speed.
+                // in, the lerp factor is 0.5, halfway between MinSpeed and the saved speed. With
+                // no nitro skill equipped, recovery follows instead of cooldown.
                 if (_NOSSlowDown)
                 {
                     _curNitogenCollDownTime += Time.deltaTime;
@@ -1190,7 +1190,7 @@ public class CarState : MonoBehaviour
                         {
                             ChangeState(EState.Idle);
                         }
-                        _nitrogenState = PowerUpStates.CoolDown;
+                        _nitrogenState = InUseNitrogenData != null ? PowerUpStates.CoolDown : PowerUpStates.Recover;
 
                         _curNitogenCollDownTime = 0.0f;
                         _useNitrogenSfxPlayer.Stop();
@@ -1212,7 +1212,7 @@ public class CarState : MonoBehaviour
 
 
                 }
-				else if( (State == EState.UsingSuperNitrogen && _distance > _dashDistance )|| CurNitrogenEnergy < InUseNitrogenData._slowdownValue)
+				else if( (State == EState.UsingSuperNitrogen && _distance > _dashDistance )|| (InUseNitrogenData != null && CurNitrogenEnergy < InUseNitrogenData._slowdownValue))
 				{
 					_NOSSlowDown = true;
 					_curNitogenCollDownTime = 0.0f;
@@ -1387,10 +1387,10 @@ public class CarState : MonoBehaviour
                 //perform attack on circle later
                 if (_attackCircleTime >= _curShockData._attackInterval)
                 {
-                    // Sets the leftover time relative to the interval so that ticks stay evenly
-                    // spaced. Example: interval 0.5, accumulated 0.52, which leaves -0.02 as the
+                    // Keeps the leftover time past the interval so that ticks stay evenly
+                    // spaced. Example: interval 0.5, accumulated 0.52, which leaves 0.02 as the
                     // start of the next cycle.
-                    _attackCircleTime = _curShockData._attackInterval - _attackCircleTime;
+                    _attackCircleTime -= _curShockData._attackInterval;
                     foreach (var obj in MutantManager.Instance.MutantInfos)
                     {
                         if ((bool)obj.Mutant && obj.Mutant.IsMountOnCar)

@@ -511,7 +511,7 @@ public class HUDManager : MonoBehaviour {
                 if (!_weaponButton.CanSwithItems) {
                     // When switching is not possible, the index is stepped back by one so that
                     // SwitchWeapons' own +1 lands on the last equipped weapon and shows its icon.
-                    _usingWeaponIndex = (_usingWeaponIndex + 1) % _weaponIcons.Length;
+                    _usingWeaponIndex = (_usingWeaponIndex + _weaponIcons.Length - 1) % _weaponIcons.Length;
                     SwitchWeapons();
                 }
                 _weaponButton.BlackValue = 0;
@@ -601,7 +601,7 @@ public class HUDManager : MonoBehaviour {
                 // The panel starts 200 units above its place, off the clipped window, until the
                 // panel manager moves it in.
                 objPanel.transform.localPosition += Vector3.up * 200;
-                objPanel.GetComponent<UIPanel>().index = i;
+                objPanel.GetComponent<UIPanel>().index = j;
                 _energyPanelManager.AddChild(objPanel);
                 _powerupsIndexList[j] = (CollectiblesManager.CollectiblesType)i;
                 j++;
@@ -1257,7 +1257,7 @@ public class HUDManager : MonoBehaviour {
         UpdateOnePowerUpIconUI(CollectiblesManager.CollectiblesType.OnCarWeapon, (float)incarW.AmmoLeft / incarW._weaponData.AmmoAmount);
 
         CarState pCS = Game.Instance.Player.SelfCarState;
-        if (pCS.NitrogenState == PowerUpStates.Burning || pCS.NitrogenState == PowerUpStates.CoolDown) {
+        if (pCS.InUseNitrogenData != null && (pCS.NitrogenState == PowerUpStates.Burning || pCS.NitrogenState == PowerUpStates.CoolDown)) {
             UpdateOnePowerUpIconUI(CollectiblesManager.CollectiblesType.NitroBox, pCS.CurNitrogenEnergy / pCS.InUseNitrogenData._energyMax);
         } else if (_pickUpItemType != CollectiblesManager.CollectiblesType.NitroBox) {
             CheckAndDisableOnePowerUpIconUI(CollectiblesManager.CollectiblesType.NitroBox);
@@ -1409,8 +1409,7 @@ public class HUDManager : MonoBehaviour {
         _energyPanelManager.CurrentPanel.AddTempTransitionDelegate(OnFinishMoveNextEnergyIconPanel);
     }
     void OnFinishMoveNextEnergyIconPanel(UIPanelBase panel, EZTransition transition) {
-        // The panel index is the CollectiblesType value set in Init, not the position in the
-        // roulette.
+        // The panel index is the roulette position set in Init, the same as the prediction's.
         _curEnergyPowerUpIndex = _energyPanelManager.CurrentPanel.index;
 
         // This runs only near the end of the spin (0 to 0.1 seconds left), so the roulette can

@@ -164,7 +164,7 @@ public class ObstacleController : MonoBehaviour
 			var zz = RelativePos.z;
 			// The shadow turns on within 50 units ahead; once the player is more than 10 units
 			// past, the obstacle goes back to sleep.
-			if(zz - PlayerTrans.localPosition.z < 50) {
+			if(zz - PlayerTrans.localPosition.z < 50 && zz + 10 >= PlayerTrans.localPosition.z) {
 				if(_shadowTrans != null && !_shadowTrans.renderer.enabled)
 				{
 					_shadowTrans.renderer.enabled = true;

@@ -530,7 +530,7 @@ public class TutorialManager : MonoBehaviour, ICarSteerInputInterface
                     _animationUiTutorial = CreateTutorialAnimation(data.AniPrefab);
                 }
                                 
-                StartCoroutine(DestroyTutorialUI(data));                
+                StartCoroutine("DestroyTutorialUI", data);                
                 
                 _displayTutorialData = data;
             }

@@ -91,6 +91,7 @@ public class TutorialStateCheck : TutorialManager.TutorialState
                             {
                                 FlurryManager.Instance.AddEvent(new FlurryEventTutorial("WH_tutorial_meter"));
                             }
+                            return;
                         }
                     }
                     break;

@@ -297,4 +297,53 @@ public class RunDriveFightTests
 		Assert.True(StatisticsManager.Instance.WeaponShootCounters[(int)WeaponTypes.Gun, (int)WeaponShootCounterTypes.Hit] > 0);
 		Assert.True(gun.AmmoLeft < gun._weaponData.AmmoAmount);
 	}
+
+	[Fact]
+	public void TheHeadStartOfAPlayerWithoutTheNitroSkillEndsToo()
+	{
+		StartAtMenu();
+		PlayerProfile profile = Game.Instance.PlayerProfile;
+		profile.UnEquipSkillItem(profile.GetEpuippedSkillItem(ItemData.ItemTypes.Nitrogen));
+		profile.PlayerInventory.AddItem(Game.Instance.ItemDatabase["SuperNitrogen"], 1);
+		GameSession.Run("tap CombatSceneRoot/MainMenu/PlayBtn", "wait 4");
+		CarState state = Car.SelfCarState;
+		Assert.Null(state.InUseNitrogenData);
+
+		// The HUD's nitro icon goes on without the skill's data.
+		Assert.DoesNotContain("Exception", GameSession.Log(() => GameSession.Run("tap CombatSceneRoot/HUD/SuperNitro", "wait 1")));
+		Assert.Equal(CarState.EState.UsingSuperNitrogen, state.State);
+		Assert.True(Until(() => state.State == CarState.EState.Idle, 10f));
+		GameSession.Run("wait 2");
+		Assert.InRange(Car.Velocity.magnitude, 20f, 45f);
+	}
+
+	[Fact]
+	public void ARepairKitFillsTheHealthUpToItsMaximum()
+	{
+		Play();
+		CarState state = Car.SelfCarState;
+		// One point lost, and the kit repairs more than that.
+		state.OnReceiveDamage(1f, CarState.DeathTypes.ByObstacle, null);
+		HUDManager.Instance.ShowPickUpItem(CollectiblesManager.CollectiblesType.RepairKit);
+		Assert.Equal(state.MaxHP, state.HealthPoint);
+		Assert.Equal(1f, GameObject.Find("CombatSceneRoot/PlayerHPBar").GetComponent<UIProgressBar>().Value);
+	}
+
+	[Fact]
+	public void TheRouletteWithTheGoldBagButNotTheRepairKitStopsOnEachPick()
+	{
+		// Ten stars unlock the gold bag (10) but not the repair kit (15), so the roulette packs five slots.
+		StartAtMenu();
+		Game.Instance.PlayerProfile.CurrentStar = 10;
+		GameSession.Run("tap CombatSceneRoot/MainMenu/PlayBtn", "wait 4");
+		StatisticDebugInfo stats = StatisticDebugInfo.Instance;
+		for (int spins = 0; stats.GetCurrent(StatisticDebugInfo.OptionTypes.MoneyBag) == 0; spins++)
+		{
+			Assert.True(spins < 60);
+			float powerups = stats.GetCurrent(StatisticDebugInfo.OptionTypes.Powerup);
+			HUDManager.Instance.Energy = HUDManager.Instance.GetEnergyMax();
+			Assert.True(Until(() => stats.GetCurrent(StatisticDebugInfo.OptionTypes.Powerup) > powerups, 10f));
+		}
+		Assert.Equal(0, stats.GetCurrent(StatisticDebugInfo.OptionTypes.RepairKit));
+	}
 }

@@ -52,4 +52,34 @@ public class TutorialTests
 		Assert.Contains("Tilt the device to steer.", seen);
 		Assert.StartsWith("Swipe", seen[seen.Count - 1]);
 	}
+
+	[Fact]
+	public void ATimedTipThatAPausingTipCutsIntoComesBackForItsWholeTime()
+	{
+		TutorialData stay = null;
+		GameSession.Start(true, () =>
+		{
+			stay = System.Array.Find(((TutorialDataList)Resources.Load("Tutorial/TutorialDataList")).Items, t => t.Id == "stay jumper");
+			stay.Enable = false;
+		});
+		const string tilt = "Tilt the device to steer.";
+		// The welcome and first mutant tips wait for a tap.
+		for (int i = 0; i < 20 && Tip() != tilt; i++)
+			GameSession.Run(Game.Instance.IsPause() ? "wait 1" : "wait 0.1", "touch 100 100");
+		Assert.Equal(tilt, Tip());
+
+		// A mutant mounts the car 1 s into the tilt tip's 3 s, as the check state hands it on: its tip pauses
+		// the run until its button.
+		GameSession.Run("wait 1");
+		TutorialManager.Instance.TriggerTutorialData = stay;
+		TutorialManager.Instance.SetTutorialState(TutorialManager.Instance.StateTrigger);
+		GameSession.Run("wait 3");
+		Assert.True(Game.Instance.IsPause());
+		GameSession.Run("tap TutorialButtonTip(Clone)/button");
+		Assert.Equal(tilt, Tip());
+		float back = Time.time;
+		while (Tip() == tilt && Time.time < back + 5f)
+			EngineLoop.Frame();
+		Assert.InRange(Time.time - back, 2.7f, 3f);
+	}
 }
