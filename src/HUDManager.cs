@@ -483,7 +483,7 @@ public class HUDManager : MonoBehaviour {
 
             if (_weaponIcons != null) {
                 for (int i = 0; i < _weaponIcons.Length; i++) {
-                    Destroy(_weaponIcons[i]);
+                    if (_weaponIcons[i]) Destroy(_weaponIcons[i].gameObject);
                     _weaponIcons[i] = null;
                 }
                 _weaponIcons = null;
@@ -527,7 +527,7 @@ public class HUDManager : MonoBehaviour {
             ItemData[] skills = Game.Instance.PlayerProfile.GetEpuippedSkills();
             if (_skillIcons != null) {
                 for (int i = 0; i < _skillIcons.Length; i++) {
-                    Destroy(_skillIcons[i]);
+                    if (_skillIcons[i]) Destroy(_skillIcons[i].gameObject);
                     _skillIcons[i] = null;
                 }
                 _skillIcons = null;
@@ -1248,9 +1248,9 @@ public class HUDManager : MonoBehaviour {
 
     public void UpdatePickUpItemUI() {
         Weapon incarW = Game.Instance.Fcs.GetInCarUseWeapon();
-        // The in-car weapon icon is not updated while that pickup is showing with no ammo loaded
-        // yet, so the icon is not dismissed too early.
-        if (_pickUpItemType != CollectiblesManager.CollectiblesType.InCarWeapon || incarW.AmmoLeft > 0) {
+        // The in-car weapon icon is not updated without that weapon, nor while that pickup is
+        // showing with no ammo loaded yet, so the icon is not dismissed too early.
+        if (incarW != null && (_pickUpItemType != CollectiblesManager.CollectiblesType.InCarWeapon || incarW.AmmoLeft > 0)) {
             UpdateOnePowerUpIconUI(CollectiblesManager.CollectiblesType.InCarWeapon, (float)incarW.AmmoLeft / incarW._weaponData.AmmoAmount);
         }
         incarW = Game.Instance.Fcs.GetUsingOnCarWeapon();

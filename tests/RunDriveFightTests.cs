@@ -376,8 +376,7 @@ public class RunDriveFightTests
 			mutant.OnReceiveDamage(mutant.HP, Mutant.HurtTypes.Shoot);
 			GameSession.Run("wait 1");
 		});
-		// Only the in-car gun's own AI and the kill are asked here; the HUD still reads the gun.
-		Assert.DoesNotContain("at InCarPlayerAI.", log);
+		Assert.DoesNotContain("Exception", log);
 		Assert.Equal(1, StatisticsManager.Instance.MutantDeathCounters[(int)MutantTypes.Jumper, (int)Mutant.HurtTypes.Shoot]);
 		Assert.True(TaskManager.Instance.HasKill);
 	}
