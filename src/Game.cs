@@ -888,7 +888,7 @@ public class Game : MonoBehaviour
                     HUDManager.Instance.CheckAndShowSuperNitrogenUI();
                     Instance.Fcs.GetUsingOnCarWeapon().GameObject.transform.localPosition = Vector3.zero;
                 }
-                ((AutoSpriteControlBase)HUDManager.Instance._btnPause).Hide(false);
+                HUDManager.Instance._btnPause.Hide(false);
                 StartCoroutine(EnablePausing());
                 break;
             case GameState.GS_DebugBegin:
@@ -1114,7 +1114,7 @@ public class Game : MonoBehaviour
         saveObject[SAVE_TAG_RATE_MANAGER] = RateManagerSaveObj;
 		
 		
-		saveObject[SAVE_TAG_REVIVE_INDEX] = (SaveValue)_reviveTimes;
+		saveObject[SAVE_TAG_REVIVE_INDEX] = _reviveTimes;
 		
 		if (!_historyVersion.Contains(SAVE_VERSION_CURRENT))
 		{
@@ -1183,7 +1183,7 @@ public class Game : MonoBehaviour
                 {
                     continue;
                 }
-                if ((int)info.Mutant.State == 0)
+                if (info.Mutant.State == Mutant.EState.Idle)
                 {
                     continue;
                 }
@@ -1398,7 +1398,7 @@ public class Game : MonoBehaviour
         }
         HUDManager.Instance._yourRecordPanel.gameObject.SetActiveRecursively(false);
         HUDManager.Instance._breakRecordPanel.gameObject.SetActiveRecursively(false);
-        ((AutoSpriteControlBase)HUDManager.Instance._superShockBtn).Hide(true);
+        HUDManager.Instance._superShockBtn.Hide(true);
         TutorialManager.Instance.DestroyUIDirectly();
         HPBarManager.Instance.Clear();
     }
