@@ -46,7 +46,7 @@ public class PlayerProfile {
 	/// Maps weapon id to its ammo count; a key being present is also what SetWeaponBulletInternal
 	/// treats as the weapon being unlocked.
 	/// </summary>
-	private Dictionary<string, int> _tags = new Dictionary<string, int>();
+	private Dictionary<string, int> _weaponBullets = new Dictionary<string, int>();
 	
 	private Dictionary<ChestRewardTypes, SFValueType> _chestRewards = new Dictionary<ChestRewardTypes, SFValueType>();
 
@@ -151,7 +151,7 @@ public class PlayerProfile {
 
 	public Dictionary<string, int> Tags {
 		get {
-			return _tags;
+			return _weaponBullets;
 		}
 	}
 
@@ -401,15 +401,15 @@ public class PlayerProfile {
 	}
 	
 	/// <summary>
-	/// Creates the entry on first use, so adding ammo also marks the weapon as present in the tag
+	/// Creates the entry on first use, so adding ammo also marks the weapon as present in the bullet
 	/// map.
 	/// </summary>
 	private void AddWeaponBulletInternal(string weaponId, int addNumber) {
 		int number = 0;
-		if(_tags.TryGetValue(weaponId, out number)) {
-			_tags[weaponId] = number + addNumber;
+		if(_weaponBullets.TryGetValue(weaponId, out number)) {
+			_weaponBullets[weaponId] = number + addNumber;
 		} else {
-			_tags.Add(weaponId,addNumber);
+			_weaponBullets.Add(weaponId,addNumber);
 		}
 	}
 	
@@ -423,15 +423,15 @@ public class PlayerProfile {
 	/// Only overwrites existing entries; returns false without adding when the weapon has no entry.
 	/// </summary>
 	private bool SetWeaponBulletInternal(string weaponId, int number) {
-		bool unlocked = _tags.ContainsKey(weaponId);
+		bool unlocked = _weaponBullets.ContainsKey(weaponId);
 		if(unlocked) {
-			_tags[weaponId] = number;
+			_weaponBullets[weaponId] = number;
 		} 
 		return unlocked;
 	}
 	
 	public void RemoveWeaponBullet(string weaponId) {
-		_tags.Remove(weaponId);
+		_weaponBullets.Remove(weaponId);
 	}
 	
 	public void RemoveWeaponsBullet(string[] weaponIds) {
@@ -442,7 +442,7 @@ public class PlayerProfile {
 	
 	private int GetWeaponBulletById(string weaponId) {
 		int bullet = 0;
-		_tags.TryGetValue(weaponId, out bullet);
+		_weaponBullets.TryGetValue(weaponId, out bullet);
 		return bullet;
 	}
 	
@@ -521,68 +521,68 @@ public class PlayerProfile {
 
 		// Always five entries in a fixed order: vehicle, weapon 0, weapon 1, skill 0, skill 1,
 		// with an empty string for an empty slot. Load reads them by these positions.
-		var arr = new SaveArray();
+		var equipment = new SaveArray();
 		if(_playerEquipment.ItemVehicle) {
-			arr.Add(_playerEquipment.ItemVehicle.Id);
+			equipment.Add(_playerEquipment.ItemVehicle.Id);
 		} else {
-			arr.Add(string.Empty);
+			equipment.Add(string.Empty);
 		}
 		if(_playerEquipment.ItemWeapons[0]) {
-			arr.Add(_playerEquipment.ItemWeapons[0].Id);
+			equipment.Add(_playerEquipment.ItemWeapons[0].Id);
 		} else {
-			arr.Add(string.Empty);
+			equipment.Add(string.Empty);
 		}
 		if(_playerEquipment.ItemWeapons[1]) {
-			arr.Add(_playerEquipment.ItemWeapons[1].Id);
+			equipment.Add(_playerEquipment.ItemWeapons[1].Id);
 		} else {
-			arr.Add(string.Empty);
+			equipment.Add(string.Empty);
 		}
 		if(_playerEquipment.SkillItems[0]) {
-			arr.Add(_playerEquipment.SkillItems[0].Id);
+			equipment.Add(_playerEquipment.SkillItems[0].Id);
 		} else {
-			arr.Add(string.Empty);
+			equipment.Add(string.Empty);
 		}
 		if(_playerEquipment.SkillItems[1]) {
-			arr.Add(_playerEquipment.SkillItems[1].Id);
+			equipment.Add(_playerEquipment.SkillItems[1].Id);
 		} else {
-			arr.Add(string.Empty);
+			equipment.Add(string.Empty);
 		}
 
-		saveObject[SAVE_TAG_PLAYER_EQUIPMENT] = arr;	
+		saveObject[SAVE_TAG_PLAYER_EQUIPMENT] = equipment;	
 
 		
 		var ivObj = new SaveObject();
 		_playerInventory.Save(ivObj, document);
 		saveObject[SAVE_TAG_INVENTORY] = ivObj;
 		
-		var arr1 = new SaveArray();
+		var bulletArray = new SaveArray();
 		
-		foreach(KeyValuePair<string,int> normal in _tags) {
-			var sArr = new SaveArray();
-			sArr.Add(normal.Key);
-			sArr.Add(normal.Value);
-			arr1.Add(sArr);
+		foreach(KeyValuePair<string,int> bullet in _weaponBullets) {
+			var bulletEntry = new SaveArray();
+			bulletEntry.Add(bullet.Key);
+			bulletEntry.Add(bullet.Value);
+			bulletArray.Add(bulletEntry);
 		}
 		
-		saveObject[SAVE_TAG_WEAPON_BULLET] = arr1;
+		saveObject[SAVE_TAG_WEAPON_BULLET] = bulletArray;
 		
-		var arr2 = new SaveArray();
+		var buffArray = new SaveArray();
 		
 		// Each buff is stored as [type as int, number, text]; Load reads index 2 as the text and
 		// index 1 as the number.
-		foreach(KeyValuePair<ChestRewardTypes, SFValueType> normal in ChestRewardBuffs) {			
-			var sArr2 = new SaveArray();
-			sArr2.Add((int)normal.Key);
-			sArr2.Add(normal.Value.Number);
-			sArr2.Add(normal.Value.Text);
-			arr2.Add(sArr2);
+		foreach(KeyValuePair<ChestRewardTypes, SFValueType> buff in ChestRewardBuffs) {			
+			var buffEntry = new SaveArray();
+			buffEntry.Add((int)buff.Key);
+			buffEntry.Add(buff.Value.Number);
+			buffEntry.Add(buff.Value.Text);
+			buffArray.Add(buffEntry);
 		}
 		
-		saveObject[SAVE_TAG_CHEST_REWARD_BUFFERS] = arr2;
+		saveObject[SAVE_TAG_CHEST_REWARD_BUFFERS] = buffArray;
 
-		var obj = new SaveObject();
-		_playerAchievement.Save(obj, document);
-		saveObject[SAVE_TAG_PLAYER_ACHIEVEMENT] = obj;		
+		var achievementObject = new SaveObject();
+		_playerAchievement.Save(achievementObject, document);
+		saveObject[SAVE_TAG_PLAYER_ACHIEVEMENT] = achievementObject;		
 
 		AJavaTools.DataChanged();
 	}
@@ -607,14 +607,14 @@ public class PlayerProfile {
 		_repairKitPrepareCounter = (int) saveObject[SAVE_TAG_REPAIR_KIT_PREPARE_COUNTER];
 		_featuredAppCount = (int) saveObject[SAVE_TAG_FEATUREDAPP_COUNT];
 		
-		var arr = (SaveArray)saveObject[SAVE_TAG_PLAYER_EQUIPMENT];
+		var equipment = (SaveArray)saveObject[SAVE_TAG_PLAYER_EQUIPMENT];
 
-		if(arr != null) {
-			string vehicle = (string) arr[0];
-			string weapon1 = (string) arr[1];
-			string weapon2 = (string) arr[2];
-			string skill1 = (string) arr[3];
-			string skill2 = (string) arr[4];
+		if(equipment != null) {
+			string vehicle = (string) equipment[0];
+			string weapon1 = (string) equipment[1];
+			string weapon2 = (string) equipment[2];
+			string skill1 = (string) equipment[3];
+			string skill2 = (string) equipment[4];
 			
 			EpuipItemVehicle(Game.Instance.ItemDatabase[vehicle]);
 			EquipItemWeapon(Game.Instance.ItemDatabase[weapon1], Game.Instance.ItemDatabase[weapon2]);
@@ -628,26 +628,26 @@ public class PlayerProfile {
 		_playerInventory.Load(saveObject[SAVE_TAG_INVENTORY] as SaveObject, document);
 		
 		
-		var arr1 = (SaveArray)saveObject[SAVE_TAG_WEAPON_BULLET];
-		if(arr1 != null) {
+		var bulletArray = (SaveArray)saveObject[SAVE_TAG_WEAPON_BULLET];
+		if(bulletArray != null) {
 			// The map is cleared only when the array exists, so a save without it keeps the
 			// current ammo entries.
-			_tags.Clear();
-			foreach(var arr1Obj in arr1) {
-				var sArr = (SaveArray)arr1Obj;
-				string id = (string) sArr[0];
-				int num = (int) sArr[1];
-				_tags.Add(id, num);
+			_weaponBullets.Clear();
+			foreach(var bulletValue in bulletArray) {
+				var bulletEntry = (SaveArray)bulletValue;
+				string id = (string) bulletEntry[0];
+				int bullets = (int) bulletEntry[1];
+				_weaponBullets.Add(id, bullets);
 			}
 		}
 		
-		var arr2 = (SaveArray)saveObject[SAVE_TAG_CHEST_REWARD_BUFFERS];
-		if(arr2 != null) {
+		var buffArray = (SaveArray)saveObject[SAVE_TAG_CHEST_REWARD_BUFFERS];
+		if(buffArray != null) {
 			ChestRewardBuffs.Clear();
-			foreach(var arr2Obj in arr2) {
-				var sArr1 = (SaveArray)arr2Obj;
-				int type = (int) sArr1[0];
-				var sfv = new SFValueType((string)sArr1[2], (float)sArr1[1]);
+			foreach(var buffValue in buffArray) {
+				var buffEntry = (SaveArray)buffValue;
+				int type = (int) buffEntry[0];
+				var sfv = new SFValueType((string)buffEntry[2], (float)buffEntry[1]);
 				ChestRewardBuffs.Add((ChestRewardTypes)type, sfv);
 			}
 		}
