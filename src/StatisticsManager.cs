@@ -81,7 +81,7 @@ public class StatisticsManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Sums every death way except Avalanche, so only kills credited to the player are counted.
+	/// Sums every death way except Fall, so only kills credited to the player are counted.
 	/// </summary>
 	public int GetAllDeathMutantByPlayer() {
 		int counter = 0;
@@ -109,7 +109,7 @@ public class StatisticsManager : MonoBehaviour {
 	public int GetAllBornAircarft() {
 		int counter = 0;
 
-		foreach(int type in AircraftBornCounters) counter += type;
+		foreach(int born in AircraftBornCounters) counter += born;
 		
 		return counter;
 	}
@@ -158,17 +158,17 @@ public class StatisticsManager : MonoBehaviour {
 	/// float division yields infinity or NaN instead of throwing.
 	/// </summary>
 	public float GetAllWeaponMissRate() {
-		float m_up = 0f;
-		float m_down = 0f;
+		float hits = 0f;
+		float shots = 0f;
 		
 		for (int i = 0; i < (int)WeaponTypes.Count; ++i) {
-			m_down += _weaponShootCounters[i, (int)WeaponShootCounterTypes.All];
+			shots += _weaponShootCounters[i, (int)WeaponShootCounterTypes.All];
 		}
 		
 		for (int i = 0; i < (int)WeaponTypes.Count; ++i) {
-			m_up += _weaponShootCounters[i, (int)WeaponShootCounterTypes.Hit];
+			hits += _weaponShootCounters[i, (int)WeaponShootCounterTypes.Hit];
 		}
 		
-		return m_down / m_up;
+		return shots / hits;
 	}
 }
