@@ -97,7 +97,7 @@ public class StatisticDebugInfo : MonoBehaviour
     public void Reset(ListTypes listType)
     {
         for (int j = 0; j < (int)OptionTypes.Count; ++j)
-            this._countLists[(int)listType, (int)j] = 0;
+            this._countLists[(int)listType, j] = 0;
 
     }
     public void Reset()
