@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using DataStructer;
-using Weather;
 
 /// <summary>
 /// Per-frame watcher that scans every enabled TutorialData and hands the first one whose condition
@@ -291,7 +290,7 @@ public class TutorialStateCheck : TutorialManager.TutorialState
                         // no further corners are counted.
                         if (_owner.CarControllerWrapper.SelfCarState.State != CarState.EState.Death &&
                             _owner.IsInCorner == false &&
-                            _owner.CarControllerWrapper.CorneringState == Weather.CarController.CarCorneringState.InLiveCornerZone)
+                            _owner.CarControllerWrapper.CorneringState == CarController.CarCorneringState.InLiveCornerZone)
                         {
                             if (_owner.CarControllerWrapper.CornerType == TurnTypes.Left && data.TurnType == TurnTypes.Left)
                             {
