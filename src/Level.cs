@@ -221,7 +221,7 @@ public class Level
         {
             if (CheatManager.Instance.NeedSkipDistance)
             {
-                int skippedPatternCount = _trackLoopManager.JumpDistance();
+                int skippedDistance = _trackLoopManager.JumpDistance();
                 _obstacleLoopManager.JumpDistance();
             }
         }
