@@ -182,11 +182,11 @@ public class LootManager : MonoBehaviour
         // The amount goes onto the reward bar as soon as the UI effect is created, not when it
         // arrives.
         HUDManager.Instance.RewardBar += sc;
-        GameObject chicken = Spawner.Spawn(Data.LootUIPrefab, Vector3.zero, Quaternion.identity);
-        chicken.transform.parent = Game.Instance.UIPoolRoot;
-        LootUI ui = chicken.GetComponent<LootUI>();
+        GameObject lootUIObj = Spawner.Spawn(Data.LootUIPrefab, Vector3.zero, Quaternion.identity);
+        lootUIObj.transform.parent = Game.Instance.UIPoolRoot;
+        LootUI ui = lootUIObj.GetComponent<LootUI>();
         ui.Init(LootUI.Types.SC, pos, sc, target);
-        return chicken;
+        return lootUIObj;
     }
 
     public GameObject CreateOneStarUI(Vector3 pos)
@@ -196,11 +196,11 @@ public class LootManager : MonoBehaviour
 
     public GameObject CreateOneStarUI(Vector3 pos, GameObject target)
     {
-        GameObject chicken = Spawner.Spawn(Data.RewardStarPrefab, Vector3.zero, Quaternion.identity);
-        chicken.transform.parent = Game.Instance.UIPoolRoot;
-        LootUI ui = chicken.GetComponent<LootUI>();
+        GameObject lootUIObj = Spawner.Spawn(Data.RewardStarPrefab, Vector3.zero, Quaternion.identity);
+        lootUIObj.transform.parent = Game.Instance.UIPoolRoot;
+        LootUI ui = lootUIObj.GetComponent<LootUI>();
         ui.Init(LootUI.Types.Star, pos, 0, target);
-        return chicken;
+        return lootUIObj;
     }
     #endregion
 
