@@ -161,15 +161,15 @@ public class ObstacleController : MonoBehaviour
 			}
 			break;
 		case ObstacleState.alert:
-			var zz = RelativePos.z;
+			var relativeZ = RelativePos.z;
 			// The shadow turns on within 50 units ahead; once the player is more than 10 units
 			// past, the obstacle goes back to sleep.
-			if(zz - PlayerTrans.localPosition.z < 50 && zz + 10 >= PlayerTrans.localPosition.z) {
+			if(relativeZ - PlayerTrans.localPosition.z < 50 && relativeZ + 10 >= PlayerTrans.localPosition.z) {
 				if(_shadowTrans != null && !_shadowTrans.renderer.enabled)
 				{
 					_shadowTrans.renderer.enabled = true;
 				}
-			}else if(zz + 10 < PlayerTrans.localPosition.z){
+			}else if(relativeZ + 10 < PlayerTrans.localPosition.z){
 				ChangeState(ObstacleState.sleep);
 			}
 			break;
@@ -225,19 +225,19 @@ public class ObstacleController : MonoBehaviour
 			float clm = (mtm / Mass) * 1.5f;
 			
 		
-			Vector3 pp = RelativePos;
+			Vector3 relativePos = RelativePos;
 			//左右
-			float x_left_right = PlayerTrans.localPosition.x - pp.x;
+			float x_left_right = PlayerTrans.localPosition.x - relativePos.x;
 			
 			//为了以xz平面为基础
-			Vector3 left = Vector3.forward;
-			Vector3 center = pp - PlayerTrans.localPosition;
+			Vector3 forward = Vector3.forward;
+			Vector3 center = relativePos - PlayerTrans.localPosition;
 			center.y = 0;
 			// Taking abs(z) keeps the angle between 0 and 90 degrees from forward, so the forward
 			// speed from the cosine is never negative.
 			center.z = Mathf.Abs(center.z);
 			
-			float angle = Vector3.Angle(left,center);
+			float angle = Vector3.Angle(forward,center);
 			// The sign of the angle sets the spin direction to match the side the car hit from.
 			if(x_left_right > 0 ) {
 				angle = -angle;
@@ -265,7 +265,7 @@ public class ObstacleController : MonoBehaviour
 			EffectManager.instance.AddScratchEffectWithGround(_trans,_trans.localPosition,_speed.z);
 			if(PosMode != ObstaclePositionMode.bothSideEmpty )
 			{
-				EffectManager.instance.AddObstacleBrokenEffect(_trans,pp,PosMode,carRatio);
+				EffectManager.instance.AddObstacleBrokenEffect(_trans,relativePos,PosMode,carRatio);
 			}
 		}
 	}
