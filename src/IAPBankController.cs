@@ -81,12 +81,12 @@ public class IAPBankController : MonoBehaviour
 				ItemData.GetItemType(i.ItemData) == ItemData.ItemTypes.Currency orderby i.Order select i;
 		}
 
-		CreateWeaponItemList();
+		CreateIAPItemList();
 
 		_initialized = true;
 	}
 
-	void CreateWeaponItemList()
+	void CreateIAPItemList()
 	{
 		if(null != _storeIAPItemList && null != _list)
 		{
@@ -127,9 +127,9 @@ public class IAPBankController : MonoBehaviour
 		// here.
 		for(int i = 0; i < _list.Count; i++)
 		{
-			GameObject item1 = _list.GetItem(i).gameObject;
-			ItemIAPCardController itemIapCardController1 = item1.GetComponent<ItemIAPCardController>();
-			itemIapCardController1.UpdateItem();
+			GameObject iapCard = _list.GetItem(i).gameObject;
+			ItemIAPCardController itemIAPCardController = iapCard.GetComponent<ItemIAPCardController>();
+			itemIAPCardController.UpdateItem();
 		}
 		
 		_list.RepositionItems();
@@ -145,9 +145,9 @@ public class IAPBankController : MonoBehaviour
 		
 		for(int i = 0; i < _list.Count; i++)
 		{
-			GameObject item1 = _list.GetItem(i).gameObject;
-			ItemIAPCardController itemIapCardController1 = item1.GetComponent<ItemIAPCardController>();
-			itemIapCardController1.UpdateRemoteIAPInfo();
+			GameObject iapCard = _list.GetItem(i).gameObject;
+			ItemIAPCardController itemIAPCardController = iapCard.GetComponent<ItemIAPCardController>();
+			itemIAPCardController.UpdateRemoteIAPInfo();
 		}
 	}
 	
@@ -160,9 +160,9 @@ public class IAPBankController : MonoBehaviour
 		
 		for(int i = 0; i < _list.Count; i++)
 		{
-			GameObject item1 = _list.GetItem(i).gameObject;
-			ItemIAPCardController itemIapCardController1 = item1.GetComponent<ItemIAPCardController>();
-			itemIapCardController1.HideLoadingIcon();
+			GameObject iapCard = _list.GetItem(i).gameObject;
+			ItemIAPCardController itemIAPCardController = iapCard.GetComponent<ItemIAPCardController>();
+			itemIAPCardController.HideLoadingIcon();
 		}
 	}
 }
