@@ -211,11 +211,10 @@ public class ItemSkillCardController : MonoBehaviour
             ItemData mydata = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Nitrogen);
             // The equipped nitrogen item's Data is indexed by the same level, including the max
             // level. It therefore needs one more entry than UpdateData has upgrade steps.
-            NitrogenData shocksdata = ((ItemNitrogen)mydata).Data[level];
-            // The float cast on the numerator makes this a fractional division. The result is the
-            // maximum energy divided by the energy spent per second, which is the number of
-            // seconds one full bar lasts.
-            float finalResult = (float)shocksdata._energyMax / shocksdata._expendPreSecond; 
+            NitrogenData nitrogenData = ((ItemNitrogen)mydata).Data[level];
+            // The result is the maximum energy divided by the energy spent per second, which is
+            // the number of seconds one full bar lasts.
+            float finalResult = nitrogenData._energyMax / nitrogenData._expendPreSecond; 
             // This truncates to one decimal place rather than rounding. For example, 100 / 30 =
             // 3.333, times 10 is 33.33, floored to 33, giving 3.3. Likewise, 3.99 gives 3.9.
             finalResult = Mathf.FloorToInt(finalResult * 10.0f) / 10.0f; 
@@ -228,8 +227,8 @@ public class ItemSkillCardController : MonoBehaviour
             }
             else
             {
-                ItemNitrogenUpdate itemshocktype = (ItemNitrogenUpdate)_storeItemData.ItemData;
-                _itemDes.Text = string.Format(LocaleManager.Instance.GetString(itemshocktype.UpdateData[level - 1].UpdateDes), finalResult);
+                ItemNitrogenUpdate itemnitrogentype = (ItemNitrogenUpdate)_storeItemData.ItemData;
+                _itemDes.Text = string.Format(LocaleManager.Instance.GetString(itemnitrogentype.UpdateData[level - 1].UpdateDes), finalResult);
             }
            
             // The upgrade button calls OnBuy by method name on this script, so renaming OnBuy
@@ -719,22 +718,22 @@ public class ItemSkillCardController : MonoBehaviour
             // UpdateData[level] within bounds.
             if (item.UpdateData.Length - 1 >= level)
             {
-                StoreDataRemoter data1 = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
-                int softCurrency1 = StorePriceManager.GetFinalDataById(data1, 0);
-                int hardCurrency1 = StorePriceManager.GetFinalDataById(data1, 1);
-                string finalString1 = string.Empty;
-                if (hardCurrency1 > 0)
+                StoreDataRemoter priceData = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
+                int softCurrency = StorePriceManager.GetFinalDataById(priceData, 0);
+                int hardCurrency = StorePriceManager.GetFinalDataById(priceData, 1);
+                string finalString = string.Empty;
+                if (hardCurrency > 0)
                 {
-                    finalString1 = Define.HardCurrencyChar + " " + hardCurrency1.ToString("N0");
+                    finalString = Define.HardCurrencyChar + " " + hardCurrency.ToString("N0");
                 }
                 else
                 {
-                    finalString1 = Define.SoftCurrencyChar + " " + softCurrency1.ToString("N0");
+                    finalString = Define.SoftCurrencyChar + " " + softCurrency.ToString("N0");
                 }
                 // Asking for a price also updates the discount badge and may reposition the store
                 // list, so calling this twice for one refresh runs the discount logic twice.
-                CheckDiscountInfo(data1);
-                return finalString1;
+                CheckDiscountInfo(priceData);
+                return finalString;
             }
             else
             {
@@ -749,20 +748,20 @@ public class ItemSkillCardController : MonoBehaviour
             ItemShockUpdate item = (ItemShockUpdate)_storeItemData.ItemData;
             if (item.UpdateData.Length - 1 >= level)
             {
-                StoreDataRemoter data1 = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
-                int softCurrency1 = StorePriceManager.GetFinalDataById(data1, 0);
-                int hardCurrency1 = StorePriceManager.GetFinalDataById(data1, 1);
-                string finalString1 = string.Empty;
-                if (hardCurrency1 > 0)
+                StoreDataRemoter priceData = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
+                int softCurrency = StorePriceManager.GetFinalDataById(priceData, 0);
+                int hardCurrency = StorePriceManager.GetFinalDataById(priceData, 1);
+                string finalString = string.Empty;
+                if (hardCurrency > 0)
                 {
-                    finalString1 = Define.HardCurrencyChar + " " + hardCurrency1.ToString("N0");
+                    finalString = Define.HardCurrencyChar + " " + hardCurrency.ToString("N0");
                 }
                 else
                 {
-                    finalString1 = Define.SoftCurrencyChar + " " + softCurrency1.ToString("N0");
+                    finalString = Define.SoftCurrencyChar + " " + softCurrency.ToString("N0");
                 }
-                CheckDiscountInfo(data1);
-                return finalString1;
+                CheckDiscountInfo(priceData);
+                return finalString;
             }
             else
             {
@@ -778,20 +777,20 @@ public class ItemSkillCardController : MonoBehaviour
             ItemOnCarWeaponUpdate item = (ItemOnCarWeaponUpdate)_storeItemData.ItemData;
 			if (item.UpdateData.Length - 1 >= level)
 			{
-	            StoreDataRemoter data1 = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
-	            int softCurrency1 = StorePriceManager.GetFinalDataById(data1, 0);
-	            int hardCurrency1 = StorePriceManager.GetFinalDataById(data1, 1);
-	            string finalString1 = string.Empty;
-	            if (hardCurrency1 > 0)
+	            StoreDataRemoter priceData = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
+	            int softCurrency = StorePriceManager.GetFinalDataById(priceData, 0);
+	            int hardCurrency = StorePriceManager.GetFinalDataById(priceData, 1);
+	            string finalString = string.Empty;
+	            if (hardCurrency > 0)
 	            {
-	                finalString1 = Define.HardCurrencyChar + " " + hardCurrency1.ToString("N0");
+	                finalString = Define.HardCurrencyChar + " " + hardCurrency.ToString("N0");
 	            }
 	            else
 	            {
-	                finalString1 = Define.SoftCurrencyChar + " " + softCurrency1.ToString("N0");
+	                finalString = Define.SoftCurrencyChar + " " + softCurrency.ToString("N0");
 	            }
-	            CheckDiscountInfo(data1);
-	            return finalString1;
+	            CheckDiscountInfo(priceData);
+	            return finalString;
 			}
 			else
 			{
@@ -805,20 +804,20 @@ public class ItemSkillCardController : MonoBehaviour
             ItemInCarWeaponUpdate item = (ItemInCarWeaponUpdate)_storeItemData.ItemData;
 			if (item.UpdateData.Length - 1 >= level)
 			{
-	            StoreDataRemoter data1 = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
-	            int softCurrency1 = StorePriceManager.GetFinalDataById(data1, 0);
-	            int hardCurrency1 = StorePriceManager.GetFinalDataById(data1, 1);
-	            string finalString1 = string.Empty;
-	            if (hardCurrency1 > 0)
+	            StoreDataRemoter priceData = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
+	            int softCurrency = StorePriceManager.GetFinalDataById(priceData, 0);
+	            int hardCurrency = StorePriceManager.GetFinalDataById(priceData, 1);
+	            string finalString = string.Empty;
+	            if (hardCurrency > 0)
 	            {
-	                finalString1 = Define.HardCurrencyChar + " " + hardCurrency1.ToString("N0");
+	                finalString = Define.HardCurrencyChar + " " + hardCurrency.ToString("N0");
 	            }
 	            else
 	            {
-	                finalString1 = Define.SoftCurrencyChar + " " + softCurrency1.ToString("N0");
+	                finalString = Define.SoftCurrencyChar + " " + softCurrency.ToString("N0");
 	            }
-	            CheckDiscountInfo(data1);
-	            return finalString1;
+	            CheckDiscountInfo(priceData);
+	            return finalString;
 			}
 			else
 			{
@@ -831,20 +830,20 @@ public class ItemSkillCardController : MonoBehaviour
             ItemSCBagUpdate item = (ItemSCBagUpdate)_storeItemData.ItemData;
             if (item.UpdateData.Length - 1 >= level)
             {
-                StoreDataRemoter data1 = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
-                int softCurrency1 = StorePriceManager.GetFinalDataById(data1, 0);
-                int hardCurrency1 = StorePriceManager.GetFinalDataById(data1, 1);
-                string finalString1 = string.Empty;
-                if (hardCurrency1 > 0)
+                StoreDataRemoter priceData = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
+                int softCurrency = StorePriceManager.GetFinalDataById(priceData, 0);
+                int hardCurrency = StorePriceManager.GetFinalDataById(priceData, 1);
+                string finalString = string.Empty;
+                if (hardCurrency > 0)
                 {
-                    finalString1 = Define.HardCurrencyChar + " " + hardCurrency1.ToString("N0");
+                    finalString = Define.HardCurrencyChar + " " + hardCurrency.ToString("N0");
                 }
                 else
                 {
-                    finalString1 = Define.SoftCurrencyChar + " " + softCurrency1.ToString("N0");
+                    finalString = Define.SoftCurrencyChar + " " + softCurrency.ToString("N0");
                 }
-                CheckDiscountInfo(data1);
-                return finalString1;
+                CheckDiscountInfo(priceData);
+                return finalString;
             }
             else
             {
@@ -858,20 +857,20 @@ public class ItemSkillCardController : MonoBehaviour
             ItemRepairKitUpdate item = (ItemRepairKitUpdate)_storeItemData.ItemData;
             if (item.UpdateData.Length - 1 >= level)
             {
-                StoreDataRemoter data1 = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
-                int softCurrency1 = StorePriceManager.GetFinalDataById(data1, 0);
-                int hardCurrency1 = StorePriceManager.GetFinalDataById(data1, 1);
-                string finalString1 = string.Empty;
-                if (hardCurrency1 > 0)
+                StoreDataRemoter priceData = StorePriceManager.Instance.GetDataById(item.Id, item.UpdateData[level]._id);
+                int softCurrency = StorePriceManager.GetFinalDataById(priceData, 0);
+                int hardCurrency = StorePriceManager.GetFinalDataById(priceData, 1);
+                string finalString = string.Empty;
+                if (hardCurrency > 0)
                 {
-                    finalString1 = Define.HardCurrencyChar + " " + hardCurrency1.ToString("N0");
+                    finalString = Define.HardCurrencyChar + " " + hardCurrency.ToString("N0");
                 }
                 else
                 {
-                    finalString1 = Define.SoftCurrencyChar + " " + softCurrency1.ToString("N0");
+                    finalString = Define.SoftCurrencyChar + " " + softCurrency.ToString("N0");
                 }
-                CheckDiscountInfo(data1);
-                return finalString1;
+                CheckDiscountInfo(priceData);
+                return finalString;
             }
             else
             {
@@ -909,7 +908,7 @@ public class ItemSkillCardController : MonoBehaviour
 
         if (ItemData.GetItemType(_storeItemData.ItemData) == ItemData.ItemTypes.NitrogenUpdate)
         {
-            string level2 = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
+            string levelLabel = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
             
             _itemLevelNumber = _playerProfile.NitrogenLevel; 
             _levelIndicator.Value = (float)_itemLevelNumber/ (float)_levelIndicator._maxBlockNumber;
@@ -959,8 +958,8 @@ public class ItemSkillCardController : MonoBehaviour
             ItemData mydata = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Nitrogen);
             // Data is indexed by the player's level even at max level, so the equipped nitrogen
             // item needs an entry for every level.
-            NitrogenData shocksdata = ((ItemNitrogen)mydata).Data[level];
-            float finalResult = (float)shocksdata._energyMax / shocksdata._expendPreSecond; 
+            NitrogenData nitrogenData = ((ItemNitrogen)mydata).Data[level];
+            float finalResult = nitrogenData._energyMax / nitrogenData._expendPreSecond; 
             finalResult = Mathf.FloorToInt(finalResult * 10.0f) / 10.0f; 
             if (level == 0)//when level is 0, use initial data
             {
@@ -978,7 +977,7 @@ public class ItemSkillCardController : MonoBehaviour
         }
         else if (ItemData.GetItemType(_storeItemData.ItemData) == ItemData.ItemTypes.ShockUpdate)
         {
-            string level2 = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
+            string levelLabel = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
             
             int level = _playerProfile.ShockLevel;
             ItemShockUpdate item = (ItemShockUpdate)_storeItemData.ItemData;
@@ -1039,7 +1038,7 @@ public class ItemSkillCardController : MonoBehaviour
         } 
         else if (ItemData.GetItemType(_storeItemData.ItemData) == ItemData.ItemTypes.OnCarUpdate)
         {
-            string level2 = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
+            string levelLabel = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
             ItemOnCarWeaponUpdate item = (ItemOnCarWeaponUpdate)_storeItemData.ItemData;
             
             int level = _playerProfile.OnCarWeaponLevel;
@@ -1097,7 +1096,7 @@ public class ItemSkillCardController : MonoBehaviour
         }
         else if (ItemData.GetItemType(_storeItemData.ItemData) == ItemData.ItemTypes.InCarUpdata)
         {
-            string level2 = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
+            string levelLabel = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
             ItemInCarWeaponUpdate item = (ItemInCarWeaponUpdate)_storeItemData.ItemData;
             
             int level = _playerProfile.InCarWeaponLevel;
@@ -1162,7 +1161,7 @@ public class ItemSkillCardController : MonoBehaviour
             if (result == Requirements.CheckResult.Success ||
                 _playerProfile.PlayerInventory.GetItemAmount(_storeItemData.ItemData) > 0)//!Unlocked
             {
-                string level2 = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
+                string levelLabel = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
 
                 ItemSCBagUpdate item = (ItemSCBagUpdate)_storeItemData.ItemData;
                 int level = _playerProfile.SCBagLevel; 
@@ -1278,7 +1277,7 @@ public class ItemSkillCardController : MonoBehaviour
             if (result == Requirements.CheckResult.Success ||
                 _playerProfile.PlayerInventory.GetItemAmount(_storeItemData.ItemData) > 0)
             {
-                string level2 = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
+                string levelLabel = LocaleManager.Instance.GetString("STR_STORE_POWERUPS_LV");
 
                 ItemRepairKitUpdate repairkitupdate = (ItemRepairKitUpdate)_storeItemData.ItemData;
                 int level = _playerProfile.RepairKitLevel; 
