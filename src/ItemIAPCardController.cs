@@ -133,14 +133,14 @@ public class ItemIAPCardController : MonoBehaviour
 	{
 		// The bonus sprites are detached from the list container first so a hidden badge does not
 		// count toward the card size; CheckBonusInfo adds them back.
-		foreach(Transform t in _itemBonusBg.transform)
+		foreach(Transform child in _itemBonusBg.transform)
 		{
-			foreach(Transform t1 in t)
+			foreach(Transform grandchild in child)
 			{
-				_container.RemoveChild(t1.gameObject);
+				_container.RemoveChild(grandchild.gameObject);
 			}
 			
-			_container.RemoveChild(t.gameObject);
+			_container.RemoveChild(child.gameObject);
 		}
 		
 		_itemBonusBg.SetActiveRecursively(false);
@@ -149,23 +149,23 @@ public class ItemIAPCardController : MonoBehaviour
 		
 		if(_itemPriceHC != null && _itemPriceSC != null)
 		{
-			StoreDataRemoter sdRemoter1 = StorePriceManager.Instance.GetDataById( _storeItemData.ItemData.Id,  _storeItemData.Id);
-			int nPrice1 = StorePriceManager.GetFinalDataById(sdRemoter1,(int)StoreData.CurrencyType.SOFT);
-			int nPrice2 = StorePriceManager.GetFinalDataById(sdRemoter1,(int)StoreData.CurrencyType.HARD);
+			StoreDataRemoter sdRemoter = StorePriceManager.Instance.GetDataById( _storeItemData.ItemData.Id,  _storeItemData.Id);
+			int nSoftPrice = StorePriceManager.GetFinalDataById(sdRemoter,(int)StoreData.CurrencyType.SOFT);
+			int nHardPrice = StorePriceManager.GetFinalDataById(sdRemoter,(int)StoreData.CurrencyType.HARD);
 				
 			// A pack grants either hard or soft currency; the unused label is hidden.
-			if(nPrice2 > 0)
+			if(nHardPrice > 0)
 			{
-				_itemPriceHC.Text = Define.HardCurrencyChar + " " + nPrice2.ToString("N0");
+				_itemPriceHC.Text = Define.HardCurrencyChar + " " + nHardPrice.ToString("N0");
 				_itemPriceSC.gameObject.SetActiveRecursively(false);
 			}
 			else
 			{
-				_itemPriceSC.Text = Define.SoftCurrencyChar + " " + nPrice1.ToString("N0");
+				_itemPriceSC.Text = Define.SoftCurrencyChar + " " + nSoftPrice.ToString("N0");
 				_itemPriceHC.gameObject.SetActiveRecursively(false);
 			}
 			
-			CheckBonusInfo(sdRemoter1);
+			CheckBonusInfo(sdRemoter);
 		}
 		
 		if(_buyPrice != null)
@@ -227,13 +227,13 @@ public class ItemIAPCardController : MonoBehaviour
 	{
 		if(StorePriceManager.IsDiscountInEffect(sdr))
 		{
-			foreach(Transform t in _itemBonusBg.transform)
+			foreach(Transform child in _itemBonusBg.transform)
 			{
-				_container.AddChild(t.gameObject);
+				_container.AddChild(child.gameObject);
 				
-				foreach(Transform t1 in t)
+				foreach(Transform grandchild in child)
 				{
-					_container.AddChild(t1.gameObject);
+					_container.AddChild(grandchild.gameObject);
 				}
 			}
 			

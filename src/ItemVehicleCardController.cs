@@ -341,9 +341,9 @@ public class ItemVehicleCardController : MonoBehaviour
             foreach (Transform child in _itemDiscountBg.transform)
             {
                 _container.AddChild(child.gameObject);
-                foreach (Transform child1 in child)
+                foreach (Transform grandchild in child)
                 {
-                    _container.AddChild(child1.gameObject);
+                    _container.AddChild(grandchild.gameObject);
                 }
             }
             _itemDiscountBg.SetActiveRecursively(true);
@@ -392,9 +392,9 @@ public class ItemVehicleCardController : MonoBehaviour
     {
         foreach (Transform child in _itemDiscountBg.transform)
         {
-            foreach (Transform child1 in child)
+            foreach (Transform grandchild in child)
             {
-                _container.RemoveChild(child1.gameObject);
+                _container.RemoveChild(grandchild.gameObject);
             }
             _container.RemoveChild(child.gameObject);
         }
@@ -411,11 +411,11 @@ public class ItemVehicleCardController : MonoBehaviour
         // screen.
         if (DateTime.Now < _discountEndTime)
         {
-            var t = DateTime.Now;
-            var rewardTimeLeft = _discountEndTime - t;
+            var now = DateTime.Now;
+            var discountTimeLeft = _discountEndTime - now;
             // Total hours are not capped at 24. For example, 1 day 2 h 5 min 9 s shows as
             // "26:05:09".
-            _itemDiscountTime.Text = string.Empty + ((int)rewardTimeLeft.TotalHours).ToString("00") + ":" + rewardTimeLeft.Minutes.ToString("00") + ":" + rewardTimeLeft.Seconds.ToString("00");
+            _itemDiscountTime.Text = string.Empty + ((int)discountTimeLeft.TotalHours).ToString("00") + ":" + discountTimeLeft.Minutes.ToString("00") + ":" + discountTimeLeft.Seconds.ToString("00");
         }
     }
 
