@@ -39,8 +39,8 @@ public class ItemIapBundle : ItemData
 		{
 			if(ItemData.GetItemType(_bundleInfo0._item) == ItemTypes.Vehicle)
 			{
-				int num = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(_bundleInfo0._item);
-				if(num > 0)
+				int amount = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(_bundleInfo0._item);
+				if(amount > 0)
 				{
 					result = true;
 					return result;
@@ -49,8 +49,8 @@ public class ItemIapBundle : ItemData
 			
 			if(ItemData.GetItemType(_bundleInfo1._item) == ItemTypes.Vehicle)
 			{
-				int num = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(_bundleInfo1._item);
-				if(num > 0)
+				int amount = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(_bundleInfo1._item);
+				if(amount > 0)
 				{
 					result = true;
 					return result;
@@ -59,8 +59,8 @@ public class ItemIapBundle : ItemData
 			
 			if(ItemData.GetItemType(_bundleInfo2._item) == ItemTypes.Vehicle)
 			{
-				int num = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(_bundleInfo2._item);
-				if(num > 0)
+				int amount = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(_bundleInfo2._item);
+				if(amount > 0)
 				{
 					result = true;
 					return result;

@@ -153,12 +153,12 @@ public class StoreOfferControl : MonoBehaviour {
 		{
 			// The tapped collider is taken to be a child of the banner root holding
 			// StoreOfferButton.
-			StoreOfferButton mission = inf.targetObj.transform.parent.gameObject.GetComponent<StoreOfferButton>();
+			StoreOfferButton offerButton = inf.targetObj.transform.parent.gameObject.GetComponent<StoreOfferButton>();
 			
 			
 			// A banner with no promo item is the one that starts the tutorial; item banners do
 			// nothing on tap.
-			if(mission.PromoItem == null)
+			if(offerButton.PromoItem == null)
 			{
 				if(TutorialManager.Instance != null && Game.Instance != null)
 				{

@@ -41,8 +41,8 @@ public class WeaponItemInfoController : MonoBehaviour {
 		{
             _lockDescription.Hide(false);
             // The star count needed is filled into the {0} slot.
-            string str = "Earn {0} stars unlock this car";
-            _lockDescription.Text = string.Format(str, _weaponData.Requirements._numberOfStar);
+            string formatString = "Earn {0} stars unlock this car";
+            _lockDescription.Text = string.Format(formatString, _weaponData.Requirements._numberOfStar);
 		}
 	}
 	
