@@ -385,10 +385,10 @@ public class ItemTaskCardController : MonoBehaviour {
 		
 		if ( data.TaskProperty._cycle == TaskLifeCycle.AllTime)
 		{
-			// Cycle values other than AllTime and 0 leave togo at 0, so the text shows 0.
+			// Cycle values other than AllTime and InARun leave togo at 0, so the text shows 0.
 			togo = data.TargetNumber - data.CurrentNumber - DistanceSurvived;
 		}
-		else if ((int)data.TaskProperty._cycle == 0)
+		else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
 		{
 			togo = data.TargetNumber - DistanceSurvived;
 		}
@@ -440,7 +440,7 @@ public class ItemTaskCardController : MonoBehaviour {
 		{
 				togo = ((int) (data.TargetNumber - data.CurrentNumber - TaskManager.Instance.CleanScrape));
 		}
-		else if ( (int)data.TaskProperty._cycle == 0)
+		else if ( data.TaskProperty._cycle == TaskLifeCycle.InARun)
 		{
 				togo = ((int) (data.TargetNumber  - TaskManager.Instance.CleanScrape));			
 		}
@@ -463,7 +463,7 @@ public class ItemTaskCardController : MonoBehaviour {
 		int togo = 0;
 		
 		// This uses the same pattern as the other counter tasks: all-time subtracts stored
-		// progress plus this run's counter for the consumable type, and cycle 0 subtracts only the
+		// progress plus this run's counter for the consumable type, and InARun subtracts only the
 		// run counter. The cast to int truncates toward zero before the sign check.
 		if ( data.TaskProperty._cycle == TaskLifeCycle.AllTime)
 		{
@@ -471,7 +471,7 @@ public class ItemTaskCardController : MonoBehaviour {
 				TaskManager.Instance.UsedConsumableCounters[(int)data.ConsumableType]));
 			
 		}
-		else if ( (int)data.TaskProperty._cycle == 0)
+		else if ( data.TaskProperty._cycle == TaskLifeCycle.InARun)
 		{
 			togo += ((int) data.TargetNumber - 
 				TaskManager.Instance.UsedConsumableCounters[(int)data.ConsumableType]);	
@@ -499,7 +499,7 @@ public class ItemTaskCardController : MonoBehaviour {
 				togo = ((int) (data.TargetNumber - data.CurrentNumber - TaskManager.Instance.InterruptionsAttack));
 			
 		}
-		else if ( (int)data.TaskProperty._cycle == 0)
+		else if ( data.TaskProperty._cycle == TaskLifeCycle.InARun)
 		{
 				togo = ((int) data.TargetNumber  - TaskManager.Instance.InterruptionsAttack);			
 		}
@@ -526,7 +526,7 @@ public class ItemTaskCardController : MonoBehaviour {
 				togo = ((int) (data.TargetNumber - data.CurrentNumber - TaskManager.Instance.NearMisses));
 			
 		}
-		else if ( (int)data.TaskProperty._cycle == 0)
+		else if ( data.TaskProperty._cycle == TaskLifeCycle.InARun)
 		{
 				togo = ((int) data.TargetNumber  - TaskManager.Instance.NearMisses);			
 		}
@@ -553,7 +553,7 @@ public class ItemTaskCardController : MonoBehaviour {
 				togo = ((int) (data.TargetNumber - data.CurrentNumber - TaskManager.Instance.ReviveMade));
 			
 		}
-		else if ( (int)data.TaskProperty._cycle == 0)
+		else if ( data.TaskProperty._cycle == TaskLifeCycle.InARun)
 		{
 				togo = ((int) data.TargetNumber  - TaskManager.Instance.ReviveMade);			
 		}
@@ -580,7 +580,7 @@ public class ItemTaskCardController : MonoBehaviour {
 				togo = ((int) (data.TargetNumber - data.CurrentNumber - TaskManager.Instance.TurnsMade));
 			
 		}
-		else if ( (int)data.TaskProperty._cycle == 0)
+		else if ( data.TaskProperty._cycle == TaskLifeCycle.InARun)
 		{
 				togo = ((int) data.TargetNumber  - TaskManager.Instance.TurnsMade);			
 		}
@@ -607,7 +607,7 @@ public class ItemTaskCardController : MonoBehaviour {
 				togo = ((int) (data.TargetNumber - data.CurrentNumber - TaskManager.Instance.CombosMade));
 			
 		}
-		else if ( (int)data.TaskProperty._cycle == 0)
+		else if ( data.TaskProperty._cycle == TaskLifeCycle.InARun)
 		{
 				togo = ((int) data.TargetNumber  - TaskManager.Instance.CombosMade);
 			
@@ -650,7 +650,7 @@ public class ItemTaskCardController : MonoBehaviour {
 				togo = ((int) (data.TargetNumber - togo - data.CurrentNumber));
 			
 		}
-		else if ( (int)data.TaskProperty._cycle == 0)
+		else if ( data.TaskProperty._cycle == TaskLifeCycle.InARun)
 		{
 				togo = ((int) (data.TargetNumber - togo));
 			
