@@ -814,11 +814,11 @@ public class ItemTaskCardController : MonoBehaviour {
 		set
 		{					
 			_active = value;			
-			Color temp = new Color(1.0f, 1.0f, 1.0f, (_active) ? 1.0f : 0.0f);			
+			Color iconColor = new Color(1.0f, 1.0f, 1.0f, (_active) ? 1.0f : 0.0f);			
 			
 			foreach(GameObject subObject in _cornerIcon)
 			{
-					subObject.GetComponent<SpriteRoot>().SetColor(temp);
+					subObject.GetComponent<SpriteRoot>().SetColor(iconColor);
 			}
 		}
 	}
