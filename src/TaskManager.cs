@@ -733,12 +733,9 @@ public partial class TaskManager : MonoBehaviour
     {
         if (Game.Instance.gameState == Game.GameState.GS_MainMenu)
         {
-            TaskData data = SelectFeaturedTask();
-            _currentTaskList[0] = data;
-            TaskData data1 = SelectFeaturedTask();
-            _currentTaskList[1] = data1;
-            TaskData data2 = SelectAllTimeTask();
-            _currentTaskList[2] = data2;
+            _currentTaskList[0] = SelectFeaturedTask();
+            _currentTaskList[1] = SelectFeaturedTask();
+            _currentTaskList[2] = SelectAllTimeTask();
             InGameTaskUIController.Instance.ShowUnlockTaskPanel();
         }
     }
@@ -851,13 +848,13 @@ public partial class TaskManager : MonoBehaviour
     /// </summary>
     public TaskData[] GetPopupTaskData()
     {
-        List<TaskData> arry = new List<TaskData>();
+        List<TaskData> popupTasks = new List<TaskData>();
 
         for (var i = 0; i < _currentTaskList.Count; ++i)
         {
             if (_currentTaskList[i].NeedPopup)
             {
-                arry.Add(_currentTaskList[i]);
+                popupTasks.Add(_currentTaskList[i]);
 
                 if( i < 3 )
                 {
@@ -873,17 +870,17 @@ public partial class TaskManager : MonoBehaviour
                 if (data.NeedPopup)
                 {
                     //防止和上面的任务重复
-                    if (!arry.Contains(data))
+                    if (!popupTasks.Contains(data))
                     {
-                        arry.Add(data);
+                        popupTasks.Add(data);
                     }
                 }
             }
         }
 
-        if (arry.Count > 0)
+        if (popupTasks.Count > 0)
         {
-            return arry.ToArray();
+            return popupTasks.ToArray();
         }
 
         return null;
@@ -1710,8 +1707,8 @@ public partial class TaskManager : MonoBehaviour
 		float rewardSCPerMetre = Game.Instance.AreaList[areaId].Levels[levelId].RewardSCPerMetre;
         // Gold counted for a task is the reward bar plus distance times the level's per-metre
         // rate, rounded. Example: bar 120, rate 0.5, distance 301 gives 120 + 151 = 271.
-        int tmp = Mathf.RoundToInt(rewardSCPerMetre * Game.Instance.Player.SelfCarState.Distance);
-        rewardBarIcon += tmp;
+        int distanceGold = Mathf.RoundToInt(rewardSCPerMetre * Game.Instance.Player.SelfCarState.Distance);
+        rewardBarIcon += distanceGold;
 
         if (data.TaskProperty._cycle == TaskLifeCycle.AllTime)
         {
@@ -2003,11 +2000,11 @@ public partial class TaskManager : MonoBehaviour
             }
             else
             {
-                ItemData tmp = Game.Instance.ItemDatabase[data.OwnCarId];
+                ItemData carItem = Game.Instance.ItemDatabase[data.OwnCarId];
 
-                if (tmp != null)
+                if (carItem != null)
                 {
-                    if (Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(tmp) > 0)
+                    if (Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(carItem) > 0)
                     {
                         SetTaskDataFinished(data);
                     }
