@@ -39,9 +39,6 @@ public class InGameTaskUIController : MonoBehaviour
     /// Instances come from the scene; Instance falls back to a scene search if Awake has not run
     /// yet.
     /// </summary>
-    public InGameTaskUIController()
-    {
-    }
     public static InGameTaskUIController Instance
     {
         get
