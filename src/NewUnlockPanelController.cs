@@ -272,7 +272,7 @@ public class NewUnlockPanelController : MonoBehaviour
         StoreData recommendData = null;
         int index = 0;
 
-        List<StoreData> levelList = new List<StoreData>();
+        List<StoreData> candidates = new List<StoreData>();
         
         switch (type)
         {
@@ -281,25 +281,25 @@ public class NewUnlockPanelController : MonoBehaviour
                 var data = RecommendVehicle();
                 if (data != null)
                 {
-                    levelList.Add(data);
+                    candidates.Add(data);
                 }
                 data = RecommendBundle();
                 if (data != null)
                 {
-                    levelList.Add(data);
+                    candidates.Add(data);
                 }
                 data = RecommendPowerup();
                 if (data != null)
                 {
-                    levelList.Add(data);
+                    candidates.Add(data);
                 }
 
                 // Each category adds at most one candidate, so this is a uniform pick among up to
                 // three categories.
-                if (levelList.Count > 0)
+                if (candidates.Count > 0)
                 {
-                    index = UnityEngine.Random.Range(0, levelList.Count);
-                    recommendData = levelList[index];
+                    index = UnityEngine.Random.Range(0, candidates.Count);
+                    recommendData = candidates[index];
                 }
                 else
                 {
@@ -456,7 +456,7 @@ public class NewUnlockPanelController : MonoBehaviour
                     ItemData.GetItemType(i.ItemData) == ItemData.ItemTypes.IapBundle)
                 .OrderBy(i => i.Order);
         
-        List<StoreData> levelList = new List<StoreData>();
+        List<StoreData> candidates = new List<StoreData>();
         foreach (StoreData sd in list)
         {
             ItemIapBundle item = (ItemIapBundle) sd.ItemData;
@@ -464,14 +464,14 @@ public class NewUnlockPanelController : MonoBehaviour
             //client does not have this vehicle
             if (!item.HasOwnVehicle())
             {
-                levelList.Add(sd);
+                candidates.Add(sd);
             }
         }
         
-        if (levelList.Count > 0)
+        if (candidates.Count > 0)
         {
-            index = UnityEngine.Random.Range(0, levelList.Count);
-            recommendData = levelList[index];
+            index = UnityEngine.Random.Range(0, candidates.Count);
+            recommendData = candidates[index];
         }
                
         return recommendData;
