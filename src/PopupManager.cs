@@ -307,9 +307,8 @@ public class PopupManager : MonoBehaviour
 	//The ingame "Loading" popup
 	public void ShowLoadingPopup()
 	{
-		// Index 3 is PopupType.Loading. No PopupInfo is passed, so the prefab shows its own texts
-		// and buttons.
-		_currentPopup = WindowManager.Instance.CreatePopup(_popupPrefabs[3].PopupWindow);
+		// No PopupInfo is passed, so the prefab shows its own texts and buttons.
+		_currentPopup = WindowManager.Instance.CreatePopup(_popupPrefabs[(int)PopupType.Loading].PopupWindow);
 	}
 	
 	//Special popups:
@@ -324,9 +323,9 @@ public class PopupManager : MonoBehaviour
 		
 		info.SetTexts(title, message);
 		
-		// Index 5 is PopupType.ItemInfo, while the info says Medium. That means PopupID, and the
-		// type given to EventPopupClosed, is Medium.
-		_currentPopup = WindowManager.Instance.CreatePopup(_popupPrefabs[5].PopupWindow, info);
+		// The prefab is ItemInfo's, while the info says Medium. That means PopupID, and the type
+		// given to EventPopupClosed, is Medium.
+		_currentPopup = WindowManager.Instance.CreatePopup(_popupPrefabs[(int)PopupType.ItemInfo].PopupWindow, info);
 
 		//need this to be on z300
 		_currentPopup.transform.localPosition = new Vector3(0f,170f,300f);
