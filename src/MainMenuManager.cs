@@ -373,9 +373,8 @@ public class MainMenuManager : MonoBehaviour
                 if (WindowManager.Instance.IsShowing())
                 {
 					string strForceUpdate= LocaleManager.Instance.GetString("STR_FORCE_UPDATE_TITLE");
-					// Any popup other than the force update one quits the app; the force update
-					// popup is only closed.
-					if(!WindowManager.Instance.IsShowing(strForceUpdate))
+					// The force update popup quits the app; any other popup is only closed.
+					if(!WindowManager.Instance.IsNotShowing(strForceUpdate))
 	                {
 	                    AFlurry.EndSession();
 	                    Application.Quit();

@@ -317,7 +317,7 @@ public class WindowManager : UIPanelManager
 	public GameObject CreatePopup( GameObject windowPrefab, PopupInfo info )
 	{
 		//If Already showing the given popup
-		if (!IsShowing(info.Title) && !string.IsNullOrEmpty(info.Title))
+		if (!IsNotShowing(info.Title) && !string.IsNullOrEmpty(info.Title))
 			return null;
 
 
@@ -364,7 +364,7 @@ public class WindowManager : UIPanelManager
 	public GameObject CreatePopup( GameObject windowPrefab )
 	{
 		//If Already showing the given popup
-		if (!IsShowing(windowPrefab.name))
+		if (!IsNotShowing(windowPrefab.name))
 			return null;
 
 
@@ -402,7 +402,7 @@ public class WindowManager : UIPanelManager
 		_listPopupInfo.Add( info );
 	}
 
-	public bool IsShowing(string popupName)
+	public bool IsNotShowing(string popupName)
 	{
 		foreach (WindowData windata in _listWindows)
 		{
