@@ -76,7 +76,7 @@ public class MainMenuManager : MonoBehaviour
     private float _fAnimSteppingLogo = 0.0f;
     public float _fAnimStepLogo = 0.015f;
     private bool _bIsAnimLogo = true;
-    private int _fAnimStepState = 0;
+    private int _nAnimStepState = 0;
 	
 	public SfxPlayer _logoSfxPlayer;
 	public SfxPlayer _menuingSfxPlayer;
@@ -420,7 +420,7 @@ public class MainMenuManager : MonoBehaviour
 
     void InitAnimLogo()
     {
-        _fAnimStepState = 0;
+        _nAnimStepState = 0;
         _fAnimSteppingLogo = 0;
         _bIsAnimLogo = true;
         _psLogoShadow.gameObject.transform.localScale = new Vector3(0, 0, 1.0f);
@@ -446,15 +446,15 @@ public class MainMenuManager : MonoBehaviour
 
         // Stage 0 scales the second logo, stage 1 the first, stage 2 grows the shadow, stage 3
         // hands off to the menu reveal.
-        if (_fAnimStepState == 0)
+        if (_nAnimStepState == 0)
         {
             _ssLogoZombie.gameObject.transform.localScale = new Vector3(sx, sx, 1.0f);
         }
-        if (_fAnimStepState == 1)
+        if (_nAnimStepState == 1)
         {
             _ssLogoJoyride.gameObject.transform.localScale = new Vector3(sx, sx, 1.0f);
         }
-        if (_fAnimStepState == 2)
+        if (_nAnimStepState == 2)
         {
             // The shadow grows with raw progress rather than shrinking, and stops at 0.85 of full
             // size.
@@ -468,7 +468,7 @@ public class MainMenuManager : MonoBehaviour
             _psLogoShadow.gameObject.transform.localScale = new Vector3(sx, sx, 1.0f);
         }
 
-        if (_fAnimStepState == 3)
+        if (_nAnimStepState == 3)
         {
             _nCurAnimStep = _nAnimStepMenu;
             BeforeRunAnimMenu();
@@ -479,7 +479,7 @@ public class MainMenuManager : MonoBehaviour
         {
             // Only the two logo word stages shake the camera and play the impact sound; the shadow
             // stage doesn't.
-            if (_fAnimStepState == 0 || _fAnimStepState == 1)
+            if (_nAnimStepState == 0 || _nAnimStepState == 1)
             {
                 CarCamera carCamera = Game.Instance.MainCamera.GetComponent<CarCamera>();
                 carCamera.Shake();
@@ -489,7 +489,7 @@ public class MainMenuManager : MonoBehaviour
             }
 
             _fAnimSteppingLogo = 0;
-            _fAnimStepState++;
+            _nAnimStepState++;
         }
     }
 
