@@ -179,19 +179,19 @@ public class ResultMenuController : MonoBehaviour
                 if (updateItem.UpdateData.Length - 1 >= level)
                 {
                     StoreDataRemoter itemData = StorePriceManager.Instance.GetDataById(updateItem.Id, updateItem.UpdateData[level]._id);
-			        int cost = StorePriceManager.GetFinalDataById(itemData, 0);
-			        int cost2 = StorePriceManager.GetFinalDataById(itemData, 1);
+			        int coinCost = StorePriceManager.GetFinalDataById(itemData, 0);
+			        int diamondCost = StorePriceManager.GetFinalDataById(itemData, 1);
 
-                    if (cost2 > 0)
+                    if (diamondCost > 0)
                     {
-                        if (curDiamond >= cost2)
+                        if (curDiamond >= diamondCost)
                         {
                             number++;
                         }
                     }
                     else
                     {
-                        if (curCoin >= cost)
+                        if (curCoin >= coinCost)
                         {
                             number++;
                         }
@@ -207,19 +207,19 @@ public class ResultMenuController : MonoBehaviour
                 if (updateItem.UpdateData.Length - 1 >= level)
                 {
                     StoreDataRemoter itemData = StorePriceManager.Instance.GetDataById(updateItem.Id, updateItem.UpdateData[level]._id);
-			        int cost = StorePriceManager.GetFinalDataById(itemData, 0);
-			        int cost2 = StorePriceManager.GetFinalDataById(itemData, 1);
+			        int coinCost = StorePriceManager.GetFinalDataById(itemData, 0);
+			        int diamondCost = StorePriceManager.GetFinalDataById(itemData, 1);
 
-                    if (cost2 > 0)
+                    if (diamondCost > 0)
                     {
-                        if (curDiamond >= cost2)
+                        if (curDiamond >= diamondCost)
                         {
                             number++;
                         }
                     }
                     else
                     {
-                        if (curCoin >= cost)
+                        if (curCoin >= coinCost)
                         {
                             number++;
                         }
@@ -235,19 +235,19 @@ public class ResultMenuController : MonoBehaviour
                 if (updateItem.UpdateData.Length - 1 >= level)
                 {
                     StoreDataRemoter itemData = StorePriceManager.Instance.GetDataById(updateItem.Id, updateItem.UpdateData[level]._id);
-			        int cost = StorePriceManager.GetFinalDataById(itemData, 0);
-			        int cost2 = StorePriceManager.GetFinalDataById(itemData, 1);
+			        int coinCost = StorePriceManager.GetFinalDataById(itemData, 0);
+			        int diamondCost = StorePriceManager.GetFinalDataById(itemData, 1);
 
-                    if (cost2 > 0)
+                    if (diamondCost > 0)
                     {
-                        if (curDiamond >= cost2)
+                        if (curDiamond >= diamondCost)
                         {
                             number++;
                         }
                     }
                     else
                     {
-                        if (curCoin >= cost)
+                        if (curCoin >= coinCost)
                         {
                             number++;
                         }
@@ -263,19 +263,19 @@ public class ResultMenuController : MonoBehaviour
                 if (updateItem.UpdateData.Length - 1 >= level)
                 {
                     StoreDataRemoter itemData = StorePriceManager.Instance.GetDataById(updateItem.Id, updateItem.UpdateData[level]._id);
-			        int cost = StorePriceManager.GetFinalDataById(itemData, 0);
-			        int cost2 = StorePriceManager.GetFinalDataById(itemData, 1);
+			        int coinCost = StorePriceManager.GetFinalDataById(itemData, 0);
+			        int diamondCost = StorePriceManager.GetFinalDataById(itemData, 1);
 
-                    if (cost2 > 0)
+                    if (diamondCost > 0)
                     {
-                        if (curDiamond >= cost2)
+                        if (curDiamond >= diamondCost)
                         {
                             number++;
                         }
                     }
                     else
                     {
-                        if (curCoin >= cost)
+                        if (curCoin >= coinCost)
                         {
                             number++;
                         }
@@ -287,9 +287,9 @@ public class ResultMenuController : MonoBehaviour
                 // Bag and repair kit are priced by their current upgrade level only when
                 // requirements pass or the player already owns one; otherwise the base store entry
                 // price is used.
-                Requirements.CheckResult checkResult1 = CheckRequirements(item.Requirements);
+                Requirements.CheckResult checkResult = CheckRequirements(item.Requirements);
 
-                if (checkResult1 == Requirements.CheckResult.Success || Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(item.ItemData) > 0)
+                if (checkResult == Requirements.CheckResult.Success || Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(item.ItemData) > 0)
                 {
                     int level = Game.Instance.PlayerProfile.SCBagLevel;
 
@@ -298,19 +298,19 @@ public class ResultMenuController : MonoBehaviour
                     if (updateItem.UpdateData.Length - 1 >= level)
                     {
                         StoreDataRemoter itemData = StorePriceManager.Instance.GetDataById(updateItem.Id, updateItem.UpdateData[level]._id);
-			            int cost = StorePriceManager.GetFinalDataById(itemData, 0);
-			            int cost2 = StorePriceManager.GetFinalDataById(itemData, 1);
+			            int coinCost = StorePriceManager.GetFinalDataById(itemData, 0);
+			            int diamondCost = StorePriceManager.GetFinalDataById(itemData, 1);
 
-                        if (cost2 > 0)
+                        if (diamondCost > 0)
                         {
-                            if (curDiamond >= cost2)
+                            if (curDiamond >= diamondCost)
                             {
                                 number++;
                             }
                         }
                         else
                         {
-                            if (curCoin >= cost)
+                            if (curCoin >= coinCost)
                             {
                                 number++;
                             }
@@ -320,19 +320,19 @@ public class ResultMenuController : MonoBehaviour
                 else
                 {
                     StoreDataRemoter itemData = StorePriceManager.Instance.GetDataById(item.ItemData.Id, item._id);
-			        int cost = StorePriceManager.GetFinalDataById(itemData, 0);
-			        int cost2 = StorePriceManager.GetFinalDataById(itemData, 1);
+			        int coinCost = StorePriceManager.GetFinalDataById(itemData, 0);
+			        int diamondCost = StorePriceManager.GetFinalDataById(itemData, 1);
 
-                    if (cost2 > 0)
+                    if (diamondCost > 0)
                     {
-                        if (curDiamond >= cost2)
+                        if (curDiamond >= diamondCost)
                         {
                             number++;
                         }
                     }
                     else
                     {
-                        if (curCoin >= cost)
+                        if (curCoin >= coinCost)
                         {
                             number++;
                         }
@@ -341,9 +341,9 @@ public class ResultMenuController : MonoBehaviour
             }
             else if (ItemData.GetItemType(item.ItemData) == ItemData.ItemTypes.RepairKitUpdate)
             {
-                Requirements.CheckResult checkResult1 = CheckRequirements(item.Requirements);
+                Requirements.CheckResult checkResult = CheckRequirements(item.Requirements);
 
-                if (checkResult1 == Requirements.CheckResult.Success || Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(item.ItemData) > 0)
+                if (checkResult == Requirements.CheckResult.Success || Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(item.ItemData) > 0)
                 {
                     int level = Game.Instance.PlayerProfile.RepairKitLevel;
 
@@ -352,19 +352,19 @@ public class ResultMenuController : MonoBehaviour
                     if (updateItem.UpdateData.Length - 1 >= level)
                     {
                         StoreDataRemoter itemData = StorePriceManager.Instance.GetDataById(updateItem.Id, updateItem.UpdateData[level]._id);
-			            int cost = StorePriceManager.GetFinalDataById(itemData, 0);
-			            int cost2 = StorePriceManager.GetFinalDataById(itemData, 1);
+			            int coinCost = StorePriceManager.GetFinalDataById(itemData, 0);
+			            int diamondCost = StorePriceManager.GetFinalDataById(itemData, 1);
 
-                        if (cost2 > 0)
+                        if (diamondCost > 0)
                         {
-                            if (curDiamond >= cost2)
+                            if (curDiamond >= diamondCost)
                             {
                                 number++;
                             }
                         }
                         else
                         {
-                            if (curCoin >= cost)
+                            if (curCoin >= coinCost)
                             {
                                 number++;
                             }
@@ -374,19 +374,19 @@ public class ResultMenuController : MonoBehaviour
                 else
                 {
                     StoreDataRemoter itemData = StorePriceManager.Instance.GetDataById(item.ItemData.Id, item._id);
-			        int cost = StorePriceManager.GetFinalDataById(itemData, 0);
-			        int cost2 = StorePriceManager.GetFinalDataById(itemData, 1);
+			        int coinCost = StorePriceManager.GetFinalDataById(itemData, 0);
+			        int diamondCost = StorePriceManager.GetFinalDataById(itemData, 1);
 
-                    if (cost2 > 0)
+                    if (diamondCost > 0)
                     {
-                        if (curDiamond >= cost2)
+                        if (curDiamond >= diamondCost)
                         {
                             number++;
                         }
                     }
                     else
                     {
-                        if (curCoin >= cost)
+                        if (curCoin >= coinCost)
                         {
                             number++;
                         }
@@ -396,19 +396,19 @@ public class ResultMenuController : MonoBehaviour
             else if (ItemData.GetItemType(item.ItemData) == ItemData.ItemTypes.Consumption)
             {
                 StoreDataRemoter itemData = StorePriceManager.Instance.GetDataById(item.ItemData.Id, item._id);
-			    int cost = StorePriceManager.GetFinalDataById(itemData, 0);
-			    int cost2 = StorePriceManager.GetFinalDataById(itemData, 1);
+			    int coinCost = StorePriceManager.GetFinalDataById(itemData, 0);
+			    int diamondCost = StorePriceManager.GetFinalDataById(itemData, 1);
 
-                if (cost2 > 0)
+                if (diamondCost > 0)
                 {
-                    if (curDiamond >= cost2)
+                    if (curDiamond >= diamondCost)
                     {
                         number++;
                     }
                 }
                 else
                 {
-                    if (curCoin >= cost)
+                    if (curCoin >= coinCost)
                     {
                         number++;
                     }
@@ -418,19 +418,19 @@ public class ResultMenuController : MonoBehaviour
                 && item.ItemData.Id != "car01")
             {
                 StoreDataRemoter itemData = StorePriceManager.Instance.GetDataById(item.ItemData.Id, item._id);
-			    int cost = StorePriceManager.GetFinalDataById(itemData, 0);
-			    int cost2 = StorePriceManager.GetFinalDataById(itemData, 1);
+			    int coinCost = StorePriceManager.GetFinalDataById(itemData, 0);
+			    int diamondCost = StorePriceManager.GetFinalDataById(itemData, 1);
 
-                if (cost2 > 0)
+                if (diamondCost > 0)
                 {
-                    if (curDiamond >= cost2)
+                    if (curDiamond >= diamondCost)
                     {
                         number++;
                     }
                 }
                 else
                 {
-                    if (curCoin >= cost)
+                    if (curCoin >= coinCost)
                     {
                         number++;
                     }
