@@ -118,7 +118,7 @@ public class ReviveMenuController : MonoBehaviour
     {       
         _instance = this;
 
-        _panel = ((Component)this.transform).gameObject.GetComponent<UIPanel>();
+        _panel = this.transform.gameObject.GetComponent<UIPanel>();
     }
     
     // Use this for initialization
@@ -216,11 +216,11 @@ public class ReviveMenuController : MonoBehaviour
         gameObject.SetActiveRecursively(true);
 
         ItemData itemData = Game.Instance.ItemDatabase["Revive"];
-        int numCount = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(itemData);
+        int reviveItemCount = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(itemData);
 
         // Only one of the two revive options stays visible: the item one when the player owns a
         // Revive item, else the coin one.
-        if (numCount > 0)
+        if (reviveItemCount > 0)
         {
             _useMoneyRevive.SetActiveRecursively(false);
         }
@@ -229,7 +229,7 @@ public class ReviveMenuController : MonoBehaviour
             _useSkillRevive.SetActiveRecursively(false);
         }
 
-        _reviveSkillCount.Text = "x " + numCount.ToString();
+        _reviveSkillCount.Text = "x " + reviveItemCount.ToString();
 
         // setting picture
 
@@ -312,15 +312,15 @@ public class ReviveMenuController : MonoBehaviour
         bool hasEnoughCoinToRevive = (Game.Instance.PlayerProfile.CurrentCurrency >= cost);
 
         ItemData itemData = Game.Instance.ItemDatabase["Revive"];
-        int numCount = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(itemData);
+        int reviveItemCount = Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(itemData);
 
         // An owned Revive item is used before coins, so coins are spent only when no item is held;
         // ReviveTimes counts coin revives only.
-        if (hasEnoughCoinToRevive || numCount > 0)
+        if (hasEnoughCoinToRevive || reviveItemCount > 0)
         {
             _shown = true;
 
-            if (numCount > 0)
+            if (reviveItemCount > 0)
             {
                 Game.Instance.PlayerProfile.PlayerInventory.RemoveItem(itemData);
             }
@@ -347,12 +347,12 @@ public class ReviveMenuController : MonoBehaviour
             // stays open.
             _pause = true;
             
-            string n = string.Empty;
-            string c = LocaleManager.Instance.GetString("STR_USUAL_POP_UP_NOGOLD");
-            string o = LocaleManager.Instance.GetString("STR_OK");
+            string title = string.Empty;
+            string message = LocaleManager.Instance.GetString("STR_USUAL_POP_UP_NOGOLD");
+            string okLabel = LocaleManager.Instance.GetString("STR_OK");
             string cancel = LocaleManager.Instance.GetString("STR_RATE_BUTTON2");
             if (PopupManager.Instance != null)
-                PopupManager.Instance.ShowTwoButtonPopup(n, c, PopupManager.PopupType.Medium, cancel, o, "EventStorePopupInRevive", StoreController.Instance);
+                PopupManager.Instance.ShowTwoButtonPopup(title, message, PopupManager.PopupType.Medium, cancel, okLabel, "EventStorePopupInRevive", StoreController.Instance);
         }
 
         float miles = Game.Instance.Player.SelfCarState.GetMiles;
@@ -369,7 +369,7 @@ public class ReviveMenuController : MonoBehaviour
             FlurryManager.Instance.AddEvent(new FlurryEventGamePlayRevive(new CarType(carType), new DeadType(deadString), Game.Instance.ReviveTimes, miles));
         }
         FlurryManager.Instance.AddEvent(new FlurryEvent1stRevive(hasEnoughCoinToRevive, new DeadType(deadString), miles));
-        if (TaskManager.Instance != null && (hasEnoughCoinToRevive || numCount > 0))
+        if (TaskManager.Instance != null && (hasEnoughCoinToRevive || reviveItemCount > 0))
             TaskManager.Instance.ReviveMade++;
     }
 
