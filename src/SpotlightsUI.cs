@@ -29,7 +29,7 @@ public class SpotlightsUI : MonoBehaviour
 		{
 			// Each spotlight is placed at its sprite height along its rotated up axis, so it
 			// swings around a pivot at its base.
-			_heightList[i] = new Vector3(0, (float)_spotlightList[i].GetComponent<PackedSprite>().height, 0);
+			_heightList[i] = new Vector3(0, _spotlightList[i].GetComponent<PackedSprite>().height, 0);
 		}
 		
 		switch(_type)
@@ -38,7 +38,7 @@ public class SpotlightsUI : MonoBehaviour
 				// This is integer division. With a range of 160 and 3 lights, 160 / 4 = 40, which
 				// gives angles -40, 0 and 40, spread evenly around zero.
 				float interval = _angleRange / (_spotlightList.Length+1);
-				float mostLeftAngle = (float)-interval * (_spotlightList.Length-1) / 2;
+				float mostLeftAngle = -interval * (_spotlightList.Length-1) / 2;
 				
 				for (int i = 0; i < _spotlightList.Length; ++i)
 				{
@@ -79,8 +79,8 @@ public class SpotlightsUI : MonoBehaviour
 				case Types.swing:
 					// Euler z is read back as 0 to 360, so negative targets are shifted up by 360
 					// before comparing. A new target is picked once the light is within 2 degrees.
-					float targetAngle2 = _targetAngle[i] > 0 ? _targetAngle[i] : 360 + _targetAngle[i];
-					if (Mathf.Abs(Mathf.DeltaAngle(_spotlightList[i].localRotation.eulerAngles.z, targetAngle2)) < 2f)
+					float positiveTargetAngle = _targetAngle[i] > 0 ? _targetAngle[i] : 360 + _targetAngle[i];
+					if (Mathf.Abs(Mathf.DeltaAngle(_spotlightList[i].localRotation.eulerAngles.z, positiveTargetAngle)) < 2f)
 					{
 						_targetAngle[i] = UnityEngine.Random.Range(-_angleRange/2, +_angleRange/2);
 						_speed[i] = UnityEngine.Random.Range(0.5f, 2f);
