@@ -160,11 +160,11 @@ public class UIProgressBlockBar : MonoBehaviour {
 					
 					if(_particlePrefab != null)
 					{						
-						GameObject obj = Instantiate(_particlePrefab) as GameObject;
+						GameObject particle = Instantiate(_particlePrefab) as GameObject;
 						
-						Utils.SetParent(obj, _blocks[_starProcess].transform);
+						Utils.SetParent(particle, _blocks[_starProcess].transform);
 						
-						obj.transform.localPosition = new Vector3(0,0, 1);
+						particle.transform.localPosition = new Vector3(0,0, 1);
 					}
 					
 					_starProcess ++;
