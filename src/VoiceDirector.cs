@@ -38,16 +38,16 @@ public class VoiceDirector : MonoBehaviour {
 		{
 			// Random.Range with int bounds excludes the upper bound, so every index from 0 to
 			// Length-1 can be picked.
-			PlayerLine tmp = lines[Random.Range(0,lines.Length)];
+			PlayerLine chosen = lines[Random.Range(0,lines.Length)];
 			// A new line cuts in when nothing is playing or its priority value is not lower than
 			// the current one, since smaller numbers rank higher in this comparison.
-			if(!player.audio.isPlaying || playingPriority>=tmp.priority)
+			if(!player.audio.isPlaying || playingPriority>=chosen.priority)
 			{
 				player.Stop();
-				player.audio.clip = tmp.line;
+				player.audio.clip = chosen.line;
 				player.Play();
 				// Kept after playback ends; it is only consulted while audio is still playing.
-				playingPriority = tmp.priority;
+				playingPriority = chosen.priority;
 			}
 		}
 	}
