@@ -330,7 +330,7 @@ public class Mutant : MonoBehaviour, IHPBar
 				MutantAnimList.ThrowOut.ToString(),
 		};
 
-		public static bool[] _SInitAnimationEvents = new bool[3];
+		public static bool[] _SInitAnimationEvents = new bool[(int)AttackTypes.Count];
 		private int _damageTextureIndex;
 		
 		private bool _alarm;
@@ -610,10 +610,10 @@ public class Mutant : MonoBehaviour, IHPBar
 										// Frame numbers must match the Attack and Attack_02 clips.
 										// Prepare opens the break-attack window and Start closes
 										// it.
-										Utils.AddAnimationEvent (animation, MutantAnimNames [1], "PrepareAttackFroce", 23);
-										Utils.AddAnimationEvent (animation, MutantAnimNames [2], "PrepareAttackFroce", 23);
-										Utils.AddAnimationEvent (animation, MutantAnimNames [1], "StartAttackFroce", 54);
-										Utils.AddAnimationEvent (animation, MutantAnimNames [2], "StartAttackFroce", 49);
+										Utils.AddAnimationEvent (animation, MutantAnimNames [(int)MutantAnimList.Attack], "PrepareAttackFroce", 23);
+										Utils.AddAnimationEvent (animation, MutantAnimNames [(int)MutantAnimList.Attack_02], "PrepareAttackFroce", 23);
+										Utils.AddAnimationEvent (animation, MutantAnimNames [(int)MutantAnimList.Attack], "StartAttackFroce", 54);
+										Utils.AddAnimationEvent (animation, MutantAnimNames [(int)MutantAnimList.Attack_02], "StartAttackFroce", 49);
 
 										Utils.AddAnimationEvent (animation, MutantAnimNames [(int)MutantAnimList.Die], "OnFallToTheGround");
 								}
@@ -932,9 +932,9 @@ public class Mutant : MonoBehaviour, IHPBar
 						} else {
 								if (Data._attackType == AttackTypes.Pound) {
 										// Random.Range(1, 100) gives 1–99, so values above 50 (49
-										// of 99) pick enum value 1, and the rest pick 2, the two
+										// of 99) pick Attack, and the rest pick Attack_02, the two
 										// attack animations.
-										_attackAnimIndex = (MutantAnimList)(Random.Range (1, 100) > 50 ? 1 : 2);
+										_attackAnimIndex = Random.Range (1, 100) > 50 ? MutantAnimList.Attack : MutantAnimList.Attack_02;
 								} else {
 										_attackAnimIndex = MutantAnimList.Attack;
 								}

@@ -10,7 +10,7 @@ public class MutantDeathWays
 	/// </summary>
 	public static string LayerToName(int layer)
 	{
-		if (layer < 9)
+		if (layer < (int)Mutant.HurtTypes.Count)
 			return ((Mutant.HurtTypes)layer).ToString();
 		else
 			return string.Empty;
@@ -22,7 +22,7 @@ public class MutantDeathWays
 	/// </summary>
 	public static int NameToLayer(string layerName)
 	{
-		for (int i=0; i<9; i++)
+		for (int i=0; i<(int)Mutant.HurtTypes.Count; i++)
 		{
 			if (string.Equals(layerName, ((Mutant.HurtTypes)i).ToString() ) )
 				return i;
