@@ -530,54 +530,54 @@ public class Mutant : MonoBehaviour, IHPBar
 				_sphereCenter = box.center + Vector3.up * box.size.y / 2;
 				_sphereRadius = box.size.z * _originalLocalScale.x;
 
-				GameObject soundPrefab = null;
+				GameObject soundObject = null;
 				
 				if (_jumpSound == null && Data._soundData.JumpPrefab != null) {
-						soundPrefab = Instantiate (Data._soundData.JumpPrefab) as GameObject;
-						Utils.SetParent (soundPrefab, _myTR);
-						_jumpSound = soundPrefab.GetComponent<SfxPlayer> ();
+						soundObject = Instantiate (Data._soundData.JumpPrefab) as GameObject;
+						Utils.SetParent (soundObject, _myTR);
+						_jumpSound = soundObject.GetComponent<SfxPlayer> ();
 				}
 
 				if (_hurtSound == null && Data._soundData.HurtPrefab != null) {
-						soundPrefab = Instantiate (Data._soundData.HurtPrefab) as GameObject;
-						Utils.SetParent (soundPrefab, _myTR);
-						_hurtSound = soundPrefab.GetComponent<SfxPlayer> ();
+						soundObject = Instantiate (Data._soundData.HurtPrefab) as GameObject;
+						Utils.SetParent (soundObject, _myTR);
+						_hurtSound = soundObject.GetComponent<SfxPlayer> ();
 				}
 
 				if (_readyJumpSound == null && Data._soundData.ReadyJumpPrefab != null) {
-						soundPrefab = Instantiate (Data._soundData.ReadyJumpPrefab) as GameObject;
-						Utils.SetParent (soundPrefab, _myTR);
-						_readyJumpSound = soundPrefab.GetComponent<SfxPlayer> ();
+						soundObject = Instantiate (Data._soundData.ReadyJumpPrefab) as GameObject;
+						Utils.SetParent (soundObject, _myTR);
+						_readyJumpSound = soundObject.GetComponent<SfxPlayer> ();
 				}
 
 				if (_runOverSound == null && Data._soundData.RunOverPrefab != null) {
-						soundPrefab = Instantiate (Data._soundData.RunOverPrefab) as GameObject;
-						Utils.SetParent (soundPrefab, _myTR);
-						_runOverSound = soundPrefab.GetComponent<SfxPlayer> ();
+						soundObject = Instantiate (Data._soundData.RunOverPrefab) as GameObject;
+						Utils.SetParent (soundObject, _myTR);
+						_runOverSound = soundObject.GetComponent<SfxPlayer> ();
 				}
 
 				if (_scrapeSound == null && Data._soundData.ScrapePrefab != null) {
-						soundPrefab = Instantiate (Data._soundData.ScrapePrefab) as GameObject;
-						Utils.SetParent (soundPrefab, _myTR);
-						_scrapeSound = soundPrefab.GetComponent<SfxPlayer> ();
+						soundObject = Instantiate (Data._soundData.ScrapePrefab) as GameObject;
+						Utils.SetParent (soundObject, _myTR);
+						_scrapeSound = soundObject.GetComponent<SfxPlayer> ();
 				}
 
 				if (_armoredAttackSound == null && Data._soundData.ArmoredAttackPrefab != null) {
-						soundPrefab = Instantiate (Data._soundData.ArmoredAttackPrefab) as GameObject;
-						Utils.SetParent (soundPrefab, _myTR);
-						_armoredAttackSound = soundPrefab.GetComponent<SfxPlayer> ();
+						soundObject = Instantiate (Data._soundData.ArmoredAttackPrefab) as GameObject;
+						Utils.SetParent (soundObject, _myTR);
+						_armoredAttackSound = soundObject.GetComponent<SfxPlayer> ();
 				}
 
 				if (_armoredPrepareAttackSound == null && Data._soundData.ArmoredPrepareAttackPrefab != null) {
-						soundPrefab = Instantiate (Data._soundData.ArmoredPrepareAttackPrefab) as GameObject;
-						Utils.SetParent (soundPrefab, _myTR);
-						_armoredPrepareAttackSound = soundPrefab.GetComponent<SfxPlayer> ();
+						soundObject = Instantiate (Data._soundData.ArmoredPrepareAttackPrefab) as GameObject;
+						Utils.SetParent (soundObject, _myTR);
+						_armoredPrepareAttackSound = soundObject.GetComponent<SfxPlayer> ();
 				}
 
 				if (_explodeSound == null && Data._soundData.ExplodePrefab != null) {
-						soundPrefab = Instantiate (Data._soundData.ExplodePrefab) as GameObject;
-						Utils.SetParent (soundPrefab, _myTR);
-						_explodeSound = soundPrefab.GetComponent<SfxPlayer> ();
+						soundObject = Instantiate (Data._soundData.ExplodePrefab) as GameObject;
+						Utils.SetParent (soundObject, _myTR);
+						_explodeSound = soundObject.GetComponent<SfxPlayer> ();
 				}
 
 				if (IsSelfExplosion) {
@@ -974,18 +974,18 @@ public class Mutant : MonoBehaviour, IHPBar
 						
 						LootManager.Instance.OnDeathMessage (_myTR.position, Distance);
 						// The upper bound is +1 because the int Random.Range excludes its max.
-						int xp = UnityEngine.Random.Range (Data._loot._minSC, Data._loot._maxSC + 1);
+						int sc = UnityEngine.Random.Range (Data._loot._minSC, Data._loot._maxSC + 1);
 
 						if (Game.Instance.InUseChestRewardBuffs.ContainsKey(ChestRewardTypes.SCForKillMutantsBuff))
 						{
-                            SFValueType mValue;
-                            Game.Instance.InUseChestRewardBuffs.TryGetValue(ChestRewardTypes.SCForKillMutantsBuff, out mValue);
+                            SFValueType buffValue;
+                            Game.Instance.InUseChestRewardBuffs.TryGetValue(ChestRewardTypes.SCForKillMutantsBuff, out buffValue);
                             // The buff multiplier is applied and then floored. Example: 7 × 1.5
                             // gives 10.
-                            xp = Mathf.FloorToInt(xp* mValue.Number);
+                            sc = Mathf.FloorToInt(sc* buffValue.Number);
                         }
 						
-						LootManager.Instance.CreateOneLootUI (_myTR.position, xp);
+						LootManager.Instance.CreateOneLootUI (_myTR.position, sc);
 
 						if (!Game.Instance.Player.IsInSuperNOSMode) {
 								LootManager.Instance.CreateOneStarUI(_myTR.position, HUDManager.Instance._energyBarWave.gameObject);
@@ -1089,8 +1089,8 @@ public class Mutant : MonoBehaviour, IHPBar
 								animation [animName].speed = UnityEngine.Random.Range (2, 10) / 10f;
 						}
 
-						GameObject prefab = Spawner.Spawn (Data.CollideBloodPrefab, Vector3.zero, Quaternion.identity);
-						Utils.SetParent (prefab, _pelvisTR);
+						GameObject collideBlood = Spawner.Spawn (Data.CollideBloodPrefab, Vector3.zero, Quaternion.identity);
+						Utils.SetParent (collideBlood, _pelvisTR);
 						
 						// Collide deaths use a negative base slow-down rate, and an even lower one
 						// in GS_Ready. Mass/3 is still added below.
@@ -1155,9 +1155,9 @@ public class Mutant : MonoBehaviour, IHPBar
 						//注意如果播放HangingEnd动画,它的本地scale是负值,这种情况下,实际是左侧的刮擦伤害方式,会让碰撞器到达右侧,
 						//导致不能够受到伤害,为此需要改变它的localScale.
 						if (IsOnCarLeft ()) {
-								Vector3 scale1 = _originalLocalScale;
-								scale1.x *= -1;
-								_myTR.localScale = scale1;
+								Vector3 mirroredScale = _originalLocalScale;
+								mirroredScale.x *= -1;
+								_myTR.localScale = mirroredScale;
 						}
 						
 						break;
@@ -1191,9 +1191,9 @@ public class Mutant : MonoBehaviour, IHPBar
                         // 90° toward the throw direction.
                         if (!IsOnCarLeft())
                         {
-                            Vector3 scale2 = _originalLocalScale;
-                            scale2.x *= -1;
-                            _myTR.localScale = scale2;
+                            Vector3 mirroredScale = _originalLocalScale;
+                            mirroredScale.x *= -1;
+                            _myTR.localScale = mirroredScale;
                         }
                         _anchorPos = EAnchorPos.None;
                         ResetParent();
@@ -1395,13 +1395,13 @@ public class Mutant : MonoBehaviour, IHPBar
 						UpdateBodyRotation ();
 				
 						if (!float.IsNaN (luffTime)) {
-								// Despite the name, this is luffTime divided by jumpSpeed, a
+								// This is luffTime divided by jumpSpeed, a
 								// time-like ratio. Catch plays once it is 0.2 or less and Catch is
 								// not already playing.
-								float enemyRunToTargetSpeed = luffTime / jumpCarSpeed;
+								float catchTimeRatio = luffTime / jumpCarSpeed;
 								
 								//抓取动作
-								if (!animation.IsPlaying (MutantAnimNames [(int)MutantAnimList.Catch]) && enemyRunToTargetSpeed <= 0.2f) {
+								if (!animation.IsPlaying (MutantAnimNames [(int)MutantAnimList.Catch]) && catchTimeRatio <= 0.2f) {
 										animation.Stop ();
 										animation.Play (MutantAnimNames [(int)MutantAnimList.Catch]);
 								}
@@ -1568,11 +1568,11 @@ public class Mutant : MonoBehaviour, IHPBar
 										}
 
 								Quaternion rotation = Game.Instance.LevelRootTransform.localRotation * Quaternion.Euler (270, IsOnCarLeft () ? 90 : 270, 0);
-								GameObject prefab = Spawner.Spawn (Data.ShootBlood, Vector3.zero, rotation);
+								GameObject shootBlood = Spawner.Spawn (Data.ShootBlood, Vector3.zero, rotation);
 							
-								if (prefab) {
-										prefab.GetComponent<Blood> ().BloodParentTransform = _myTR.FindChild (Data._shootBloodSlotName);
-										prefab.transform.localScale = new Vector3 (IsOnCarLeft () ? -2f : 2f, 2f, 2f);
+								if (shootBlood) {
+										shootBlood.GetComponent<Blood> ().BloodParentTransform = _myTR.FindChild (Data._shootBloodSlotName);
+										shootBlood.transform.localScale = new Vector3 (IsOnCarLeft () ? -2f : 2f, 2f, 2f);
 								}		
 					}
 				} else if (hurtType == HurtTypes.Obstacle) {
@@ -1675,11 +1675,11 @@ public class Mutant : MonoBehaviour, IHPBar
 						float dt = Time.deltaTime / 3;
 						
 						//这样子削减速度不用计算V0。TimeInter = (vt - v0)/ -g ，求v0和t0的正负值？，再求将一秒乘以一个系数，从而就可以比较接近，但这种方法显然天生就不严密。应当使用这里的方法削减。
-						float dis = new Vector2 (_bombVelocity.x, _bombVelocity.z).magnitude - dt * 1.3f;
-						Vector2 dir = new Vector2(_bombVelocity.x, _bombVelocity.z).normalized * dis;
+						float horizontalSpeed = new Vector2 (_bombVelocity.x, _bombVelocity.z).magnitude - dt * 1.3f;
+						Vector2 horizontalVelocity = new Vector2(_bombVelocity.x, _bombVelocity.z).normalized * horizontalSpeed;
 						
-						_bombVelocity.x = dir.x;
-						_bombVelocity.z = dir.y;
+						_bombVelocity.x = horizontalVelocity.x;
+						_bombVelocity.z = horizontalVelocity.y;
 
 						_bombVelocity.y += -9.81f / 7 * dt;
 						
@@ -1850,9 +1850,9 @@ public class Mutant : MonoBehaviour, IHPBar
 		Vector3 SelectDashPoint ()
 		{
 				if (IsSelfExplosion) {
-						Vector3 toward =_myTR.localPosition;
+						Vector3 enemyPos =_myTR.localPosition;
 						Vector3 playerLocalPosition = Game.Instance.Player.transform.localPosition;
-						float z = playerLocalPosition.z - toward.z;
+						float z = playerLocalPosition.z - enemyPos.z;
 						
 						// Self-exploding mutants aim at the car, pulled back along z by 20% of the
 						// z gap between mutant and car.
