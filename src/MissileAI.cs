@@ -412,11 +412,11 @@ public class MissileAI : MonoBehaviour
                     }
                 }
 
-                Transform trans = transform.FindChild("barrelFire");
-                if (trans)
+                Transform barrelFireSlot = transform.FindChild("barrelFire");
+                if (barrelFireSlot)
                 {
                     _barrelFire = Instantiate(Data.BarrelFirePrefab) as GameObject;
-                    Utils.SetParent(_barrelFire, trans);
+                    Utils.SetParent(_barrelFire, barrelFireSlot);
                 }
             }
             else
@@ -434,11 +434,11 @@ public class MissileAI : MonoBehaviour
                 _dir = transform.forward;
                 _isOwnByPlayer = true;
 
-                Transform trans = transform.FindChild("barrelFire");
-                if (trans)
+                Transform barrelFireSlot = transform.FindChild("barrelFire");
+                if (barrelFireSlot)
                 {
                     _barrelFire = Instantiate(Data.BarrelFirePrefab) as GameObject;
-                    Utils.SetParent(_barrelFire, trans);
+                    Utils.SetParent(_barrelFire, barrelFireSlot);
                 }
             }
         }
