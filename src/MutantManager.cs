@@ -122,15 +122,15 @@ public class MutantManager : MonoBehaviour {
     {
         if (_mosterSlotList == null)
         {
-            _mosterSlotList = new Transform[5];
+            _mosterSlotList = new Transform[(int)Mutant.EAnchorPos.Count];
         }
 
         CarState state = Game.Instance.Player.SelfCarState;
-        _mosterSlotList[0] = null;
-        _mosterSlotList[1] = state.MonsterSlotLF;
-        _mosterSlotList[2] = state.MonsterSlotLB;
-        _mosterSlotList[3] = state.MonsterSlotRF;
-        _mosterSlotList[4] = state.MonsterSlotRB;
+        _mosterSlotList[(int)Mutant.EAnchorPos.None] = null;
+        _mosterSlotList[(int)Mutant.EAnchorPos.LeftFront] = state.MonsterSlotLF;
+        _mosterSlotList[(int)Mutant.EAnchorPos.LeftBack] = state.MonsterSlotLB;
+        _mosterSlotList[(int)Mutant.EAnchorPos.RightFront] = state.MonsterSlotRF;
+        _mosterSlotList[(int)Mutant.EAnchorPos.RightBack] = state.MonsterSlotRB;
     }
 
     void Update()
@@ -263,7 +263,7 @@ public class MutantManager : MonoBehaviour {
     /// </summary>
     private Mutant.EAnchorPos GetEmptyMutantSlot(ref bool[] emptyAnchorList)
     {
-        int capacity = 5;
+        int capacity = (int)Mutant.EAnchorPos.Count;
         for (int i = 1; i < capacity; ++i)
         {
             emptyAnchorList[i] = true;
@@ -313,16 +313,16 @@ public class MutantManager : MonoBehaviour {
         Mutant.EAnchorPos resultAnchorPos = Mutant.EAnchorPos.None;
         if (isFaceToLeft)
         {
-            if (emptyAnchorList[1])
+            if (emptyAnchorList[(int)Mutant.EAnchorPos.LeftFront])
                 resultAnchorPos = Mutant.EAnchorPos.LeftFront;
-            else if (emptyAnchorList[2])
+            else if (emptyAnchorList[(int)Mutant.EAnchorPos.LeftBack])
                 resultAnchorPos = Mutant.EAnchorPos.LeftBack;
         }
         else
         {
-            if (emptyAnchorList[3])
+            if (emptyAnchorList[(int)Mutant.EAnchorPos.RightFront])
                 resultAnchorPos = Mutant.EAnchorPos.RightFront;
-            else if (emptyAnchorList[4])
+            else if (emptyAnchorList[(int)Mutant.EAnchorPos.RightBack])
                 resultAnchorPos = Mutant.EAnchorPos.RightBack;
         }
 
@@ -342,7 +342,7 @@ public class MutantManager : MonoBehaviour {
 
         int capacity = _mutantInfos.Length;
 
-        bool[] isEmptyAnchor = new bool[5];
+        bool[] isEmptyAnchor = new bool[(int)Mutant.EAnchorPos.Count];
         Mutant.EAnchorPos emptyAnchor = GetEmptyMutantSlot(ref isEmptyAnchor);
 
         if (emptyAnchor == Mutant.EAnchorPos.None)
