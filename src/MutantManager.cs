@@ -387,7 +387,7 @@ public class MutantManager : MonoBehaviour {
             return;
         }
 
-        Mutant.EAnchorPos paos = Mutant.EAnchorPos.None;
+        Mutant.EAnchorPos anchorPos = Mutant.EAnchorPos.None;
         Vector3 pos;
         int mutantDisposeLength = 0;
         float baseDistance = PlayerState.BaseDistance;
@@ -478,7 +478,7 @@ public class MutantManager : MonoBehaviour {
 
                 mutants[i]._mutant = mutants[i]._mutantGO.GetComponent<Mutant>();
 
-                mutants[i]._mutant.SetPosition(baseDistance, pos, paos);
+                mutants[i]._mutant.SetPosition(baseDistance, pos, anchorPos);
                 mutants[i]._mutant.TargetTransform = PlayerState.SelfCarController.CenterOfMass;
 
                 // Left disabled until CheckMutantActive finds it within 280 units of the player.
@@ -606,11 +606,11 @@ public class MutantManager : MonoBehaviour {
     }
 
     // 检查一侧两只怪物 Mutant 攻击类型
-    private void CheckAttackType(Mutant.AttackTypes mutant1, Mutant.AttackTypes mutant2, ref Mutant.AttackTypes nextAttackType)
+    private void CheckAttackType(Mutant.AttackTypes frontAttackType, Mutant.AttackTypes backAttackType, ref Mutant.AttackTypes nextAttackType)
     {
         // A Drag and a Pound on one side conflict; the side toggles between the two each round so
         // both get to attack in turn.
-        if (IsAttackTypeConflict(mutant1, mutant2))
+        if (IsAttackTypeConflict(frontAttackType, backAttackType))
         {
             if (nextAttackType == Mutant.AttackTypes.Drag)
                 nextAttackType = Mutant.AttackTypes.Pound;
@@ -619,27 +619,27 @@ public class MutantManager : MonoBehaviour {
         }
         else
         {
-            CheckValidAttackType(mutant1, mutant2, ref nextAttackType);
+            CheckValidAttackType(frontAttackType, backAttackType, ref nextAttackType);
         }
     }
 
-    private void CheckValidAttackType(Mutant.AttackTypes mutant1, Mutant.AttackTypes mutant2, ref Mutant.AttackTypes nextAttackType)
+    private void CheckValidAttackType(Mutant.AttackTypes frontAttackType, Mutant.AttackTypes backAttackType, ref Mutant.AttackTypes nextAttackType)
     {
-        if (mutant1 == Mutant.AttackTypes.Drag || mutant1 == Mutant.AttackTypes.Pound)
-            nextAttackType = mutant1;
-        else if (mutant2 == Mutant.AttackTypes.Drag || mutant2 == Mutant.AttackTypes.Pound)
-            nextAttackType = mutant2;
+        if (frontAttackType == Mutant.AttackTypes.Drag || frontAttackType == Mutant.AttackTypes.Pound)
+            nextAttackType = frontAttackType;
+        else if (backAttackType == Mutant.AttackTypes.Drag || backAttackType == Mutant.AttackTypes.Pound)
+            nextAttackType = backAttackType;
         else // 两个都是 Explosive
         {
             // 啥都凑不出来
         }
     }
 
-    private bool IsAttackTypeConflict(Mutant.AttackTypes mutant1, Mutant.AttackTypes mutant2)
+    private bool IsAttackTypeConflict(Mutant.AttackTypes frontAttackType, Mutant.AttackTypes backAttackType)
     {
-        return  (mutant1 == Mutant.AttackTypes.Drag || mutant1 == Mutant.AttackTypes.Pound) &&
-                (mutant2 == Mutant.AttackTypes.Drag || mutant2 == Mutant.AttackTypes.Pound) &&
-                mutant1 != mutant2;
+        return  (frontAttackType == Mutant.AttackTypes.Drag || frontAttackType == Mutant.AttackTypes.Pound) &&
+                (backAttackType == Mutant.AttackTypes.Drag || backAttackType == Mutant.AttackTypes.Pound) &&
+                frontAttackType != backAttackType;
     }
     private void StartAttack()
     {
@@ -1127,10 +1127,10 @@ public class MutantManager : MonoBehaviour {
     // 初始怪物位置
     public void GenerateTrailerMutants()
     {
-        int mutantDisposeLength = _mutantInfos.Length;
+        int capacity = _mutantInfos.Length;
         int mutantStartGroundMutantsIndex = 0;
 
-        for (int i = 0; i < mutantDisposeLength; ++i)
+        for (int i = 0; i < capacity; ++i)
         {
             if (_mutantInfos[i].Mutant == null ||
                 (_mutantInfos[i].Mutant && _mutantInfos[i].Mutant.State == Mutant.EState.Idle))
