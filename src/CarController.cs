@@ -446,7 +446,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 		_wheelRL.RecalculateStuff();
 		_wheelRR.RecalculateStuff();
 
-		CarVisuals visuals = gameObject.AddComponent<CarVisuals>() as CarVisuals;
+		CarVisuals visuals = gameObject.AddComponent<CarVisuals>();
 		visuals.SetWheelGraphics(transform);
 	}
 
@@ -867,21 +867,21 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 		float dir = roll > 0 ? 1 : -1;
 		roll = Mathf.Clamp(Mathf.Abs(roll), 0, k_max_rotation_x * 6 - 2);
 		
-		WheelCollider wheelCollider = _wheelFL.wheelCollider;
-		WheelCollider wheelCollider2 = _wheelFR.wheelCollider;
+		WheelCollider colliderFL = _wheelFL.wheelCollider;
+		WheelCollider colliderFR = _wheelFR.wheelCollider;
 		// No compensation is applied while either front wheel is straight.
-		if(Mathf.Abs(wheelCollider.steerAngle) < 0.01f || Mathf.Abs(wheelCollider2.steerAngle) < 0.01f) {
+		if(Mathf.Abs(colliderFL.steerAngle) < 0.01f || Mathf.Abs(colliderFR.steerAngle) < 0.01f) {
 			return;
 		}
 		
 		WheelHit hit;
 		Vector3 pointLocal = Vector3.zero;
 		Vector3 pointVelocity = pointLocal;
-		if (dir > 0f && wheelCollider.GetGroundHit(out hit)) {
+		if (dir > 0f && colliderFL.GetGroundHit(out hit)) {
 			pointLocal = transform.InverseTransformPoint(hit.point);
 			pointVelocity = rigidbody.GetPointVelocity(hit.point);
 		}
-		else if (dir < 0f && wheelCollider2.GetGroundHit(out hit)) {
+		else if (dir < 0f && colliderFR.GetGroundHit(out hit)) {
 			pointLocal = transform.InverseTransformPoint(hit.point);
 			pointVelocity = rigidbody.GetPointVelocity(hit.point);
 		}
@@ -893,16 +893,16 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 		Vector3 r = pointLocal - com;
 		r.z = 0;
 		float r1 = r.magnitude;
-		float num4 = rigidbody.worldCenterOfMass.y;
+		float comHeight = rigidbody.worldCenterOfMass.y;
 		// Asin needs the centre-of-mass height to be within r1. Otherwise the result is NaN, which
 		// the NaN check below catches.
-		float rad = Mathf.Asin(num4 / r1);
+		float rad = Mathf.Asin(comHeight / r1);
 		float l0 = r1 * Mathf.Cos(rad);
 		// Turn radius is wheelbase / sin(steer). Steer near zero is excluded by the early return
 		// above.
 		float r0 = Mathf.Abs(_axleDistance / Mathf.Sin(_wheelFL.wheelCollider.steerAngle * Mathf.Deg2Rad));
 		float centripetalAcceleration = rigidbody.mass * pointVelocity.sqrMagnitude / r0;
-		float centripetalForce = centripetalAcceleration * num4;
+		float centripetalForce = centripetalAcceleration * comHeight;
 		float gravityForce = rigidbody.mass * Physics.gravity.y * l0;
 		float forceSum = centripetalForce + gravityForce;
 		// Only a net overturning moment is countered; when gravity already wins, nothing is
@@ -1126,11 +1126,11 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 	}
 
 	/// <summary>
-	/// With flag false, the backed-up corner survives so Revive can restore it.
+	/// With clearBackupCorner false, the backed-up corner survives so Revive can restore it.
 	/// </summary>
-	public void Reset(bool flag) {
+	public void Reset(bool clearBackupCorner) {
 		_minSpeed = 20f;
-		if(flag) {
+		if(clearBackupCorner) {
 			_backupCornerZ = 0;
 		}
 		_cornerZ = 0;
@@ -1597,9 +1597,9 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 		float k1 = Utils.GetSlopeByTwoPoints(x0, y0, x1, y1);
 		float b = y0 - k1 * x0;
 		float k2 = Utils.GetPerpendicularSlope(k1);
-		float xm = (y0 + y1) / 2;
-		float ym = (x0 + x1) / 2;
-		float dm = xm - k2 * ym;
+		float ym = (y0 + y1) / 2;
+		float xm = (x0 + x1) / 2;
+		float dm = ym - k2 * xm;
 		y2 = k2 * x2 + dm;
 	}
 
