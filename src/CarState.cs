@@ -65,7 +65,7 @@ public class CarState : MonoBehaviour
     // private variables
     bool _isPlayer;
     CarController _carController;
-    float _healthPoint = (float)0;
+    float _healthPoint = 0f;
     EAttackState _attackState = EAttackState.Idle;
     float _roadWidth = 18.0f;
     float _headDelta;
@@ -594,34 +594,34 @@ public class CarState : MonoBehaviour
         _centerHorizontal = Game.Instance.LevelRootTransform.localPosition.x;
         _driverCarWidth = InUseVehicleData._width;
 
-        var skill = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Nitrogen);
-        if (skill != null)
+        var nitrogenSkill = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Nitrogen);
+        if (nitrogenSkill != null)
         {
             int inuseLevel = Game.Instance.PlayerProfile.NitrogenLevel;
-            int nitrogenCount = ((ItemNitrogen)skill).Data.Length;
+            int nitrogenCount = ((ItemNitrogen)nitrogenSkill).Data.Length;
 
             // Uses the item's data for the profile level, falling back to the last entry when the
             // level is past the end; with no entries the old value is kept.
             if (nitrogenCount > inuseLevel)
-                InUseNitrogenData = ((ItemNitrogen)skill).Data[inuseLevel];
+                InUseNitrogenData = ((ItemNitrogen)nitrogenSkill).Data[inuseLevel];
             else if (nitrogenCount > 0)
-                InUseNitrogenData = ((ItemNitrogen)skill).Data[nitrogenCount - 1];
+                InUseNitrogenData = ((ItemNitrogen)nitrogenSkill).Data[nitrogenCount - 1];
         }
         else
         {
             InUseNitrogenData = null;
         }
 
-        var skill1 = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Shock);
-        if (skill1 != null)
+        var shockSkill = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Shock);
+        if (shockSkill != null)
         {
             int inuseLevel = Game.Instance.PlayerProfile.ShockLevel;
-            int nitrogenCount = ((ItemShock)skill1).Data.Length;
+            int shockCount = ((ItemShock)shockSkill).Data.Length;
 
-            if (nitrogenCount > inuseLevel)
-                InUseShockData = ((ItemShock)skill1).Data[inuseLevel];
-            else if (nitrogenCount > 0)
-                InUseShockData = ((ItemShock)skill1).Data[nitrogenCount - 1];
+            if (shockCount > inuseLevel)
+                InUseShockData = ((ItemShock)shockSkill).Data[inuseLevel];
+            else if (shockCount > 0)
+                InUseShockData = ((ItemShock)shockSkill).Data[shockCount - 1];
         }
         else
         {
@@ -747,7 +747,7 @@ public class CarState : MonoBehaviour
         // exactly.
         if (_healthPoint <= 0.0f)
         {
-            _healthPoint = (float)0;
+            _healthPoint = 0f;
         }
 
         if (_isPlayer)
@@ -1246,7 +1246,7 @@ public class CarState : MonoBehaviour
         GameObject go = Spawner.Spawn(_curShockData.ShockPrefab, Vector3.zero, Quaternion.identity);
         // The spawned effect is timed to the shock duration. The animation speed is 1 / shockTime,
         // so one loop spans the whole burn.
-        if ((bool)go)
+        if (go)
         {
             if (go.animation != null && go.animation["Shock"] != null)
             {
@@ -1257,12 +1257,12 @@ public class CarState : MonoBehaviour
             go.transform.localPosition = new Vector3(0, InUseVehicleData._height * 0.3f, 0);
         }
         // The first damage tick lands at activation; later ticks follow _attackInterval.
-        foreach (var obj in MutantManager.Instance.MutantInfos)
+        foreach (var mutantInfo in MutantManager.Instance.MutantInfos)
         {
-            if ((bool)obj.Mutant && obj.Mutant.IsMountOnCar)
+            if (mutantInfo.Mutant && mutantInfo.Mutant.IsMountOnCar)
             {
-                obj.Mutant.OnReceiveDamage(_curShockData._shockDamage, Mutant.HurtTypes.Shock);
-                obj.Mutant.EnterWeakState();
+                mutantInfo.Mutant.OnReceiveDamage(_curShockData._shockDamage, Mutant.HurtTypes.Shock);
+                mutantInfo.Mutant.EnterWeakState();
             }
         }
     }
@@ -1290,15 +1290,15 @@ public class CarState : MonoBehaviour
             float validRadius = superShock.Data._range;
 
             // kill mutants
-            foreach (var obj in MutantManager.Instance.MutantInfos)
+            foreach (var mutantInfo in MutantManager.Instance.MutantInfos)
             {
-                if ((bool)obj.Mutant && obj.Mutant.State != Mutant.EState.Die && obj.Mutant.State != Mutant.EState.ThrownOut)
+                if (mutantInfo.Mutant && mutantInfo.Mutant.State != Mutant.EState.Die && mutantInfo.Mutant.State != Mutant.EState.ThrownOut)
                 {
                     // Only mutants ahead within the range are hit; anything behind the car gives a
                     // negative gap and always qualifies.
-                    if ((obj.Mutant.Distance - Distance) < validRadius)
+                    if ((mutantInfo.Mutant.Distance - Distance) < validRadius)
                     {
-                        obj.Mutant.OnReceiveBombDamage(_myTR.localPosition, 300);
+                        mutantInfo.Mutant.OnReceiveBombDamage(_myTR.localPosition, 300);
                     }
                 }
             }
@@ -1313,16 +1313,16 @@ public class CarState : MonoBehaviour
                         ObstacleCreater creater = go.GetComponent<ObstacleCreater>();
                         if (creater != null)
                         {
-                            foreach (var pindex in creater.Obstacles)
+                            foreach (var placement in creater.Obstacles)
                             {
-                                if (pindex != null && pindex.Position != null)
+                                if (placement != null && placement.Position != null)
                                 {
-                                    Vector3 localPos = Game.Instance.LevelRootTransform.InverseTransformPoint(pindex.Position.position);
+                                    Vector3 localPos = Game.Instance.LevelRootTransform.InverseTransformPoint(placement.Position.position);
                                     // Obstacles are measured in level-root space, so the same
                                     // forward gap test applies; obstacles behind are also hit.
                                     if ((localPos.z - _myTR.localPosition.z) < validRadius)
                                     {
-                                        ObstacleController[] childArray = pindex.Position.GetComponentsInChildren<ObstacleController>();
+                                        ObstacleController[] childArray = placement.Position.GetComponentsInChildren<ObstacleController>();
                                         foreach (ObstacleController child in childArray)
                                         {
                                             child.OnCollisionWithPlayer(0, 0.6f, false);
@@ -1391,12 +1391,12 @@ public class CarState : MonoBehaviour
                     // spaced. Example: interval 0.5, accumulated 0.52, which leaves 0.02 as the
                     // start of the next cycle.
                     _attackCircleTime -= _curShockData._attackInterval;
-                    foreach (var obj in MutantManager.Instance.MutantInfos)
+                    foreach (var mutantInfo in MutantManager.Instance.MutantInfos)
                     {
-                        if ((bool)obj.Mutant && obj.Mutant.IsMountOnCar)
+                        if (mutantInfo.Mutant && mutantInfo.Mutant.IsMountOnCar)
                         {
-                            obj.Mutant.OnReceiveDamage(_curShockData._shockDamage, Mutant.HurtTypes.Shock);
-                            obj.Mutant.EnterWeakState();
+                            mutantInfo.Mutant.OnReceiveDamage(_curShockData._shockDamage, Mutant.HurtTypes.Shock);
+                            mutantInfo.Mutant.EnterWeakState();
                         }
                     }
                 }
@@ -1545,22 +1545,22 @@ public class CarState : MonoBehaviour
 
     void OnCarMutantEnterWeakState()
     {
-        foreach (var obj in MutantManager.Instance.MutantInfos)
+        foreach (var mutantInfo in MutantManager.Instance.MutantInfos)
         {
-            if (obj.Mutant != null && obj.Mutant.IsMountOnCar && obj.Mutant.State != Mutant.EState.ThrownOut)
+            if (mutantInfo.Mutant != null && mutantInfo.Mutant.IsMountOnCar && mutantInfo.Mutant.State != Mutant.EState.ThrownOut)
             {
-                obj.Mutant.EnterWeakState();
+                mutantInfo.Mutant.EnterWeakState();
             }
         }
     }
 
     void OnCarMutantExitWeakState()
     {
-        foreach (MutantInfo obj in MutantManager.Instance.MutantInfos)
+        foreach (MutantInfo mutantInfo in MutantManager.Instance.MutantInfos)
         {
-            if (obj.Mutant != null && obj.Mutant.IsMountOnCar)
+            if (mutantInfo.Mutant != null && mutantInfo.Mutant.IsMountOnCar)
             {
-                obj.Mutant.ExitWeakState();
+                mutantInfo.Mutant.ExitWeakState();
             }
         }
     }
@@ -1621,11 +1621,11 @@ public class CarState : MonoBehaviour
         {
             // Near an upcoming corner, the car is pushed back so at least 200 units remain before
             // the corner. Example: CornerZ − z = 50 moves the car back 150.
-            float ua = 200f;
+            float minGap = 200f;
             float dif = SelfCarController.CornerZ - _myTR.localPosition.z;
-            if (dif < ua)
+            if (dif < minGap)
             {
-                _myTR.localPosition += Vector3.back * (ua - dif);
+                _myTR.localPosition += Vector3.back * (minGap - dif);
             }
         }
 		
@@ -1634,11 +1634,11 @@ public class CarState : MonoBehaviour
         _isInCorner = false;
 
         // All mutants riding the car are killed so the revived car starts free of them.
-        foreach (var obj in MutantManager.Instance.MutantInfos)
+        foreach (var mutantInfo in MutantManager.Instance.MutantInfos)
         {
-            if ((bool)obj.Mutant && obj.Mutant.IsMountOnCar)
+            if (mutantInfo.Mutant && mutantInfo.Mutant.IsMountOnCar)
             {
-                obj.Mutant.OnReceiveDamage(obj.Mutant.Data._maxHP, Mutant.HurtTypes.Shoot);
+                mutantInfo.Mutant.OnReceiveDamage(mutantInfo.Mutant.Data._maxHP, Mutant.HurtTypes.Shoot);
             }
         }
 
@@ -1708,10 +1708,10 @@ public class CarState : MonoBehaviour
             Color c = _frameRenderer.sharedMaterial.color;
             // Rec. 601 luma weights set the start brightness of the 0.5 s fade-out. The clip is
             // rebuilt on each entry to reflect the current frame colour.
-            float nn = c.r * 0.299f + c.g * 0.587f + c.b * 0.114f;
-            clip.SetCurve(string.Empty, typeof(Material), "_Color.r", AnimationCurve.Linear(0f, nn, 0.5f, 0));
-            clip.SetCurve(string.Empty, typeof(Material), "_Color.g", AnimationCurve.Linear(0f, nn, 0.5f, 0));
-            clip.SetCurve(string.Empty, typeof(Material), "_Color.b", AnimationCurve.Linear(0f, nn, 0.5f, 0));
+            float luma = c.r * 0.299f + c.g * 0.587f + c.b * 0.114f;
+            clip.SetCurve(string.Empty, typeof(Material), "_Color.r", AnimationCurve.Linear(0f, luma, 0.5f, 0));
+            clip.SetCurve(string.Empty, typeof(Material), "_Color.g", AnimationCurve.Linear(0f, luma, 0.5f, 0));
+            clip.SetCurve(string.Empty, typeof(Material), "_Color.b", AnimationCurve.Linear(0f, luma, 0.5f, 0));
             clip.SetCurve(string.Empty, typeof(Material), "_Color.a", AnimationCurve.Linear(0f, c.a, 0.5f, 1));
         }
         if (_bodyRenderer.animation["blinkEnd"] == null)
