@@ -318,10 +318,10 @@ public class HUDManager : MonoBehaviour {
     private GameObject _mileStone;
     private void SelectNextFriend() {
         List<FriendData> friendList = FriendManager.Instance.friendList;
-        int num = friendList.Count;
+        int friendCount = friendList.Count;
         // The search starts after the current friend, so the list is walked forward only once per
         // run. Friends with a score of 50 or less (0.5 miles) are skipped.
-        for (int i = _curFriendIndex + 1; i < num; i++) {
+        for (int i = _curFriendIndex + 1; i < friendCount; i++) {
             if (friendList[i]._score > 50 ) {
                 if (_curFriendIndex != i) {
                     _curFriendIndex = i;
@@ -476,7 +476,7 @@ public class HUDManager : MonoBehaviour {
 
     #region Button Logic
     public void Init() {
-        GameObject obj = null; bool found01, found02;
+        GameObject icon = null; bool weaponFound, skillFound;
         {
             //WEAPON
             WeaponData[] weapons = Game.Instance.PlayerProfile.GetEpuippedOnCarWeapon();
@@ -490,15 +490,15 @@ public class HUDManager : MonoBehaviour {
             }
             _weaponIcons = new PackedSprite[weapons.Length];
             int iCounter = 0;
-            found01 = false;
+            weaponFound = false;
 
             foreach (WeaponData w in weapons) {
                 if (w != null && w.ThumbImagePrefab != null) {
-                    found01 = true;
-                    obj = Instantiate(w.ThumbImagePrefab) as GameObject;
-                    Utils.SetParent(obj, _weaponButton._button.transform);
-                    obj.transform.localScale = new Vector3(0.4f, 0.4f, 1);
-                    _weaponIcons[iCounter] = obj.GetComponent<PackedSprite>();
+                    weaponFound = true;
+                    icon = Instantiate(w.ThumbImagePrefab) as GameObject;
+                    Utils.SetParent(icon, _weaponButton._button.transform);
+                    icon.transform.localScale = new Vector3(0.4f, 0.4f, 1);
+                    _weaponIcons[iCounter] = icon.GetComponent<PackedSprite>();
                     _weaponIcons[iCounter].Hide(true);
                     // This ends on the last non-null weapon, so the first switch wraps around to
                     // index 0.
@@ -506,7 +506,7 @@ public class HUDManager : MonoBehaviour {
                 }
                 ++iCounter;
             }
-            if (found01) {
+            if (weaponFound) {
                 _weaponButton.CanSwithItems = IsCanSwitchWeapons();
                 if (!_weaponButton.CanSwithItems) {
                     // When switching is not possible, the index is stepped back by one so that
@@ -535,21 +535,21 @@ public class HUDManager : MonoBehaviour {
             _skillIcons = new PackedSprite[skills.Length];
             int iCounter = 0;
             int skillCounter = 0;
-            found02 = false;
+            skillFound = false;
             foreach (ItemData itemD in skills) {
                 if (itemD != null) {
-                    found02 = true;
-                    obj = Instantiate(itemD.ThumbImagePrefab) as GameObject;
-                    Utils.SetParent(obj, _skillButton._button.transform);
-                    obj.transform.localScale = new Vector3(0.87f, 0.87f, 1);
-                    _skillIcons[iCounter] = obj.GetComponent<PackedSprite>();
+                    skillFound = true;
+                    icon = Instantiate(itemD.ThumbImagePrefab) as GameObject;
+                    Utils.SetParent(icon, _skillButton._button.transform);
+                    icon.transform.localScale = new Vector3(0.87f, 0.87f, 1);
+                    _skillIcons[iCounter] = icon.GetComponent<PackedSprite>();
                     _skillIcons[iCounter].Hide(true);
                     _usingSkillIndex = iCounter;
                     skillCounter++;
                 }
                 ++iCounter;
             }
-            if (found02) {
+            if (skillFound) {
                 _skillButton.CanSwithItems = IsCanSwitchSkills();
                 if (!_skillButton.CanSwithItems) {
                     // The same step-back trick is used here, so that SwitchSkills shows the last
@@ -580,12 +580,12 @@ public class HUDManager : MonoBehaviour {
                 // Slots 4 and 5 (repair kit and gold bag) are left out of the roulette unless they
                 // are unlocked or owned. The remaining slots are packed into _powerupsIndexList,
                 // so a roulette position can differ from its type value.
-                if( i == 4) {
+                if( i == (int)CollectiblesManager.CollectiblesType.RepairKit) {
                     ItemData itemRepair = Game.Instance.ItemDatabase["RepairKitUpdate"];
                     if (itemRepair != null && CheckRequirements(itemRepair.StoreData[0].Requirements) != Requirements.CheckResult.Success && Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(itemRepair) <= 0) {
                         continue;
                     }
-                } else if( i == 5) {
+                } else if( i == (int)CollectiblesManager.CollectiblesType.MoneyBag) {
                     ItemData goldBag = Game.Instance.ItemDatabase["GoldBagUpdate"];
                     if (goldBag != null && CheckRequirements(goldBag.StoreData[0].Requirements) != Requirements.CheckResult.Success && Game.Instance.PlayerProfile.PlayerInventory.GetItemAmount(goldBag) <= 0) {
                         continue;
@@ -614,19 +614,19 @@ public class HUDManager : MonoBehaviour {
             // new panels.
             Reset();
 
-            if (found01) {
+            if (weaponFound) {
                 // This is delayed half a second so the switch panels animate in after the HUD has
                 // reset.
                 Invoke("ShowSwitchWeaponPanel", 0.5f);
             }
-            if (found02) {
+            if (skillFound) {
                 Invoke("ShowSwitchSkillPanel", 0.5f);
             }
 
             while (_rewardBuffers.GetChildCount() > 0) {
-                obj = _rewardBuffers.GetChild(0).gameObject;
-                obj.transform.parent = null;
-                Destroy(obj);
+                icon = _rewardBuffers.GetChild(0).gameObject;
+                icon.transform.parent = null;
+                Destroy(icon);
             }
             List<string> inUseBuffs = new List<string>(); 
             foreach (KeyValuePair<ChestRewardTypes, SFValueType> cr in Game.Instance.InUseChestRewardBuffs) {
@@ -634,17 +634,17 @@ public class HUDManager : MonoBehaviour {
                     inUseBuffs.Add(cr.Value.Text);
                 }
             }
-            int num = inUseBuffs.Count;
-            for (int i = 0; i < num; i++) {
+            int buffCount = inUseBuffs.Count;
+            for (int i = 0; i < buffCount; i++) {
                 ChestRewardData crData = FindChestRewardData(inUseBuffs[i]);
                 if (crData != null) {
-                    obj = Spawner.Spawn(crData.GameObjectPrefab, Vector3.zero, Quaternion.identity);
-                    Utils.SetParent(obj, _rewardBuffers);
-                    obj.transform.localScale = Vector3.one;
+                    icon = Spawner.Spawn(crData.GameObjectPrefab, Vector3.zero, Quaternion.identity);
+                    Utils.SetParent(icon, _rewardBuffers);
+                    icon.transform.localScale = Vector3.one;
                     // The buff icons are centred 120 units apart. For example, three icons sit at
                     // x = -120, 0 and 120.
-                    float w = (-num / 2.0f + 0.5f + (i)) * 120f;
-                    obj.transform.localPosition = new Vector3(w, 0, 0);
+                    float w = (-buffCount / 2.0f + 0.5f + (i)) * 120f;
+                    icon.transform.localPosition = new Vector3(w, 0, 0);
                 }
             }
             _rewardBuffers.gameObject.SetActiveRecursively(false);
@@ -837,15 +837,15 @@ public class HUDManager : MonoBehaviour {
 
     private void CheckNeedRefill() {
         Weapon currentP = Game.Instance.Fcs.GetUsingOnCarWeapon();
-        int num = currentP._weaponData.AmmoAmount - currentP.AmmoLeft;
-        if (num > 0) {
+        int missingAmmo = currentP._weaponData.AmmoAmount - currentP.AmmoLeft;
+        if (missingAmmo > 0) {
             if (_weaponRefillButton.IsHidden()) {
                 _weaponRefillButton.Hide(false);
             }
-            if (_prvExpenseAmmo != num) {
-                _prvExpenseAmmo = num;
+            if (_prvExpenseAmmo != missingAmmo) {
+                _prvExpenseAmmo = missingAmmo;
                 // The price label is rebuilt only when the missing count changes.
-                int price = Mathf.CeilToInt(num * currentP._weaponData.BulletPrice);
+                int price = Mathf.CeilToInt(missingAmmo * currentP._weaponData.BulletPrice);
                 _weaponRefillButton.Text = LocaleManager.Instance.GetString("STR_STORE_WEAPONS_REFILL")
                     + ":" + price.ToString("F0") + " <";
             }
@@ -1479,13 +1479,13 @@ public class HUDManager : MonoBehaviour {
 
         _energyStarIcon.StopAnim();
 
-        GameObject go1 = Instantiate(_energyStarIcon.gameObject) as GameObject;
-        go1.transform.parent = Game.Instance.UIPoolRoot;
-        go1.transform.localPosition = Vector3.zero;
-        go1.transform.position = _energyStarIcon.transform.position;
+        GameObject starCopy = Instantiate(_energyStarIcon.gameObject) as GameObject;
+        starCopy.transform.parent = Game.Instance.UIPoolRoot;
+        starCopy.transform.localPosition = Vector3.zero;
+        starCopy.transform.position = _energyStarIcon.transform.position;
 
-        AnimatePosition EZAnimationInstance = AnimatePosition.Do(go1, EZAnimation.ANIM_MODE.To, _energyPowerUpIconAnchor.position, new EZAnimation.Interpolator(EZAnimation.quarticIn), 0.5f, 0.1f, null, OnEnergyStarGlowComplete);
-        EZAnimationInstance.Data = go1;
+        AnimatePosition EZAnimationInstance = AnimatePosition.Do(starCopy, EZAnimation.ANIM_MODE.To, _energyPowerUpIconAnchor.position, new EZAnimation.Interpolator(EZAnimation.quarticIn), 0.5f, 0.1f, null, OnEnergyStarGlowComplete);
+        EZAnimationInstance.Data = starCopy;
         // The glow uses a copy of the star, so the original can be hidden and reused at once.
         _energyStarIcon.Hide(true);
     }
@@ -1779,10 +1779,10 @@ public class HUDManager : MonoBehaviour {
     }
 
     public void ShowPerfect( LootData loot, Vector3 pos) {
-        GameObject obj = Spawner.Spawn(_perfectPrefab, Vector3.zero, Quaternion.identity);
-        obj.transform.parent = Game.Instance.UIPoolRoot;
-        obj.GetComponent<PerfectUI>().BornPos = pos;
-        obj.GetComponent<PerfectUI>().Loot = loot;
+        GameObject perfect = Spawner.Spawn(_perfectPrefab, Vector3.zero, Quaternion.identity);
+        perfect.transform.parent = Game.Instance.UIPoolRoot;
+        perfect.GetComponent<PerfectUI>().BornPos = pos;
+        perfect.GetComponent<PerfectUI>().Loot = loot;
     }
     public void UpdateMileStoneWhiteLine() {
         CarState pCS = Game.Instance.Player.SelfCarState;
