@@ -547,8 +547,8 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 
 			// cornering lively, wait input: swipe or keep steer control until end of cornering
 			if (_cornerChoiceMade == CornerChoice.None) {
-				bool turnLeft = ((_userGesture.direction == CarSteerGesture.Direction.Left && _userGesture.distance > 20 && _userGesture.speed > k_corner_width) || _currentRawSteer < -0.5f);
-				bool turnRight = ((_userGesture.direction == CarSteerGesture.Direction.Right && _userGesture.distance > 20 && _userGesture.speed > k_corner_width) || _currentRawSteer > 0.5f);
+				bool turnLeft = ((_userGesture.direction == CarSteerGesture.Direction.Left && _userGesture.distance > 20 && _userGesture.speed > 100) || _currentRawSteer < -0.5f);
+				bool turnRight = ((_userGesture.direction == CarSteerGesture.Direction.Right && _userGesture.distance > 20 && _userGesture.speed > 100) || _currentRawSteer > 0.5f);
 				if ((turnLeft && (_cornerType == TurnTypes.Left || _cornerType == TurnTypes.TShape))
 						|| (turnRight && (_cornerType == TurnTypes.Right || _cornerType == TurnTypes.TShape))) {
 					_cornerChoiceMade =  (turnLeft && (_cornerType == TurnTypes.Left || _cornerType == TurnTypes.TShape)) ? CornerChoice.Left : CornerChoice.Right;
@@ -865,7 +865,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 		} 
 		
 		float dir = roll > 0 ? 1 : -1;
-		roll = Mathf.Clamp(Mathf.Abs(roll), 0, k_max_rotation_x * 6 - 2);
+		roll = Mathf.Clamp(Mathf.Abs(roll), 0, 88);
 		
 		WheelCollider colliderFL = _wheelFL.wheelCollider;
 		WheelCollider colliderFR = _wheelFR.wheelCollider;
@@ -957,9 +957,8 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 				}
 			}
 			if (_selfCarState.State == CarState.EState.Death) {
-				// A dead car loses 15 units/s each second, reusing the value 15, and is zeroed
-				// below 0.1 units/s.
-				rigidbody.velocity -= rigidbody.velocity.normalized * k_max_rotation_x * _dt;
+				// A dead car loses 15 units/s each second and is zeroed below 0.1 units/s.
+				rigidbody.velocity -= rigidbody.velocity.normalized * 15f * _dt;
 				if (rigidbody.velocity.sqrMagnitude < 0.01f) {
 					rigidbody.velocity = Vector3.zero;
 				}
@@ -977,7 +976,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 							// After a hit, minimum speed ramps linearly from 80% to 100% over the
 							// 3 s slowdown. For example, at 1.5 s a minimum of 50 becomes 45. This
 							// is only refreshed every 0.5 s.
-							_minSpeed = Mathf.Lerp(_minSpeed * STAB_COMFORT, _minSpeed, _collisionTimer / k_slowdown_time);
+							_minSpeed = Mathf.Lerp(_minSpeed * 0.8f, _minSpeed, _collisionTimer / k_slowdown_time);
 						}
 						_speedUpdateTimer = 0;
 					}
@@ -1089,7 +1088,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 
 	private void UpdateScratchEffect() {
 		// The scratch shows for 0.2 s after ShowScratchEffect resets the timer.
-		if(_scratchTimer < k_min_gear_speed) {
+		if(_scratchTimer < 0.2f) {
 			_scratchTimer += _dt;
 		} else if(_scratchEffect.renderer.enabled) {
 			_scratchEffect.renderer.enabled = false;
@@ -1136,7 +1135,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 		_cornerZ = 0;
 		_corneringState = CarCorneringState.Normal;
 		// A timer of 3 means no post-collision slowdown is active after reset.
-		_collisionTimer = 3.0f;
+		_collisionTimer = k_slowdown_time;
 
 		rigidbody.isKinematic = false;
 		rigidbody.velocity = _defaultForward * _minSpeed;
@@ -1338,7 +1337,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 	}
 
 	public void SlowDown(float accZ) {
-		rigidbody.AddForce(-k_corner_width * _trans.forward * rigidbody.velocity.magnitude / _dt);
+		rigidbody.AddForce(-100f * _trans.forward * rigidbody.velocity.magnitude / _dt);
 	}
 
 	public void PrepareNOSEffect(bool enable) {
@@ -1414,9 +1413,9 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 			// Rush maximum is 301, just above the 300 minimum, so the clamp holds the car near
 			// 300.
 			_maxSpeed = k_NOS_rush_speed + 1f;
-			_minSpeed = 300;
+			_minSpeed = k_NOS_rush_speed;
 			_level.ClearRoadForRush(dashDistance);
-			rigidbody.angularDrag = k_max_rotation_x;
+			rigidbody.angularDrag = 15;
 			_autoSteerLevel = 2;
 		} else {
 			_maxSpeed = _data.NitrogenMaxSpeed * SelfCarState.InUseNitrogenData._boostRate;

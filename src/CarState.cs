@@ -497,9 +497,9 @@ public class CarState : MonoBehaviour
                 }
                 else
                 {
-                    // On leaving a corner, k_death_angle (75) is added as a fixed amount along
-                    // with the arc covered, and the corner count goes up.
-                    _baseDistance += k_death_angle + _fragmentDistance;
+                    // On leaving a corner, a fixed 75 is added along with the arc covered, and the
+                    // corner count goes up.
+                    _baseDistance += 75 + _fragmentDistance;
                     _exitCornerCounter++;
                 }
             }
