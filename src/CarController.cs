@@ -446,7 +446,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 		_wheelRL.RecalculateStuff();
 		_wheelRR.RecalculateStuff();
 
-		CarVisuals visuals = gameObject.AddComponent<CarVisuals>() as CarVisuals;
+		CarVisuals visuals = gameObject.AddComponent<CarVisuals>();
 		visuals.SetWheelGraphics(transform);
 	}
 
@@ -547,8 +547,8 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 
 			// cornering lively, wait input: swipe or keep steer control until end of cornering
 			if (_cornerChoiceMade == CornerChoice.None) {
-				bool turnLeft = ((_userGesture.direction == CarSteerGesture.Direction.Left && _userGesture.distance > 20 && _userGesture.speed > k_corner_width) || _currentRawSteer < -0.5f);
-				bool turnRight = ((_userGesture.direction == CarSteerGesture.Direction.Right && _userGesture.distance > 20 && _userGesture.speed > k_corner_width) || _currentRawSteer > 0.5f);
+				bool turnLeft = ((_userGesture.direction == CarSteerGesture.Direction.Left && _userGesture.distance > 20 && _userGesture.speed > 100) || _currentRawSteer < -0.5f);
+				bool turnRight = ((_userGesture.direction == CarSteerGesture.Direction.Right && _userGesture.distance > 20 && _userGesture.speed > 100) || _currentRawSteer > 0.5f);
 				if ((turnLeft && (_cornerType == TurnTypes.Left || _cornerType == TurnTypes.TShape))
 						|| (turnRight && (_cornerType == TurnTypes.Right || _cornerType == TurnTypes.TShape))) {
 					_cornerChoiceMade =  (turnLeft && (_cornerType == TurnTypes.Left || _cornerType == TurnTypes.TShape)) ? CornerChoice.Left : CornerChoice.Right;
@@ -865,23 +865,23 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 		} 
 		
 		float dir = roll > 0 ? 1 : -1;
-		roll = Mathf.Clamp(Mathf.Abs(roll), 0, k_max_rotation_x * 6 - 2);
+		roll = Mathf.Clamp(Mathf.Abs(roll), 0, 88);
 		
-		WheelCollider wheelCollider = _wheelFL.wheelCollider;
-		WheelCollider wheelCollider2 = _wheelFR.wheelCollider;
+		WheelCollider colliderFL = _wheelFL.wheelCollider;
+		WheelCollider colliderFR = _wheelFR.wheelCollider;
 		// No compensation is applied while either front wheel is straight.
-		if(Mathf.Abs(wheelCollider.steerAngle) < 0.01f || Mathf.Abs(wheelCollider2.steerAngle) < 0.01f) {
+		if(Mathf.Abs(colliderFL.steerAngle) < 0.01f || Mathf.Abs(colliderFR.steerAngle) < 0.01f) {
 			return;
 		}
 		
 		WheelHit hit;
 		Vector3 pointLocal = Vector3.zero;
 		Vector3 pointVelocity = pointLocal;
-		if (dir > 0f && wheelCollider.GetGroundHit(out hit)) {
+		if (dir > 0f && colliderFL.GetGroundHit(out hit)) {
 			pointLocal = transform.InverseTransformPoint(hit.point);
 			pointVelocity = rigidbody.GetPointVelocity(hit.point);
 		}
-		else if (dir < 0f && wheelCollider2.GetGroundHit(out hit)) {
+		else if (dir < 0f && colliderFR.GetGroundHit(out hit)) {
 			pointLocal = transform.InverseTransformPoint(hit.point);
 			pointVelocity = rigidbody.GetPointVelocity(hit.point);
 		}
@@ -893,16 +893,16 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 		Vector3 r = pointLocal - com;
 		r.z = 0;
 		float r1 = r.magnitude;
-		float num4 = rigidbody.worldCenterOfMass.y;
+		float comHeight = rigidbody.worldCenterOfMass.y;
 		// Asin needs the centre-of-mass height to be within r1. Otherwise the result is NaN, which
 		// the NaN check below catches.
-		float rad = Mathf.Asin(num4 / r1);
+		float rad = Mathf.Asin(comHeight / r1);
 		float l0 = r1 * Mathf.Cos(rad);
 		// Turn radius is wheelbase / sin(steer). Steer near zero is excluded by the early return
 		// above.
 		float r0 = Mathf.Abs(_axleDistance / Mathf.Sin(_wheelFL.wheelCollider.steerAngle * Mathf.Deg2Rad));
 		float centripetalAcceleration = rigidbody.mass * pointVelocity.sqrMagnitude / r0;
-		float centripetalForce = centripetalAcceleration * num4;
+		float centripetalForce = centripetalAcceleration * comHeight;
 		float gravityForce = rigidbody.mass * Physics.gravity.y * l0;
 		float forceSum = centripetalForce + gravityForce;
 		// Only a net overturning moment is countered; when gravity already wins, nothing is
@@ -957,9 +957,8 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 				}
 			}
 			if (_selfCarState.State == CarState.EState.Death) {
-				// A dead car loses 15 units/s each second, reusing the value 15, and is zeroed
-				// below 0.1 units/s.
-				rigidbody.velocity -= rigidbody.velocity.normalized * k_max_rotation_x * _dt;
+				// A dead car loses 15 units/s each second and is zeroed below 0.1 units/s.
+				rigidbody.velocity -= rigidbody.velocity.normalized * 15f * _dt;
 				if (rigidbody.velocity.sqrMagnitude < 0.01f) {
 					rigidbody.velocity = Vector3.zero;
 				}
@@ -977,7 +976,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 							// After a hit, minimum speed ramps linearly from 80% to 100% over the
 							// 3 s slowdown. For example, at 1.5 s a minimum of 50 becomes 45. This
 							// is only refreshed every 0.5 s.
-							_minSpeed = Mathf.Lerp(_minSpeed * STAB_COMFORT, _minSpeed, _collisionTimer / k_slowdown_time);
+							_minSpeed = Mathf.Lerp(_minSpeed * 0.8f, _minSpeed, _collisionTimer / k_slowdown_time);
 						}
 						_speedUpdateTimer = 0;
 					}
@@ -1089,7 +1088,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 
 	private void UpdateScratchEffect() {
 		// The scratch shows for 0.2 s after ShowScratchEffect resets the timer.
-		if(_scratchTimer < k_min_gear_speed) {
+		if(_scratchTimer < 0.2f) {
 			_scratchTimer += _dt;
 		} else if(_scratchEffect.renderer.enabled) {
 			_scratchEffect.renderer.enabled = false;
@@ -1126,17 +1125,17 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 	}
 
 	/// <summary>
-	/// With flag false, the backed-up corner survives so Revive can restore it.
+	/// With clearBackupCorner false, the backed-up corner survives so Revive can restore it.
 	/// </summary>
-	public void Reset(bool flag) {
+	public void Reset(bool clearBackupCorner) {
 		_minSpeed = 20f;
-		if(flag) {
+		if(clearBackupCorner) {
 			_backupCornerZ = 0;
 		}
 		_cornerZ = 0;
 		_corneringState = CarCorneringState.Normal;
 		// A timer of 3 means no post-collision slowdown is active after reset.
-		_collisionTimer = 3.0f;
+		_collisionTimer = k_slowdown_time;
 
 		rigidbody.isKinematic = false;
 		rigidbody.velocity = _defaultForward * _minSpeed;
@@ -1338,7 +1337,7 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 	}
 
 	public void SlowDown(float accZ) {
-		rigidbody.AddForce(-k_corner_width * _trans.forward * rigidbody.velocity.magnitude / _dt);
+		rigidbody.AddForce(-100f * _trans.forward * rigidbody.velocity.magnitude / _dt);
 	}
 
 	public void PrepareNOSEffect(bool enable) {
@@ -1414,9 +1413,9 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 			// Rush maximum is 301, just above the 300 minimum, so the clamp holds the car near
 			// 300.
 			_maxSpeed = k_NOS_rush_speed + 1f;
-			_minSpeed = 300;
+			_minSpeed = k_NOS_rush_speed;
 			_level.ClearRoadForRush(dashDistance);
-			rigidbody.angularDrag = k_max_rotation_x;
+			rigidbody.angularDrag = 15;
 			_autoSteerLevel = 2;
 		} else {
 			_maxSpeed = _data.NitrogenMaxSpeed * SelfCarState.InUseNitrogenData._boostRate;
@@ -1597,9 +1596,9 @@ public class CarController : MonoBehaviour, ICarSteerInputInterface
 		float k1 = Utils.GetSlopeByTwoPoints(x0, y0, x1, y1);
 		float b = y0 - k1 * x0;
 		float k2 = Utils.GetPerpendicularSlope(k1);
-		float xm = (y0 + y1) / 2;
-		float ym = (x0 + x1) / 2;
-		float dm = xm - k2 * ym;
+		float ym = (y0 + y1) / 2;
+		float xm = (x0 + x1) / 2;
+		float dm = ym - k2 * xm;
 		y2 = k2 * x2 + dm;
 	}
 
