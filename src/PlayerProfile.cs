@@ -149,7 +149,7 @@ public class PlayerProfile {
 		}
 	}
 
-	public Dictionary<string, int> Tags {
+	public Dictionary<string, int> WeaponBullets {
 		get {
 			return _weaponBullets;
 		}

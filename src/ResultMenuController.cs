@@ -52,7 +52,7 @@ public class ResultMenuController : MonoBehaviour
         _btnStore.scriptWithMethodToInvoke = this;
         _btnStore.methodToInvoke = "OnInputStore";
 
-        ((AutoSpriteControlBase)_btnGameCenter).Hide(true);
+        _btnGameCenter.Hide(true);
 
         // The leaderboard panel is hidden both here and on every InitResultMenu, so it starts
         // hidden each time the menu is filled.
@@ -78,7 +78,7 @@ public class ResultMenuController : MonoBehaviour
     /// </summary>
     public void InitResultMenu(float reachMile, float bestMile, int star, bool isNewRecord, int gold)
     {
-        ((AutoSpriteControlBase)_btnGameCenter).Hide(true);
+        _btnGameCenter.Hide(true);
 
         GameObject leaderBoardRoot = transform.Find("Panel/LeaderboardController").gameObject;
         if (leaderBoardRoot != null)
