@@ -635,7 +635,7 @@ public class ItemTaskCardController : MonoBehaviour {
 		{
 			// When the type is Count, the six per-type counters are summed; this assumes
 			// PowerupUsedCounter has at least six entries.
-			for(int i =0; i < 6 ; i++)
+			for(int i =0; i < (int)UpgradePowerupType.Count ; i++)
 			{
 				togo += TaskManager.Instance.PowerupUsedCounter[i];
 			}						
@@ -682,14 +682,14 @@ public class ItemTaskCardController : MonoBehaviour {
 			{
 				// The second index picks the death cause: 3 is crash, 1 is scrape and 6 is shock.
 				// Several flags add up, and Count sums over four mutant types.
-				for(int i =0; i < 4 ; i++)
+				for(int i =0; i < (int)TaskMutantType.Count ; i++)
 				{
-					togo += TaskManager.Instance.MutantDeathCounters[i,3];
+					togo += TaskManager.Instance.MutantDeathCounters[i,(int)Mutant.HurtTypes.Collide];
 				}						
 			}
 			else
 			{
-				togo += TaskManager.Instance.MutantDeathCounters[(int)data.KillCondition._type,3];
+				togo += TaskManager.Instance.MutantDeathCounters[(int)data.KillCondition._type,(int)Mutant.HurtTypes.Collide];
 			}			
 		}
 		
@@ -698,14 +698,14 @@ public class ItemTaskCardController : MonoBehaviour {
 			// if count, add scrape count for every mutant type
 			if (data.KillCondition._type == TaskMutantType.Count)				
 			{
-				for(int i =0; i < 4 ; i++)
+				for(int i =0; i < (int)TaskMutantType.Count ; i++)
 				{
-					togo += TaskManager.Instance.MutantDeathCounters[i,1];
+					togo += TaskManager.Instance.MutantDeathCounters[i,(int)Mutant.HurtTypes.Obstacle];
 				}						
 			}
 			else
 			{
-				togo += TaskManager.Instance.MutantDeathCounters[(int)data.KillCondition._type,1];
+				togo += TaskManager.Instance.MutantDeathCounters[(int)data.KillCondition._type,(int)Mutant.HurtTypes.Obstacle];
 			}			
 		}
 		
@@ -714,14 +714,14 @@ public class ItemTaskCardController : MonoBehaviour {
 			// if count, add shock count for every mutant type
 			if (data.KillCondition._type == TaskMutantType.Count)				
 			{
-				for(int i =0; i < 4 ; i++)
+				for(int i =0; i < (int)TaskMutantType.Count ; i++)
 				{
-					togo += TaskManager.Instance.MutantDeathCounters[i,6];
+					togo += TaskManager.Instance.MutantDeathCounters[i,(int)Mutant.HurtTypes.Shock];
 				}						
 			}
 			else
 			{
-				togo += TaskManager.Instance.MutantDeathCounters[(int)data.KillCondition._type,6];
+				togo += TaskManager.Instance.MutantDeathCounters[(int)data.KillCondition._type,(int)Mutant.HurtTypes.Shock];
 			}			
 		}
 		

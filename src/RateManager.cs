@@ -94,8 +94,8 @@ public class RateManager : MonoBehaviour
 	
 	public void Save(SaveObject saveObject, SaveDocument document)
 	{
-		saveObject[SAVE_TAG_HAS_RATE] = (SaveValue)_hasRate;
-		saveObject[SAVE_TAG_LAST_MILE] = (SaveValue)_lastMile;
+		saveObject[SAVE_TAG_HAS_RATE] = _hasRate;
+		saveObject[SAVE_TAG_LAST_MILE] = _lastMile;
 	}
 	
 	public void Load(SaveObject saveObject, SaveDocument document)

@@ -49,9 +49,9 @@ public partial class TaskManager
         taskdatas = (SaveArray)saveObject["MutantDeath"];
         if (taskdatas != null)
         {
-            for( int i = 0; i < 4; ++i )
+            for( int i = 0; i < (int)TaskMutantType.Count; ++i )
             {
-                for( int j = 0; j < 9; ++j )
+                for( int j = 0; j < (int)Mutant.HurtTypes.Count; ++j )
                 {
                     SaveObject curTaskData = (SaveObject)taskdatas[i * 9 + j];
                     TotalMutantdeathCounters[i, j] = (int)curTaskData["MutantDeath" + i.ToString() + "_" + j.ToString()];

@@ -36,13 +36,13 @@ public partial class TaskManager : MonoBehaviour
     private int _totalCleanScrape;
 
     private bool[] _needChange = new bool[3];
-    private int[,] _mutantdeathCounters = new int[4, 9]; // 丧尸杀死数目, 按丧尸类型和杀死方式统计
-    private int[,] _totalMutantdeathCounters = new int[4, 9];
-    private int[] _powerupUsedCounter = new int[6];       // 道具使用数目
-    private int[] _totalPowerupUsedCounter = new int[6];  // 所有道具使用数目
-    private int[] _usedConsumableCounters = new int[3];
-    private int[] _totalUsedConsumableCounters = new int[3];
-    private int[] _totalCarDeathType = new int[5];        //自车死亡type数目
+    private int[,] _mutantdeathCounters = new int[(int)TaskMutantType.Count, (int)Mutant.HurtTypes.Count]; // 丧尸杀死数目, 按丧尸类型和杀死方式统计
+    private int[,] _totalMutantdeathCounters = new int[(int)TaskMutantType.Count, (int)Mutant.HurtTypes.Count];
+    private int[] _powerupUsedCounter = new int[(int)UpgradePowerupType.Count];       // 道具使用数目
+    private int[] _totalPowerupUsedCounter = new int[(int)UpgradePowerupType.Count];  // 所有道具使用数目
+    private int[] _usedConsumableCounters = new int[(int)UsedConsumableType.Count];
+    private int[] _totalUsedConsumableCounters = new int[(int)UsedConsumableType.Count];
+    private int[] _totalCarDeathType = new int[(int)PlayerDeathType.Count];        //自车死亡type数目
 
     private static string dataPath = null;
 
@@ -363,27 +363,27 @@ public partial class TaskManager : MonoBehaviour
             }
         }
 
-        for( int i = 0; i < 4; ++i )
+        for( int i = 0; i < (int)TaskMutantType.Count; ++i )
         {
-            for( int j = 0; j < 9; ++j )
+            for( int j = 0; j < (int)Mutant.HurtTypes.Count; ++j )
             {
                 MutantDeathCounters[i, j] = 0;
             }
         }
 
-        for( int i = 0; i < 6; ++i )
+        for( int i = 0; i < (int)UpgradePowerupType.Count; ++i )
         {
             PowerupUsedCounter[i] = 0;
         }
 
-        for( int i = 0; i < 3; ++i )
+        for( int i = 0; i < (int)UsedConsumableType.Count; ++i )
         {
             UsedConsumableCounters[i] = 0;
         }
 
         // The car death counts are zeroed here on each daily refresh, though they are saved under
         // a total key.
-        for( int i = 0; i < 5; ++i )
+        for( int i = 0; i < (int)PlayerDeathType.Count; ++i )
         {
             _totalCarDeathType[i] = 0;
         }
@@ -421,22 +421,22 @@ public partial class TaskManager : MonoBehaviour
             taskData.IsFinished = false;
         }
 
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < (int)TaskMutantType.Count; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < (int)Mutant.HurtTypes.Count; ++j)
             {
                 MutantDeathCounters[i, j] = 0;
                 TotalMutantdeathCounters[i, j] = 0;
             }
         }
 
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < (int)UpgradePowerupType.Count; ++i)
         {
             PowerupUsedCounter[i] = 0;
             TotalPowerupUsedCounter[i] = 0;
         }
 
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < (int)UsedConsumableType.Count; ++i)
         {
             UsedConsumableCounters[i] = 0;
             TotalUsedConsumableCounters[i] = 0;
@@ -656,20 +656,20 @@ public partial class TaskManager : MonoBehaviour
     /// </summary>
     public void StatisticsTaskData()
     {
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < (int)TaskMutantType.Count; ++i)
         {
-            for (int j = 0; j < 9; ++j)
+            for (int j = 0; j < (int)Mutant.HurtTypes.Count; ++j)
             {
                 TotalMutantdeathCounters[i, j] += MutantDeathCounters[i, j];
             }
         }
 
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < (int)UpgradePowerupType.Count; ++i)
         {
             _totalPowerupUsedCounter[i] += _powerupUsedCounter[i];
         }
 
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < (int)UsedConsumableType.Count; ++i)
         {
             _totalUsedConsumableCounters[i] += UsedConsumableCounters[i];
         }
@@ -1195,7 +1195,7 @@ public partial class TaskManager : MonoBehaviour
 
         // Kill conditions are tested crash, then scrape, then shock, and killCount is not reset
         // between them, so a task with several flags sums kill methods cumulatively before each
-        // test. Column 3 is the crash count, 1 scrape and 6 shock.
+        // test. The crash count is the Collide column, scrape Obstacle and shock Shock.
         float killCount = 0;    // OnRunOver
         if (data.KillCondition._dieOfCrash)
         {
@@ -1203,9 +1203,9 @@ public partial class TaskManager : MonoBehaviour
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)TaskMutantType.Count; ++i)
                     {
-                        killCount += MutantDeathCounters[i, 3];
+                        killCount += MutantDeathCounters[i, (int)Mutant.HurtTypes.Collide];
                     }
 
                     // 检测是否完成
@@ -1225,7 +1225,7 @@ public partial class TaskManager : MonoBehaviour
                 {
                     // The mutant type enum value is used as the row index, so any type other than
                     // Count must be below 4.
-                    killCount += MutantDeathCounters[(int)data.KillCondition._type , 3];
+                    killCount += MutantDeathCounters[(int)data.KillCondition._type , (int)Mutant.HurtTypes.Collide];
 
                     // 检测是否完成
                     if (killCount + data.CurrentNumber >= data.TargetNumber)
@@ -1245,9 +1245,9 @@ public partial class TaskManager : MonoBehaviour
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)TaskMutantType.Count; ++i)
                     {
-                        killCount += MutantDeathCounters[i, 3];
+                        killCount += MutantDeathCounters[i, (int)Mutant.HurtTypes.Collide];
                     }
 
                     // 检测是否完成
@@ -1265,7 +1265,7 @@ public partial class TaskManager : MonoBehaviour
                 }
                 else
                 {
-                    killCount += MutantDeathCounters[(int)data.KillCondition._type, 3];
+                    killCount += MutantDeathCounters[(int)data.KillCondition._type, (int)Mutant.HurtTypes.Collide];
 
                     // 检测是否完成
                     if (killCount >= data.TargetNumber)
@@ -1289,9 +1289,9 @@ public partial class TaskManager : MonoBehaviour
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)TaskMutantType.Count; ++i)
                     {
-                        killCount += MutantDeathCounters[i, 1];
+                        killCount += MutantDeathCounters[i, (int)Mutant.HurtTypes.Obstacle];
                     }
 
                     // 检测是否完成
@@ -1309,7 +1309,7 @@ public partial class TaskManager : MonoBehaviour
                 }
                 else
                 {
-                    killCount += MutantDeathCounters[(int)data.KillCondition._type, 1];
+                    killCount += MutantDeathCounters[(int)data.KillCondition._type, (int)Mutant.HurtTypes.Obstacle];
 
                     // 检测是否完成
                     if (killCount + data.CurrentNumber >= data.TargetNumber)
@@ -1329,9 +1329,9 @@ public partial class TaskManager : MonoBehaviour
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)TaskMutantType.Count; ++i)
                     {
-                        killCount += MutantDeathCounters[i, 1];
+                        killCount += MutantDeathCounters[i, (int)Mutant.HurtTypes.Obstacle];
                     }
 
                     // 检测是否完成
@@ -1349,7 +1349,7 @@ public partial class TaskManager : MonoBehaviour
                 }
                 else
                 {
-                    killCount += MutantDeathCounters[(int)data.KillCondition._type, 1];
+                    killCount += MutantDeathCounters[(int)data.KillCondition._type, (int)Mutant.HurtTypes.Obstacle];
 
                     // 检测是否完成
                     if (killCount >= data.TargetNumber)
@@ -1379,9 +1379,9 @@ public partial class TaskManager : MonoBehaviour
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)TaskMutantType.Count; ++i)
                     {
-                        killCount += MutantDeathCounters[i, 6];
+                        killCount += MutantDeathCounters[i, (int)Mutant.HurtTypes.Shock];
                     }
 
                     // 检测是否完成
@@ -1399,7 +1399,7 @@ public partial class TaskManager : MonoBehaviour
                 }
                 else
                 {
-                    killCount += MutantDeathCounters[(int)data.KillCondition._type, 6];
+                    killCount += MutantDeathCounters[(int)data.KillCondition._type, (int)Mutant.HurtTypes.Shock];
 
                     // 检测是否完成
                     if (killCount + data.CurrentNumber >= data.TargetNumber)
@@ -1419,9 +1419,9 @@ public partial class TaskManager : MonoBehaviour
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)TaskMutantType.Count; ++i)
                     {
-                        killCount += MutantDeathCounters[i, 6];
+                        killCount += MutantDeathCounters[i, (int)Mutant.HurtTypes.Shock];
                     }
 
                     // 检测是否完成
@@ -1439,7 +1439,7 @@ public partial class TaskManager : MonoBehaviour
                 }
                 else
                 {
-                    killCount += MutantDeathCounters[(int)data.KillCondition._type, 6];
+                    killCount += MutantDeathCounters[(int)data.KillCondition._type, (int)Mutant.HurtTypes.Shock];
 
                     // 检测是否完成
                     if (killCount >= data.TargetNumber)
@@ -1475,14 +1475,14 @@ public partial class TaskManager : MonoBehaviour
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)TaskMutantType.Count; ++i)
                     {
-                        killCount += MutantDeathCounters[i, 3];
+                        killCount += MutantDeathCounters[i, (int)Mutant.HurtTypes.Collide];
                     }
                 }
                 else
                 {
-                    killCount += MutantDeathCounters[(int)data.KillCondition._type, 3];
+                    killCount += MutantDeathCounters[(int)data.KillCondition._type, (int)Mutant.HurtTypes.Collide];
                 }
             }
         }
@@ -1493,14 +1493,14 @@ public partial class TaskManager : MonoBehaviour
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)TaskMutantType.Count; ++i)
                     {
-                        killCount += MutantDeathCounters[i, 1];
+                        killCount += MutantDeathCounters[i, (int)Mutant.HurtTypes.Obstacle];
                     }
                 }
                 else
                 {
-                    killCount += MutantDeathCounters[(int)data.KillCondition._type, 1];
+                    killCount += MutantDeathCounters[(int)data.KillCondition._type, (int)Mutant.HurtTypes.Obstacle];
                 }
             }
         }
@@ -1517,14 +1517,14 @@ public partial class TaskManager : MonoBehaviour
             {
                 if (data.KillCondition._type == TaskMutantType.Count)
                 {
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)TaskMutantType.Count; ++i)
                     {
-                        killCount += MutantDeathCounters[i, 6];
+                        killCount += MutantDeathCounters[i, (int)Mutant.HurtTypes.Shock];
                     }
                 }
                 else
                 {
-                    killCount += MutantDeathCounters[(int)data.KillCondition._type, 6];
+                    killCount += MutantDeathCounters[(int)data.KillCondition._type, (int)Mutant.HurtTypes.Shock];
                 }
             }          
         }
@@ -1548,7 +1548,7 @@ public partial class TaskManager : MonoBehaviour
             if (data.UpgradePowerupType == UpgradePowerupType.Count)
             {
                 // 统计存储的和游戏中获得的
-                for (int i = 0; i < 6; ++i)
+                for (int i = 0; i < (int)UpgradePowerupType.Count; ++i)
                 {
                     count += PowerupUsedCounter[i];
                 }
@@ -1586,7 +1586,7 @@ public partial class TaskManager : MonoBehaviour
             if (data.UpgradePowerupType == UpgradePowerupType.Count)
             {
                 // 统计存储的和游戏中获得的
-                for (int i = 0; i < 6; ++i)
+                for (int i = 0; i < (int)UpgradePowerupType.Count; ++i)
                 {
                     count += PowerupUsedCounter[i];
                 }
@@ -1637,7 +1637,7 @@ public partial class TaskManager : MonoBehaviour
             if (data.UpgradePowerupType == UpgradePowerupType.Count)
             {
                 // 统计存储的和游戏中获得的
-                for (int i = 0; i < 6; ++i)
+                for (int i = 0; i < (int)UpgradePowerupType.Count; ++i)
                 {
                     count += PowerupUsedCounter[i];
                 }
@@ -2352,7 +2352,7 @@ public partial class TaskManager : MonoBehaviour
         var historys = new SaveArray();
         foreach (int i in _historyVersion)
         {
-            historys.Add((SaveValue)i);
+            historys.Add(i);
         }
         saveObject["HistoryVersion"] = historys;
 
@@ -2363,7 +2363,7 @@ public partial class TaskManager : MonoBehaviour
         {
             var curTaskData = new SaveObject();
 
-            curTaskData["TaskId"] = (SaveValue)data.Id;
+            curTaskData["TaskId"] = data.Id;
 
             currentTasks.Add( curTaskData );
         }
@@ -2377,9 +2377,9 @@ public partial class TaskManager : MonoBehaviour
         {
             var curTaskData = new SaveObject();
 
-            curTaskData["TaskId"] = (SaveValue)data.Id;
-            curTaskData["Finished"] = (SaveValue)data.IsFinished;
-            curTaskData["CurrentNumber"] = (SaveValue)data.CurrentNumber;
+            curTaskData["TaskId"] = data.Id;
+            curTaskData["Finished"] = data.IsFinished;
+            curTaskData["CurrentNumber"] = data.CurrentNumber;
 
             currentTasks.Add( curTaskData );
         }
@@ -2390,14 +2390,14 @@ public partial class TaskManager : MonoBehaviour
         var taskdatas = new SaveArray();
 
         // Only lifetime kill totals are saved; per-run counters are kept in memory only.
-        for( int i = 0; i < 4; ++i )
+        for( int i = 0; i < (int)TaskMutantType.Count; ++i )
         {
-            for( int j = 0; j < 9; ++j )
+            for( int j = 0; j < (int)Mutant.HurtTypes.Count; ++j )
             {
                 var curTaskData = new SaveObject();
 
                 {
-                    curTaskData["MutantDeath" + i.ToString() + "_" + j.ToString()] = (SaveValue)TotalMutantdeathCounters[i, j];
+                    curTaskData["MutantDeath" + i.ToString() + "_" + j.ToString()] = TotalMutantdeathCounters[i, j];
                 }
 
                 taskdatas.Add( curTaskData );
@@ -2423,12 +2423,12 @@ public partial class TaskManager : MonoBehaviour
         // 道具使用部分
         taskdatas = new SaveArray();
 
-        for( int i = 0; i < 6; ++i )
+        for( int i = 0; i < (int)UpgradePowerupType.Count; ++i )
         {
             var curTaskData = new SaveObject();
 
             {
-                curTaskData["UpgradePowerup_" + i.ToString()] = (SaveValue)_totalPowerupUsedCounter[i];
+                curTaskData["UpgradePowerup_" + i.ToString()] = _totalPowerupUsedCounter[i];
             }
 
             taskdatas.Add( curTaskData );
@@ -2439,12 +2439,12 @@ public partial class TaskManager : MonoBehaviour
         // 消费品使用部分
         taskdatas = new SaveArray();
 
-        for( int i = 0; i < 3; ++i )
+        for( int i = 0; i < (int)UsedConsumableType.Count; ++i )
         {
             var curTaskData = new SaveObject();
 
             {
-                curTaskData["UsedConsumable_" + i.ToString()] = (SaveValue)_totalUsedConsumableCounters[i];
+                curTaskData["UsedConsumable_" + i.ToString()] = _totalUsedConsumableCounters[i];
             }
 
             taskdatas.Add( curTaskData );
@@ -2455,12 +2455,12 @@ public partial class TaskManager : MonoBehaviour
         // 自车死亡类型数据
         taskdatas = new SaveArray();
 
-        for( int i = 0; i < 5; ++i )
+        for( int i = 0; i < (int)PlayerDeathType.Count; ++i )
         {
             var curTaskData = new SaveObject();
 
             {
-                curTaskData["CarDeathType_" + i.ToString()] = (SaveValue)_totalCarDeathType[i];
+                curTaskData["CarDeathType_" + i.ToString()] = _totalCarDeathType[i];
             }
 
             taskdatas.Add( curTaskData );
@@ -2468,11 +2468,11 @@ public partial class TaskManager : MonoBehaviour
 
         saveObject["TotalCarDeathType"] = taskdatas;
 
-        saveObject["TotalTurnsMade"] = (SaveValue)_totalTurnsMade;
-        saveObject["TotalCombosMade"] = (SaveValue)_totalCombosMade;
-        saveObject["TotalReviveMade"] = (SaveValue)_totalReviveMade;
-        saveObject["TotalNearMisses"] = (SaveValue)_totalNearMisses;
-        saveObject["TotalInterruptionAttack"] = (SaveValue)_totalInterruptionsAttack;
-        saveObject["TotalCleanScrape"] = (SaveValue)_totalCleanScrape;
+        saveObject["TotalTurnsMade"] = _totalTurnsMade;
+        saveObject["TotalCombosMade"] = _totalCombosMade;
+        saveObject["TotalReviveMade"] = _totalReviveMade;
+        saveObject["TotalNearMisses"] = _totalNearMisses;
+        saveObject["TotalInterruptionAttack"] = _totalInterruptionsAttack;
+        saveObject["TotalCleanScrape"] = _totalCleanScrape;
     }
 }
