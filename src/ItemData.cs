@@ -71,13 +71,13 @@ public class ItemData : ScriptableObject
 	/// Linear search by store id; returns null when nothing matches, and throws if the store data
 	/// array is null.
 	/// </summary>
-	public StoreData GetStoreDataById(string strVal)
+	public StoreData GetStoreDataById(string id)
 	{
-		foreach(StoreData i in _storeData)
+		foreach(StoreData storeData in _storeData)
 		{
-			if(i.Id == strVal)
+			if(storeData.Id == id)
 			{
-				return i;
+				return storeData;
 			}
 		}
 		
