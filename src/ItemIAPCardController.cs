@@ -7,7 +7,7 @@ using System;
 public class ItemIAPCardController : MonoBehaviour
 {
 	StoreData _storeItemData;
-	StoreController _IAPBankController;
+	StoreController _storeController;
 
 	GameObject _itemIcon;
 
@@ -79,14 +79,14 @@ public class ItemIAPCardController : MonoBehaviour
 		}		
 	}
 
-	public void FillData(StoreData storeItemData, StoreController IAPBankController)
+	public void FillData(StoreData storeItemData, StoreController storeController)
 	{	
 		// Both arguments must be non-null or nothing is stored and later calls that read
 		// _storeItemData throw.
-		if(storeItemData != null && IAPBankController != null)
+		if(storeItemData != null && storeController != null)
 		{
 			_storeItemData = storeItemData;	
-			_IAPBankController = IAPBankController;
+			_storeController = storeController;
 			SetupIAPItem();
 		}
 	}
