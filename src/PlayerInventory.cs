@@ -162,28 +162,28 @@ public class PlayerInventory : IEnumerable<ItemInventory>
     /// </summary>
     public void Save(SaveObject saveObject, SaveDocument document)
     {
-        SaveArray array = new SaveArray();
+        SaveArray inventoryArray = new SaveArray();
         List<ItemInventory> itemInventoryList = new List<ItemInventory>(_inventory.Values);
         foreach (ItemInventory itemInventory in itemInventoryList)
         {
             SaveArray itemInventoryArray = new SaveArray();
             itemInventoryArray.Add(itemInventory.ItemData.Id);
             itemInventoryArray.Add(itemInventory.Amount);
-            array.Add(itemInventoryArray);
+            inventoryArray.Add(itemInventoryArray);
         }
-        saveObject[SAVE_INVENTORY] = array;
+        saveObject[SAVE_INVENTORY] = inventoryArray;
     }
 
     public void Load(SaveObject saveObject, SaveDocument document)
     {
-        SaveArray array = (SaveArray)saveObject[SAVE_INVENTORY];
-        if (array != null)
+        SaveArray inventoryArray = (SaveArray)saveObject[SAVE_INVENTORY];
+        if (inventoryArray != null)
         {
             // Clears the inventory only when the saved array exists, then rebuilds it through
             // AddItem. If Game.Instance is null, loading stops partway with only the earlier items
             // restored. Ids that are not found in the database are skipped.
             Reset();
-            foreach (SaveArray itemInventoryArray in array)
+            foreach (SaveArray itemInventoryArray in inventoryArray)
             {
                 ItemInventory itemInventory = new ItemInventory();
                 string name = (string)itemInventoryArray[0];
