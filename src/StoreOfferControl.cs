@@ -69,12 +69,12 @@ public class StoreOfferControl : MonoBehaviour {
 				
 				for(int i = 0; i < _itemLength; ++i)
 				{
-					GameObject g = Instantiate(_storeOfferItemPrefabe[i]) as GameObject;
-					g.transform.parent = _storeOfferAnchor;
-					g.transform.localPosition = new Vector3(0,0,0);
-					_itemList[i] = g;
+					GameObject banner = Instantiate(_storeOfferItemPrefabe[i]) as GameObject;
+					banner.transform.parent = _storeOfferAnchor;
+					banner.transform.localPosition = new Vector3(0,0,0);
+					_itemList[i] = banner;
 					
-					button = g.GetComponent<StoreOfferButton>();
+					button = banner.GetComponent<StoreOfferButton>();
 					
 					button.HitArea.AddInputDelegate(OnOfferTap);
 
@@ -85,9 +85,9 @@ public class StoreOfferControl : MonoBehaviour {
 			}
 			
 			// If no prefabs are set, _itemList stays empty and no banner is shown.
-			foreach(GameObject g in _itemList)
+			foreach(GameObject banner in _itemList)
 			{
-				g.SetActiveRecursively(false);
+				banner.SetActiveRecursively(false);
 			}
 		}
 		
@@ -125,9 +125,9 @@ public class StoreOfferControl : MonoBehaviour {
 		_beginSwitch = true;
 		_displayIndex = 0;
 		
-		foreach(GameObject g in _itemList)
+		foreach(GameObject banner in _itemList)
 		{
-			g.SetActiveRecursively(false);
+			banner.SetActiveRecursively(false);
 		}
 
 		_itemList[_displayIndex].SetActiveRecursively(true);
@@ -139,9 +139,9 @@ public class StoreOfferControl : MonoBehaviour {
 		// Wraps back to the first banner, e.g. with 3 banners index 2 goes to 0.
 		_displayIndex = _displayIndex % _itemLength;
 	
-		foreach(GameObject g in _itemList)
+		foreach(GameObject banner in _itemList)
 		{
-			g.SetActiveRecursively(false);
+			banner.SetActiveRecursively(false);
 		}
 		
 		_itemList[_displayIndex].SetActiveRecursively(true);
