@@ -11,7 +11,7 @@ public class VehicleItemInfoController : MonoBehaviour {
 	public GameObject 	_pannelbg;
 	public SpriteText 	_description;
 	private BuyHelper 	_buyHelper;
-	private StoreData 	_vehicleData;
+	private StoreData 	_vehicleStoreData;
 	private PlayerProfile 	_playerProfile;
 	private UIButton _btnBuy;
 	private bool _initialized;
@@ -36,7 +36,7 @@ public class VehicleItemInfoController : MonoBehaviour {
 	public void InitVehicleInfoPanel(PlayerProfile playerProfile,StoreData data)
 	{
 		_initialized = true;
-		_vehicleData = data;
+		_vehicleStoreData = data;
 		_playerProfile = playerProfile;
 		// Each call creates a new helper and subscribes again; the earlier helper's handler is
 		// never removed.
@@ -50,7 +50,7 @@ public class VehicleItemInfoController : MonoBehaviour {
 		// Calls before InitVehicleInfoPanel are ignored, since the helper and data are still null.
 		if(!_initialized) return;
 		
-		Requirements.CheckResult result = _buyHelper.CheckRequirements(_vehicleData.Requirements);
+		Requirements.CheckResult result = _buyHelper.CheckRequirements(_vehicleStoreData.Requirements);
 		// When requirements are met, the panel hides its lock, button and text and skips the
 		// ownership and price checks.
 		if(result == Requirements.CheckResult.Success)
@@ -63,7 +63,7 @@ public class VehicleItemInfoController : MonoBehaviour {
 			return ;
 		}
 			
-		int itemAmount = _playerProfile.PlayerInventory.GetItemAmount(_vehicleData.ItemData);
+		int itemAmount = _playerProfile.PlayerInventory.GetItemAmount(_vehicleStoreData.ItemData);
 		// Any nonzero amount counts as owned and hides the purchase controls.
 		if(itemAmount != 0)
 		{
@@ -80,17 +80,17 @@ public class VehicleItemInfoController : MonoBehaviour {
 			_buyButton.SetActiveRecursively(true);
 			_lockDescription.Hide(false);
 			string formatString = LocaleManager.Instance.GetString("STR_STORE_UNLCOK_CAR");
-			_lockDescription.Text = string.Format(formatString,_vehicleData.Requirements._numberOfStar);
+			_lockDescription.Text = string.Format(formatString,_vehicleStoreData.Requirements._numberOfStar);
 			
 			// Group separators, no decimals: 12500 shows as "12,500" under an en-US culture.
-			string _moneyFormat = "N0";
-			_buyPrice.Text = _vehicleData.BuyCost.Currency.ToString(_moneyFormat);
+			string moneyFormat = "N0";
+			_buyPrice.Text = _vehicleStoreData.BuyCost.Currency.ToString(moneyFormat);
 		}
 	}
 		
 	private void OnInputButtonBuy()
 	{
-		_buyHelper.BuyItem(_vehicleData);
+		_buyHelper.BuyItem(_vehicleStoreData);
 		StoreController.Instance.BtnTapSfx.Play();
 	}
 	

@@ -5,7 +5,7 @@ public class WeaponItemInfoController : MonoBehaviour {
 	public SpriteText _lockDescription = null;
     public GameObject _pannelbg = null;
 	
-	private StoreData _weaponData = null;
+	private StoreData _weaponStoreData = null;
 	private PlayerProfile _playerProfile = null;
 	private BuyHelper	_buyHelper = null;
 	
@@ -17,7 +17,7 @@ public class WeaponItemInfoController : MonoBehaviour {
 	public void InitWeaponInfoPanel(PlayerProfile playerProfile, StoreData data)
 	{
 		_initialized = true;
-		_weaponData = data;
+		_weaponStoreData = data;
 		_buyHelper = new BuyHelper(playerProfile);
 		
 		UpdateWeaponInfo();
@@ -30,7 +30,7 @@ public class WeaponItemInfoController : MonoBehaviour {
 			return;
 		}
 		
-		if(Requirements.CheckResult.Success == _buyHelper.CheckRequirements(_weaponData.Requirements))
+		if(Requirements.CheckResult.Success == _buyHelper.CheckRequirements(_weaponStoreData.Requirements))
 		{
 			_lockDescription.Hide(true);
             // The background is switched off once unlocked, and the else branch never turns it
@@ -42,7 +42,7 @@ public class WeaponItemInfoController : MonoBehaviour {
             _lockDescription.Hide(false);
             // The star count needed is filled into the {0} slot.
             string formatString = "Earn {0} stars unlock this car";
-            _lockDescription.Text = string.Format(formatString, _weaponData.Requirements._numberOfStar);
+            _lockDescription.Text = string.Format(formatString, _weaponStoreData.Requirements._numberOfStar);
 		}
 	}
 	
