@@ -208,10 +208,10 @@ public class ItemSkillCardController : MonoBehaviour
             // The level bar fills in proportion to the level. For example, level 3 with 5 blocks
             // gives 0.6, and level 0 gives an empty bar.
             _levelIndicator.Value = (float)_itemLevelNumber/ (float)_levelIndicator._maxBlockNumber;
-            ItemData mydata = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Nitrogen);
+            ItemData equippedNitrogen = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Nitrogen);
             // The equipped nitrogen item's Data is indexed by the same level, including the max
             // level. It therefore needs one more entry than UpdateData has upgrade steps.
-            NitrogenData nitrogenData = ((ItemNitrogen)mydata).Data[level];
+            NitrogenData nitrogenData = ((ItemNitrogen)equippedNitrogen).Data[level];
             // The result is the maximum energy divided by the energy spent per second, which is
             // the number of seconds one full bar lasts.
             float finalResult = nitrogenData._energyMax / nitrogenData._expendPreSecond; 
@@ -277,10 +277,10 @@ public class ItemSkillCardController : MonoBehaviour
             // level number
             _itemLevelNumber = _playerProfile.ShockLevel;
             _levelIndicator.Value = (float)_itemLevelNumber/ (float)_levelIndicator._maxBlockNumber;
-            ItemData myitemshockdata = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Shock);
+            ItemData equippedShock = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Shock);
             // The Data of the equipped shock item needs an entry at every level up to and
             // including the max level.
-            ShockData shocksdataitemshock = ((ItemShock)myitemshockdata).Data[itemshocklevel];
+            ShockData shocksdataitemshock = ((ItemShock)equippedShock).Data[itemshocklevel];
             float finalResultitemshock = shocksdataitemshock._shockTime; 
             // The shock time is truncated to one decimal place in the same way. For example, 2.57
             // becomes 2.5.
@@ -955,10 +955,10 @@ public class ItemSkillCardController : MonoBehaviour
 					_btnUpgrade.Hide (false);
                 }
             }
-            ItemData mydata = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Nitrogen);
+            ItemData equippedNitrogen = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Nitrogen);
             // Data is indexed by the player's level even at max level, so the equipped nitrogen
             // item needs an entry for every level.
-            NitrogenData nitrogenData = ((ItemNitrogen)mydata).Data[level];
+            NitrogenData nitrogenData = ((ItemNitrogen)equippedNitrogen).Data[level];
             float finalResult = nitrogenData._energyMax / nitrogenData._expendPreSecond; 
             finalResult = Mathf.FloorToInt(finalResult * 10.0f) / 10.0f; 
             if (level == 0)//when level is 0, use initial data
@@ -1018,8 +1018,8 @@ public class ItemSkillCardController : MonoBehaviour
                 }
             }
             
-            ItemData myitemshockdata = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Shock);
-            ShockData shocksdataitemshock = ((ItemShock)myitemshockdata).Data[level];
+            ItemData equippedShock = Game.Instance.PlayerProfile.GetEpuippedSkillItem(ItemData.ItemTypes.Shock);
+            ShockData shocksdataitemshock = ((ItemShock)equippedShock).Data[level];
             float finalResultitemshock = shocksdataitemshock._shockTime; 
             finalResultitemshock = Mathf.FloorToInt(finalResultitemshock * 10.0f) / 10.0f; 
             if (level == 0)//when level is 0, use initial data
