@@ -153,7 +153,7 @@ public class InCarPlayerAI : MonoBehaviour {
                 // Only mutants with a positive anchor and mounted on the car qualify. The anchor
                 // value doubles as the target id passed to Gun.Fire.
                 int index = (int)info.Mutant.AnchorPos;
-                if (index > 0)
+                if (index > (int)Mutant.EAnchorPos.None)
                 {
                     if (info.Mutant.IsMountOnCar == true)
                     {

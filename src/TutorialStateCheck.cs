@@ -233,7 +233,7 @@ public class TutorialStateCheck : TutorialManager.TutorialState
                                 // The anchor is cast to int, so only values above zero count as a
                                 // real mount point.
                                 int anchorPos = (int)info.Mutant.AnchorPos;
-                                if (anchorPos > 0)
+                                if (anchorPos > (int)Mutant.EAnchorPos.None)
                                 {
                                     if (info.Mutant.Data.Type == MutantTypes.ThickArmor &&
                                         data.MutantType == TutorialMutantType.ThickArmor)
