@@ -34,9 +34,9 @@ public class LaserScope : MonoBehaviour, IWeaponCommand {
 
 
         // animation of the main texture, assume scrolling left to right.
-        Vector2 direction = renderer.material.mainTextureOffset;
-        direction.x += Time.deltaTime * _aniDir * Data._scrollSpeed;
-        renderer.material.mainTextureOffset = direction;
+        Vector2 offset = renderer.material.mainTextureOffset;
+        offset.x += Time.deltaTime * _aniDir * Data._scrollSpeed;
+        renderer.material.mainTextureOffset = offset;
         // animation of the noise, assume scrolling left to right.
         renderer.material.SetTextureOffset("_NoiseTex", new Vector2(-Time.time * _aniDir * Data._scrollSpeed, 0));
 
@@ -49,15 +49,15 @@ public class LaserScope : MonoBehaviour, IWeaponCommand {
         _lRenderer.SetWidth(width, width);
 
         // handle dynamic hit point.
-        Vector3 hitPosWorld = _firepowerSystem.AttackTargetPos - transform.position;
-        hitPosWorld.Normalize();
+        Vector3 targetDirWorld = _firepowerSystem.AttackTargetPos - transform.position;
+        targetDirWorld.Normalize();
         RaycastHit hitInfo = new RaycastHit();
         // The return value is ignored; hitInfo.transform stays null when nothing is hit, which
         // selects the branch below.
-        Physics.Raycast(transform.position, hitPosWorld, out hitInfo);
+        Physics.Raycast(transform.position, targetDirWorld, out hitInfo);
 
-        Vector3 hitPosLocal = transform.InverseTransformPoint(_firepowerSystem.AttackTargetPos);
-        hitPosLocal.Normalize();
+        Vector3 targetDirLocal = transform.InverseTransformPoint(_firepowerSystem.AttackTargetPos);
+        targetDirLocal.Normalize();
         if (hitInfo.transform) {
             // there is an obstacle in between.
             if (_pointer) {
@@ -72,7 +72,7 @@ public class LaserScope : MonoBehaviour, IWeaponCommand {
             }
             // The end point is in local space along a unit direction. Without a pointer, the line
             // runs to twice the hit distance.
-            _lRenderer.SetPosition(1, _pointer ? 0.99f * hitInfo.distance * hitPosLocal : hitInfo.distance * hitPosLocal * 2);
+            _lRenderer.SetPosition(1, _pointer ? 0.99f * hitInfo.distance * targetDirLocal : hitInfo.distance * targetDirLocal * 2);
             // One texture tile per 10 units of length, so the 200-unit fallback below gives 20
             // tiles.
             renderer.material.mainTextureScale = new Vector2(0.1f * hitInfo.distance, renderer.material.mainTextureScale.y);
@@ -84,7 +84,7 @@ public class LaserScope : MonoBehaviour, IWeaponCommand {
 
             // no obstacle.
             float distance = 200;
-            _lRenderer.SetPosition(1, distance * hitPosLocal);
+            _lRenderer.SetPosition(1, distance * targetDirLocal);
             renderer.material.mainTextureScale = new Vector2(0.1f * distance, renderer.material.mainTextureScale.y);
             renderer.material.SetTextureScale("_NoiseTex", new Vector2(0.1f * distance * Data._noiseSize, Data._noiseSize));
         }
