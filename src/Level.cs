@@ -408,32 +408,32 @@ public class PatternLoopManager
         List<GameObject> allPatterns = new List<GameObject>();
 
 		//遍历所有模式
-        foreach (PatternLoop pt in _loops)
+        foreach (PatternLoop loop in _loops)
         {
             List<GameObject> goList = new List<GameObject>();
             List<int> lengthList = new List<int>();
 
-            foreach (GameObject go in pt.Patterns)
+            foreach (GameObject go in loop.Patterns)
             {
-                GameObject obj = null;
+                GameObject instance = null;
                 // Prefabs shared between loops are instantiated once and later found under the
                 // root by name.
                 if (!allPatterns.Contains(go))
                 {
                     allPatterns.Add(go);
-                    obj = AddPattern(go);
+                    instance = AddPattern(go);
                 }
                 else
                 {
-                    obj = _root.FindChild(go.name).gameObject;
+                    instance = _root.FindChild(go.name).gameObject;
                 }
 
-                goList.Add(obj);
+                goList.Add(instance);
 
                 // Unity's plane mesh is 10 units across, so length = Z scale * 10. For example, a
                 // scale of 5.5 gives 55.
-                float scaleZ = obj.transform.Find("Plane").localScale.z * 10f;
-                lengthList.Add(Mathf.RoundToInt(scaleZ));
+                float length = instance.transform.Find("Plane").localScale.z * 10f;
+                lengthList.Add(Mathf.RoundToInt(length));
             }
 
             _patternLists.Add(goList);
@@ -791,8 +791,8 @@ public class TrackLoopManager : PatternLoopManager
         {
             if (pos.z > 0)
             {
-                Vector3 myPos = _currentTurn.transform.localPosition;
-                if (myPos.z < 0)
+                Vector3 turnPos = _currentTurn.transform.localPosition;
+                if (turnPos.z < 0)
                 {
                     PutObjectInSky(_previousPattern);
                     _previousPattern = _currentPattern;
@@ -804,9 +804,9 @@ public class TrackLoopManager : PatternLoopManager
         }
         else
         {
-            Vector3 myPos = _patternLists[_loopIndex][_patternIndex].transform.localPosition;
+            Vector3 patternPos = _patternLists[_loopIndex][_patternIndex].transform.localPosition;
             int patternLength = _lengthLists[_loopIndex][_patternIndex];
-            Vector3 checkPos = myPos + Vector3.forward * patternLength / 2;
+            Vector3 checkPos = patternPos + Vector3.forward * patternLength / 2;
             // Advancement happens when the player passes the pattern's midpoint, since pattern
             // positions are their centres.
             if (pos.z > checkPos.z)
@@ -867,7 +867,7 @@ public class TrackLoopManager : PatternLoopManager
                 }
             }
             else if (!_isPreviousPatternInSky
-                && pos.z > myPos.z - patternLength / 2 + Level.k_track_loading_distance)
+                && pos.z > patternPos.z - patternLength / 2 + Level.k_track_loading_distance)
             {
                 PutObjectInSky(_previousPattern);
                 _isPreviousPatternInSky = true;
