@@ -31,7 +31,7 @@ public class LootUI : MonoBehaviour {
 	private Vector3 _targetPos;
 	
 	private float _startFlyTime;
-	private float _starDismissTime;
+	private float _startDismissTime;
 	private bool _isContinueFly;
 
     private Types _type;
@@ -75,7 +75,7 @@ public class LootUI : MonoBehaviour {
 			}else
 			{
 				_isContinueFly = true;
-				_starDismissTime = Time.time;
+				_startDismissTime = Time.time;
 				_state = LootUI.States.Dismiss;
 				GetComponent<UIPanel>().Dismiss();
 			}
@@ -87,7 +87,7 @@ public class LootUI : MonoBehaviour {
 			}
 			
 			// Destroyed half a second after dismissal starts, while still rising.
-			if(Time.time - _starDismissTime > 0.5f)
+			if(Time.time - _startDismissTime > 0.5f)
 			{
 				_isContinueFly = false;
 				Spawner.Destroy(this.gameObject);
@@ -101,9 +101,9 @@ public class LootUI : MonoBehaviour {
 			{
 				// Animation lasts 0.9 s after a 0.1 s delay; the state goes to None so this runs
 				// only once, and the object is destroyed when the animation completes.
-				AnimatePosition pos = AnimatePosition.Do(this.gameObject, EZAnimation.ANIM_MODE.To, _targetPos, new EZAnimation.Interpolator(EZAnimation.quarticOut), 0.9f, 0.1f, null, AnimateCompleteDelegate);
+				AnimatePosition posAnim = AnimatePosition.Do(this.gameObject, EZAnimation.ANIM_MODE.To, _targetPos, new EZAnimation.Interpolator(EZAnimation.quarticOut), 0.9f, 0.1f, null, AnimateCompleteDelegate);
 				this.transform.parent = Game.Instance.UIPoolRoot;
-				pos.Data = this.gameObject;
+				posAnim.Data = this.gameObject;
 				_state = LootUI.States.None;
 			}
 			break;
