@@ -396,7 +396,7 @@ public class MachineGunLanucher : OnCarWeapon
             RaycastHit hitInfo = new RaycastHit();
             // Hits are decided immediately by a 200-unit raycast. The bullet object only travels
             // the hit distance, or 300 on a miss, for visuals.
-            Physics.Raycast(pos, _projectile.transform.forward, out hitInfo, 200, (int)_weaponData.Layers);
+            Physics.Raycast(pos, _projectile.transform.forward, out hitInfo, 200, _weaponData.Layers);
 
             if (hitInfo.transform)
             {
