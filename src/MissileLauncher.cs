@@ -60,15 +60,15 @@ public class MissileLauncher : OnCarWeapon
                 }
                 else
                 {
-                    HelicopterAI.EState e = _target.GetComponent<HelicopterAI>().State;
+                    HelicopterAI.EState helicopterState = _target.GetComponent<HelicopterAI>().State;
 
                     // While the helicopter is dying or moving into position, the target is kept
                     // but no lock is started.
-                    if (e == HelicopterAI.EState.Death || e == HelicopterAI.EState.GotoTarget)
+                    if (helicopterState == HelicopterAI.EState.Death || helicopterState == HelicopterAI.EState.GotoTarget)
                     {
                         break;
                     }
-                    else if (e == HelicopterAI.EState.Idle)
+                    else if (helicopterState == HelicopterAI.EState.Idle)
                     {
                         _target = null;
                         break;
@@ -152,10 +152,9 @@ public class MissileLauncher : OnCarWeapon
         float noise = _noiseInternal + _noiseExternal / 5f;
         Vector2 noiseVector = UnityEngine.Random.insideUnitCircle * noise;
 
-        Rect rect = new Rect(
+        return new Rect(
             _targetPos.x + noiseVector.x - size / 2,
             Screen.height - _targetPos.y + noiseVector.y - size / 2, size, size);
-        return rect;
     }
 
     public override void Fire()
