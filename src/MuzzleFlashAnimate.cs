@@ -11,7 +11,7 @@ public class MuzzleFlashAnimate : MonoBehaviour {
 
     public float _autoDisableTime = 0.6f;
 
-    private float _startTime;
+    private float _elapsedTime;
 
     private Vector3 _angle = Vector3.zero;
 
@@ -21,7 +21,7 @@ public class MuzzleFlashAnimate : MonoBehaviour {
     /// </summary>
     void OnEnable() {
         if (_autoDisable) {
-            _startTime = 0;
+            _elapsedTime = 0;
         }
     }
 
@@ -43,9 +43,9 @@ public class MuzzleFlashAnimate : MonoBehaviour {
         transform.localEulerAngles = _angle;
 
         if (_autoDisable) {
-            _startTime += Time.deltaTime;
+            _elapsedTime += Time.deltaTime;
 
-            if (_startTime >= _autoDisableTime) {
+            if (_elapsedTime >= _autoDisableTime) {
                 gameObject.SetActive(false);
             }
         }

@@ -15,7 +15,7 @@ public class TutorialStateTrigger : TutorialManager.TutorialState
     private bool _beginTapScreenEvent;
     private float _timeAtLastFrame;
     private float _timeAtCurrentFrame;
-    private float _deltaTime;
+    private float _elapsedTime;
     private bool _canHandleTapScreen;
 
     public TutorialStateTrigger() : base()
@@ -39,11 +39,11 @@ public class TutorialStateTrigger : TutorialManager.TutorialState
             // Real time is used because combat is paused, so game time would not advance the
             // delay.
             _timeAtCurrentFrame = Time.realtimeSinceStartup;
-            _deltaTime += _timeAtCurrentFrame - _timeAtLastFrame;
+            _elapsedTime += _timeAtCurrentFrame - _timeAtLastFrame;
             _timeAtLastFrame = _timeAtCurrentFrame;
             // Until this delay passes, taps are ignored so the hint cannot be dismissed by a tap
             // already in progress.
-            if (_deltaTime > _owner.TriggerTutorialData._tapScreenEventDelay)
+            if (_elapsedTime > _owner.TriggerTutorialData._tapScreenEventDelay)
             {
                 _canHandleTapScreen = true;
                 _beginTapScreenEvent = false;
@@ -68,7 +68,7 @@ public class TutorialStateTrigger : TutorialManager.TutorialState
                 _beginTapScreenEvent = true;
                 _timeAtLastFrame = Time.realtimeSinceStartup;
                 _timeAtCurrentFrame = 0.0f;
-                _deltaTime = 0.0f;
+                _elapsedTime = 0.0f;
                 _canHandleTapScreen = false;
                 HUDManager.Instance.HidePauseButton();
             }
