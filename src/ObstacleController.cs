@@ -219,10 +219,10 @@ public class ObstacleController : MonoBehaviour
 		
 			//用各自的质量来表示碰撞衰减
 			float carMass = PlayerTrans.rigidbody.mass;
-			float mtm = carMass * Mathf.Abs(PlayerTrans.rigidbody.velocity.magnitude);
+			float momentum = carMass * Mathf.Abs(PlayerTrans.rigidbody.velocity.magnitude);
 			// Launch strength grows with the car's momentum over this obstacle's Mass, times 1.5;
 			// e.g. car mass 1000 at speed 20 against Mass 500 gives 60.
-			float clm = (mtm / Mass) * 1.5f;
+			float launchStrength = (momentum / Mass) * 1.5f;
 			
 		
 			Vector3 relativePos = RelativePos;
@@ -243,11 +243,9 @@ public class ObstacleController : MonoBehaviour
 				angle = -angle;
 			}
 			
-			_rotationSpeed = Quaternion.Euler(0, CollisionGainedRotationCoef * Mathf.Sin(angle * Mathf.Deg2Rad) * clm, 0);
+			_rotationSpeed = Quaternion.Euler(0, CollisionGainedRotationCoef * Mathf.Sin(angle * Mathf.Deg2Rad) * launchStrength, 0);
 
-			float speedCoefZ = CollisionGainedSpeedCoefZ;
-			
-			_speed = new Vector3(x_left_right * -CollisionGainedSpeedCoefX * clm, 0, speedCoefZ * Mathf.Cos(angle * Mathf.Deg2Rad) * clm);
+			_speed = new Vector3(x_left_right * -CollisionGainedSpeedCoefX * launchStrength, 0, CollisionGainedSpeedCoefZ * Mathf.Cos(angle * Mathf.Deg2Rad) * launchStrength);
 
 			//在喷火状态下，弹飞速度*1.8
 			if(isNitrogenMode) {
