@@ -649,9 +649,7 @@ public class TutorialManager : MonoBehaviour, ICarSteerInputInterface
 
     private GameObject CreateTutorialAnimation(GameObject animation)
     {
-        GameObject _animation = Instantiate(animation) as GameObject;
-
-        return _animation;
+        return Instantiate(animation) as GameObject;
     }
 
     #endregion
