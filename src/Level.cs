@@ -990,15 +990,15 @@ public class TrackLoopManager : PatternLoopManager
         else
         {
             //如果MinPatternIntervalForTurn是10，MaxPatternIntervalForTurn是15，则转弯间距是10-14
-            float val = Random.value;
+            float turnRoll = Random.value;
             TurnTypes turnType;
             // Cumulative thresholds. With Left 0.3 and Right 0.3, values below 0.3 give Left,
             // below 0.6 give Right, and the rest give TShape.
-            if (val < theLoop.LeftTurnPossibility)
+            if (turnRoll < theLoop.LeftTurnPossibility)
             {
                 turnType = TurnTypes.Left;
             }
-            else if (val < theLoop.LeftTurnPossibility + theLoop.RightTurnPossibility)
+            else if (turnRoll < theLoop.LeftTurnPossibility + theLoop.RightTurnPossibility)
             {
                 turnType = TurnTypes.Right;
             }
