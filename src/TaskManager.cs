@@ -494,16 +494,16 @@ public partial class TaskManager : MonoBehaviour
     // 刷选出主菜单可以出现的任务
     public TaskData SelectFeaturedTask()
     {
-        IEnumerable<TaskData> noEreasedTask1 = null;
-        IEnumerable<TaskData> noEreasedTask2 = null;
-        noEreasedTask1 = from i in Database
+        IEnumerable<TaskData> unfinishedTasks = null;
+        IEnumerable<TaskData> finishedTasks = null;
+        unfinishedTasks = from i in Database
                          where i.TaskProperty._isFeatured && !i.IsFinished
                          select i;
-        noEreasedTask2 = from i in Database
+        finishedTasks = from i in Database
                          where i.TaskProperty._isFeatured && i.IsFinished
                          select i;
-        List<TaskData> datas = new List<TaskData>();
-        foreach (var i in noEreasedTask1)
+        List<TaskData> candidates = new List<TaskData>();
+        foreach (var i in unfinishedTasks)
         {
             // 升级类任务不参与筛选
             if (i.Type == TaskType.UpgradeAllPowerUpTo || i.Type == TaskType.UpgradePowerUpTo || i.Type == TaskType.OwnCars)
@@ -539,10 +539,10 @@ public partial class TaskManager : MonoBehaviour
                 if (hasInList) continue;
             }
 
-            datas.Add(i);
+            candidates.Add(i);
         }
-        List<TaskData> datas2 = new List<TaskData>();
-        foreach (var i in noEreasedTask2)
+        List<TaskData> finishedCandidates = new List<TaskData>();
+        foreach (var i in finishedTasks)
         {
             // 已经在列表中，则跳过
             bool hasInList = false;
@@ -560,31 +560,31 @@ public partial class TaskManager : MonoBehaviour
                 if (hasInList) continue;
             }
 
-            datas2.Add(i);
+            finishedCandidates.Add(i);
         }
 
 
         // 随机任务
-        int dataCount = datas.Count();
-        int dataCount2 = datas2.Count();
+        int candidateCount = candidates.Count();
+        int finishedCandidateCount = finishedCandidates.Count();
         int randomIndex = 0;
         TaskData retData = null;
 
         // Unfinished candidates are preferred; only when none remain is an already finished
         // featured task recycled, with its progress cleared. Returns null when both lists are
         // empty.
-        if (dataCount > 0)
+        if (candidateCount > 0)
         {
-            randomIndex = UnityEngine.Random.Range(0, dataCount);
-            retData = datas[randomIndex];
+            randomIndex = UnityEngine.Random.Range(0, candidateCount);
+            retData = candidates[randomIndex];
             retData.IsFinished = false;
             retData.NeedPopup = false;
             retData.CurrentNumber = 0;
         }
-        else if (dataCount2 > 0)
+        else if (finishedCandidateCount > 0)
         {
-            randomIndex = UnityEngine.Random.Range(0, dataCount2);
-            retData = datas2[randomIndex];
+            randomIndex = UnityEngine.Random.Range(0, finishedCandidateCount);
+            retData = finishedCandidates[randomIndex];
             retData.IsFinished = false;
             retData.NeedPopup = false;
             retData.CurrentNumber = 0;
@@ -596,14 +596,14 @@ public partial class TaskManager : MonoBehaviour
     // 刷选出永久类型的任务
     public TaskData SelectAllTimeTask()
     {
-        IEnumerable<TaskData> noEreasedTask1 = null;
+        IEnumerable<TaskData> unfinishedTasks = null;
 
-        noEreasedTask1 = from i in Database
+        unfinishedTasks = from i in Database
                          where i.TaskProperty._cycle == TaskLifeCycle.AllTime && !i.IsFinished
                          select i;
 
-        List<TaskData> datas = new List<TaskData>();
-        foreach (var i in noEreasedTask1)
+        List<TaskData> candidates = new List<TaskData>();
+        foreach (var i in unfinishedTasks)
         {
             // 升级类任务不参与筛选
             if (i.Type == TaskType.UpgradeAllPowerUpTo || i.Type == TaskType.UpgradePowerUpTo || i.Type == TaskType.OwnCars)
@@ -623,19 +623,19 @@ public partial class TaskManager : MonoBehaviour
                 continue;
             }
 
-            datas.Add(i);
+            candidates.Add(i);
         }
 
         // 随机任务
-        int dataCount = datas.Count();
+        int candidateCount = candidates.Count();
         int randomIndex = 0;
         TaskData retData = null;
 
-        if (dataCount > 0)
+        if (candidateCount > 0)
         {
             // 若有符合条件的任务则返回
-            randomIndex = UnityEngine.Random.Range(0, dataCount);
-            retData = datas[randomIndex];
+            randomIndex = UnityEngine.Random.Range(0, candidateCount);
+            retData = candidates[randomIndex];
             retData.IsFinished = false;
             retData.NeedPopup = false;
             retData.CurrentNumber = 0;
@@ -1701,35 +1701,35 @@ public partial class TaskManager : MonoBehaviour
         }
 
         int star = HUDManager.Instance.EnergyStarCounter;
-        int rewardBarIcon = HUDManager.Instance.RewardBar;
+        int goldEarned = HUDManager.Instance.RewardBar;
 		int areaId = Game.Instance.AreaId;
 		int levelId = Game.Instance.LevelID;
 		float rewardSCPerMetre = Game.Instance.AreaList[areaId].Levels[levelId].RewardSCPerMetre;
         // Gold counted for a task is the reward bar plus distance times the level's per-metre
         // rate, rounded. Example: bar 120, rate 0.5, distance 301 gives 120 + 151 = 271.
         int distanceGold = Mathf.RoundToInt(rewardSCPerMetre * Game.Instance.Player.SelfCarState.Distance);
-        rewardBarIcon += distanceGold;
+        goldEarned += distanceGold;
 
         if (data.TaskProperty._cycle == TaskLifeCycle.AllTime)
         {
-            if (Game.Instance != null && (data.CurrentNumber + rewardBarIcon) >= data.TargetNumber)
+            if (Game.Instance != null && (data.CurrentNumber + goldEarned) >= data.TargetNumber)
             {
                 SetTaskDataFinished(data);
             }
             else if (Debug.isDebugBuild && CheatManager.Instance.IsTaskDebugMode &&
-                (Game.Instance.PlayerProfile.PlayerAchievement.ResultGold + rewardBarIcon) >= CheatManager.Instance.TaskDebugTarget)
+                (Game.Instance.PlayerProfile.PlayerAchievement.ResultGold + goldEarned) >= CheatManager.Instance.TaskDebugTarget)
             {
                 SetTaskDataFinished(data);
             }
         }
         else if (data.TaskProperty._cycle == TaskLifeCycle.InARun)
         {
-            if (rewardBarIcon >= data.TargetNumber)
+            if (goldEarned >= data.TargetNumber)
             {
                 SetTaskDataFinished(data);
             }
             else if (Debug.isDebugBuild && CheatManager.Instance.IsTaskDebugMode &&
-                rewardBarIcon >= CheatManager.Instance.TaskDebugTarget)
+                goldEarned >= CheatManager.Instance.TaskDebugTarget)
             {
                 SetTaskDataFinished(data);
             }
@@ -1747,15 +1747,15 @@ public partial class TaskManager : MonoBehaviour
         if (data.TaskProperty._cycle == TaskLifeCycle.AllTime)
         {
             int star = HUDManager.Instance.EnergyStarCounter;
-            int rewardBarIcon = HUDManager.Instance.RewardBar;
+            int goldEarned = HUDManager.Instance.RewardBar;
 
-            int tmpAreaId = Game.Instance.AreaId;
-            int tmpLevelId = Game.Instance.LevelID;
-            float tmpSCMetre = Game.Instance.AreaList[tmpAreaId].Levels[tmpLevelId].RewardSCPerMetre;
-            int tmpSCBarCount = Mathf.RoundToInt(tmpSCMetre * Game.Instance.Player.SelfCarState.Distance);
-            rewardBarIcon += tmpSCBarCount;
+            int areaId = Game.Instance.AreaId;
+            int levelId = Game.Instance.LevelID;
+            float rewardSCPerMetre = Game.Instance.AreaList[areaId].Levels[levelId].RewardSCPerMetre;
+            int distanceGold = Mathf.RoundToInt(rewardSCPerMetre * Game.Instance.Player.SelfCarState.Distance);
+            goldEarned += distanceGold;
 
-            data.CurrentNumber += rewardBarIcon;
+            data.CurrentNumber += goldEarned;
         }
     }
 
@@ -2411,11 +2411,7 @@ public partial class TaskManager : MonoBehaviour
 
         foreach( var tag in _tags )
         {
-            var taskData = new SaveString();
-
-            taskData = (SaveString)tag;
-
-            taskdatas.Add( taskData );
+            taskdatas.Add( tag );
         }
 
         saveObject["FinishedTagId"] = taskdatas;
