@@ -93,25 +93,25 @@ public class ItemTaskCardController : MonoBehaviour {
 		switch(data.RewardType)
 		{
 		case ChestTypes.BronzeChest :			
-			if (InGameTaskUIController.Instance.RewardTypeIcon[0] != null)
+			if (InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.BronzeChest] != null)
 			{
-				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[0]) as GameObject;
+				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.BronzeChest]) as GameObject;
 				instanceObject.transform.parent = _anchorRewardIcon;
 				instanceObject.transform.localPosition = Vector3.zero;
 			}			
 			break;
 		case ChestTypes.SilverChest :
-			if (InGameTaskUIController.Instance.RewardTypeIcon[1] != null)
+			if (InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.SilverChest] != null)
 			{
-				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[1]) as GameObject;
+				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.SilverChest]) as GameObject;
 				instanceObject.transform.parent = _anchorRewardIcon;
 				instanceObject.transform.localPosition = Vector3.zero;
 			}
 			break;
 		case ChestTypes.GoldChest :
-			if (InGameTaskUIController.Instance.RewardTypeIcon[2] != null)
+			if (InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.GoldChest] != null)
 			{
-				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[2]) as GameObject;
+				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.GoldChest]) as GameObject;
 				instanceObject.transform.parent = _anchorRewardIcon;
 				instanceObject.transform.localPosition = Vector3.zero;
 			}
@@ -201,25 +201,25 @@ public class ItemTaskCardController : MonoBehaviour {
 		switch(data.RewardType)
 		{
 		case ChestTypes.BronzeChest :			
-			if (InGameTaskUIController.Instance.RewardTypeIcon[0] != null)
+			if (InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.BronzeChest] != null)
 			{
-				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[0]) as GameObject;
+				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.BronzeChest]) as GameObject;
 				instanceObject.transform.parent = _anchorRewardIcon;
 				instanceObject.transform.localPosition = Vector3.zero;
 			}			
 			break;
 		case ChestTypes.SilverChest :
-			if (InGameTaskUIController.Instance.RewardTypeIcon[1] != null)
+			if (InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.SilverChest] != null)
 			{
-				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[1]) as GameObject;
+				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.SilverChest]) as GameObject;
 				instanceObject.transform.parent = _anchorRewardIcon;
 				instanceObject.transform.localPosition = Vector3.zero;
 			}
 			break;
 		case ChestTypes.GoldChest :
-			if (InGameTaskUIController.Instance.RewardTypeIcon[2] != null)
+			if (InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.GoldChest] != null)
 			{
-				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[2]) as GameObject;
+				instanceObject = Instantiate(InGameTaskUIController.Instance.RewardTypeIcon[(int)ChestTypes.GoldChest]) as GameObject;
 				instanceObject.transform.parent = _anchorRewardIcon;
 				instanceObject.transform.localPosition = Vector3.zero;
 			}
