@@ -170,9 +170,9 @@ public class InGameTaskUIController : MonoBehaviour
         _specialTaskPanel.gameObject.SetActiveRecursively(true);
         foreach(TaskData i in TaskManager.Instance.CurrentTaskList)
         {
-            GameObject gObj = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
-            gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
-            _currentMissionList.AddItem(gObj);
+            GameObject card = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
+            card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
+            _currentMissionList.AddItem(card);
         }
         _currentMissionList.RepositionItems();
         _specialTaskPanel.transform.localPosition = new Vector3(0, 0, 0);
@@ -253,9 +253,9 @@ public class InGameTaskUIController : MonoBehaviour
                 
                 foreach(TaskData i in popupTask)
                 {
-                    GameObject gObj = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
-                    _list.AddItem(gObj);
+                    GameObject card = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
+                    _list.AddItem(card);
                     // Each shown mission adds its reward type to the in-game chests before the
                     // chest manager is initialised.
                     TaskChestManager.Instance.InGameChestList.Add(i.RewardType);
@@ -298,17 +298,17 @@ public class InGameTaskUIController : MonoBehaviour
             _allTaskList.ClearList(true);
             foreach(TaskData i in sortTask)
             {
-                GameObject gObj = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
+                GameObject card = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
                 if(setFirst == false && i.TaskProperty._isFeatured == true)
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, true, string.Empty);
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, true, string.Empty);
                     setFirst = true;
                 }
                 else
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
                 }
-                _allTaskList.AddItem(gObj);
+                _allTaskList.AddItem(card);
             }
             
             if(_allTaskList.Count > 0)
@@ -338,18 +338,18 @@ public class InGameTaskUIController : MonoBehaviour
             {
                 if (i == null) continue;
 
-                GameObject gObj = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
+                GameObject card = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
                 
                 if(setFirst == false)
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetCurrentMissionInfo(i, true, "STR_MISSION_TAG_1");
+                    card.GetComponent<ItemTaskCardController>().SetCurrentMissionInfo(i, true, "STR_MISSION_TAG_1");
                     setFirst = true;
                 }
                 else
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetCurrentMissionInfo(i, false, string.Empty);
+                    card.GetComponent<ItemTaskCardController>().SetCurrentMissionInfo(i, false, string.Empty);
                 }
-                _allTaskList.AddItem(gObj);
+                _allTaskList.AddItem(card);
             }
             
             setFirst = false;
@@ -358,17 +358,17 @@ public class InGameTaskUIController : MonoBehaviour
                 // Only missions whose Id is found in TagSet are listed here.
                 if (!TaskManager.Instance.TagSet.Contains(i.Id)) continue;
 
-                GameObject gObj = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
+                GameObject card = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
                 if(setFirst == false)
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, true, "STR_MISSION_TAG_2");
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, true, "STR_MISSION_TAG_2");
                     setFirst = true;
                 }
                 else
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty, true);
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty, true);
                 }
-                _allTaskList.AddItem(gObj);
+                _allTaskList.AddItem(card);
             }
             
             if(_allTaskList.Count > 0)
@@ -396,18 +396,18 @@ public class InGameTaskUIController : MonoBehaviour
             {
                 if (i == null) continue;
 
-                GameObject gObj = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
+                GameObject card = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
                 
                 if (setFirst == false)
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, true, "STR_MISSION_TAG_1");
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, true, "STR_MISSION_TAG_1");
                     setFirst = true;
                 }
                 else
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
                 }
-                _allTaskList.AddItem(gObj);
+                _allTaskList.AddItem(card);
             }
 
             setFirst = false;
@@ -426,17 +426,17 @@ public class InGameTaskUIController : MonoBehaviour
                     !TaskManager.Instance.TagSet.Overlaps(i.TagRequired))
                     continue;
 
-                GameObject gObj = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
+                GameObject card = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
                 if (setFirst == false)
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, true, "UnlockMission");
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, true, "UnlockMission");
                     setFirst = true;
                 }
                 else
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
                 }
-                _allTaskList.AddItem(gObj);
+                _allTaskList.AddItem(card);
             }
 
             if (_allTaskList.Count > 0)
@@ -468,17 +468,17 @@ public class InGameTaskUIController : MonoBehaviour
             
             foreach(TaskData i in popupTask)
             {
-                GameObject gObj = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
+                GameObject card = Object.Instantiate(_itemTaskCarPrefab) as GameObject;
                 if(setFirst == false && i.TaskProperty._isFeatured == true)
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, true, string.Empty);
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, true, string.Empty);
                     setFirst = true;
                 }
                 else
                 {
-                    gObj.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
+                    card.GetComponent<ItemTaskCardController>().SetMissionInfo(i, false, string.Empty);
                 }
-                _list.AddItem(gObj);
+                _list.AddItem(card);
                 TaskChestManager.Instance.ChestList.Add(i.RewardType);
             }
             TaskManager.Instance.Save();
