@@ -176,8 +176,8 @@ public class NewUnlockPanelController : MonoBehaviour
         bool recommend = false;
         // Each proficiency tier has its own threshold from _recommendData. Any other proficiency
         // value leaves recommend false and the game goes straight to the lose state.
-        ObstacleLoopManager.UserProficiency difficult = Game.Instance.CurLevel.ObstacleLoopManagerInstance.getUserProficiency();
-        if (difficult == ObstacleLoopManager.UserProficiency.Beginner)
+        ObstacleLoopManager.UserProficiency proficiency = Game.Instance.CurLevel.ObstacleLoopManagerInstance.getUserProficiency();
+        if (proficiency == ObstacleLoopManager.UserProficiency.Beginner)
         {
             if (Game.Instance.PlayerProfile.PlayerAchievement.RecommendInterval >= _recommendData._beginnerIntervalMile)
             {
@@ -185,7 +185,7 @@ public class NewUnlockPanelController : MonoBehaviour
                 recommend = true;
             }
         }
-        else if (difficult == ObstacleLoopManager.UserProficiency.Experienced)
+        else if (proficiency == ObstacleLoopManager.UserProficiency.Experienced)
         {
             if (Game.Instance.PlayerProfile.PlayerAchievement.RecommendInterval >= _recommendData._ExperiencedIntervalMile)
             {
@@ -193,7 +193,7 @@ public class NewUnlockPanelController : MonoBehaviour
                 recommend = true;
             }
         }
-        else if (difficult == ObstacleLoopManager.UserProficiency.Expert)
+        else if (proficiency == ObstacleLoopManager.UserProficiency.Expert)
         {
             if (Game.Instance.PlayerProfile.PlayerAchievement.RecommendInterval >= _recommendData._ExpertIntervalMile)
             {
