@@ -53,7 +53,7 @@ public partial class TaskManager
             {
                 for( int j = 0; j < (int)Mutant.HurtTypes.Count; ++j )
                 {
-                    SaveObject curTaskData = (SaveObject)taskdatas[i * 9 + j];
+                    SaveObject curTaskData = (SaveObject)taskdatas[i * (int)Mutant.HurtTypes.Count + j];
                     TotalMutantdeathCounters[i, j] = (int)curTaskData["MutantDeath" + i.ToString() + "_" + j.ToString()];
                 }
             }
