@@ -1120,12 +1120,12 @@ public class Game : MonoBehaviour
 		{
 			_historyVersion.Add(SAVE_VERSION_CURRENT);
 		}
-		SaveArray ar = new SaveArray();
+		SaveArray historyVersions = new SaveArray();
 		foreach (int v in _historyVersion)
 		{
-			ar.Add(v);
+			historyVersions.Add(v);
 		}
-		saveObject[SAVE_TAG_HISTORY_VERSION] = ar;
+		saveObject[SAVE_TAG_HISTORY_VERSION] = historyVersions;
 		
 		SaveNumber startGameCount = new SaveNumber(m_nStartGameCount);
 		saveObject[SAVE_TAG_START_GAME_COUNT] = startGameCount;
@@ -1147,11 +1147,11 @@ public class Game : MonoBehaviour
 		if (saveObject[SAVE_TAG_REVIVE_INDEX] != null)
 			_reviveTimes = (int)saveObject[SAVE_TAG_REVIVE_INDEX];
 		
-		SaveArray hv = (SaveArray)saveObject[SAVE_TAG_HISTORY_VERSION];
-		if (hv != null)
+		SaveArray historyVersions = (SaveArray)saveObject[SAVE_TAG_HISTORY_VERSION];
+		if (historyVersions != null)
 		{
 			_historyVersion.Clear();
-			foreach (SaveValue v in hv)
+			foreach (SaveValue v in historyVersions)
 			{
 				_historyVersion.Add((int)v);
 			}
