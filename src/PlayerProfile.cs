@@ -358,14 +358,14 @@ public class PlayerProfile {
 	/// </summary>
 	public WeaponData[] GetEpuippedOnCarWeapon()
 	{
-		List<WeaponData> lst = new List<WeaponData>();
+		List<WeaponData> onCarWeapons = new List<WeaponData>();
 		foreach(WeaponData wd in _playerEquipment.ItemWeapons)
 		{
 			if (wd != null && wd.WeaponType != WeaponTypes.Gun)
-				lst.Add(wd);
+				onCarWeapons.Add(wd);
 		}
 
-		return lst.ToArray();
+		return onCarWeapons.ToArray();
 	}
 
 	public ItemData[] GetEpuippedSkills() {
