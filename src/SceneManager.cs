@@ -92,8 +92,8 @@ public class SceneManager : MonoBehaviour
             DownloadController.Instance.ShowProcessLoading();
             _progressNumber = DownloadController.Instance.ProgressNumber;
             _percentText = GameObject.Find("Download/Bg/LoadingPercent").GetComponent<SpriteText>();
-            int number = Mathf.FloorToInt(_progressNumber * 100);
-            _percentText.Text = number.ToString() + "%";
+            int percent = Mathf.FloorToInt(_progressNumber * 100);
+            _percentText.Text = percent.ToString() + "%";
             _loadingProgress = GameObject.Find("Download/Bg/progressBar").GetComponent<UIProgressBar>();
             _loadingProgress.Value = _progressNumber;
             // Quick and full indications refer to the same object.
@@ -137,8 +137,8 @@ public class SceneManager : MonoBehaviour
                     // in slot 0. With _progressNumber 0.4 and a load progress of 0.5, it shows 0.4
                     // + 0.5*0.6 = 0.7, i.e. "70%".
                     _loadingProgress.Value = _progressNumber + _loadStatus[0].progress * (1 - _progressNumber);
-                    int number = Mathf.FloorToInt(_loadingProgress.Value * 100);
-                    _percentText.Text = number.ToString() + "%";
+                    int percent = Mathf.FloorToInt(_loadingProgress.Value * 100);
+                    _percentText.Text = percent.ToString() + "%";
                 }
             }
                 
@@ -273,8 +273,7 @@ public class SceneManager : MonoBehaviour
 	    // A tip is set only when the loading object has a LoadingTip and a TipManager exists.
 	    if (tip && TipManager.Instance != null)
 	    {
-	        var generatedTip = TipManager.Instance.GenerateLoadingTip();
-	        tip.SetTip(generatedTip.Text);
+	        tip.SetTip(TipManager.Instance.GenerateLoadingTip().Text);
 	    }
 	}
 
