@@ -30,19 +30,19 @@ public class Milestone : MonoBehaviour
             _mileNumber = value;
             
             // 设置里程数字
-            string val = _mileNumber.ToString("N0");
+            string mileText = _mileNumber.ToString("N0");
             // The plural suffix is used above 1; a value of 1 or less takes the singular suffix
             // plus "!".
             if (_mileNumber > 1)
             {
-                val += LocaleManager.Instance.GetString("STR_INGAME_DISTANCE_MILES");
+                mileText += LocaleManager.Instance.GetString("STR_INGAME_DISTANCE_MILES");
             }
             else
             {
-                val += LocaleManager.Instance.GetString("STR_INGAME_DISTANCE_MILE") + "!";
+                mileText += LocaleManager.Instance.GetString("STR_INGAME_DISTANCE_MILE") + "!";
             }
             
-            _label.Text = val;
+            _label.Text = mileText;
         }
     }
     

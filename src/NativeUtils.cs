@@ -18,9 +18,9 @@ public static class NativeUtils
     /// </summary>
     public static bool IsNetworkAvailable()
     {
-        int ret = NetworkStatus();
-        Debug.Log("NetworkStatus = "+ret);
-        return ret != (int)NetworkType.NetNone;
+        int status = NetworkStatus();
+        Debug.Log("NetworkStatus = "+status);
+        return status != (int)NetworkType.NetNone;
     }
 
     static int NetworkStatus()
