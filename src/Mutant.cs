@@ -1313,7 +1313,7 @@ public class Mutant : MonoBehaviour, IHPBar
 				// step, so the first step after entering Jump relies on _prvTargetPos having been
 				// set in OnEnterState.
 				float carSpeed = (_prvTargetPos - _targetPos).magnitude / Time.deltaTime;
-				float jumpCarSpeed = _moveSpeed;
+				float jumpSpeed = _moveSpeed;
 				float deflectAngle = 0.0f;
 				
 				
@@ -1334,7 +1334,7 @@ public class Mutant : MonoBehaviour, IHPBar
 	
 				deflectAngle = Vector3.Angle (move.normalized, directionSpeed);
 				// S = (h^2/v1^2 - 1) ÷ (2÷v1÷v1)
-				float quadraticA = (jumpCarSpeed * jumpCarSpeed / (carSpeed * carSpeed) - 1) / (2 * originalDis);
+				float quadraticA = (jumpSpeed * jumpSpeed / (carSpeed * carSpeed) - 1) / (2 * originalDis);
 				float quadraticB = Mathf.Cos (deflectAngle * Mathf.Deg2Rad);
 				float quadraticC = -originalDis / 2;
 				
@@ -1343,7 +1343,7 @@ public class Mutant : MonoBehaviour, IHPBar
 				if (Utils.QuadraticFunction (out x1, out x2, quadraticA, quadraticB, quadraticC) && x1 > 0) {
 						time = x1;
 						
-						luffTime = time * jumpCarSpeed / carSpeed;//刹带的时间
+						luffTime = time * jumpSpeed / carSpeed;//刹带的时间
 						_meetPos = _targetPos + directionSpeed * time;
 						moveOffset = _meetPos - _myTR.localPosition;
 				} else {
@@ -1398,7 +1398,7 @@ public class Mutant : MonoBehaviour, IHPBar
 								// This is luffTime divided by jumpSpeed, a
 								// time-like ratio. Catch plays once it is 0.2 or less and Catch is
 								// not already playing.
-								float catchTimeRatio = luffTime / jumpCarSpeed;
+								float catchTimeRatio = luffTime / jumpSpeed;
 								
 								//抓取动作
 								if (!animation.IsPlaying (MutantAnimNames [(int)MutantAnimList.Catch]) && catchTimeRatio <= 0.2f) {
