@@ -31,9 +31,9 @@ public struct PopupInfo
 	/// </summary>
 	public void SetDefault()
 	{
-		PopupID = 0;
+		PopupID = (int)PopupManager.PopupType.Small;
 		IsAnimated = true;
-		IconOneID = 0;
+		IconOneID = (int)PopupManager.WindowIconType.None;
 		
 		//Setting default button this way, makes it possible to easier change the base object like defaultpopup and overwrite it with create.
 		ButtonOneLabel = LocaleManager.Instance.GetString ("STR_OK");
@@ -117,7 +117,7 @@ public class PopupControl : MonoBehaviour
 		{
 			// An icon ID above zero indexes PopupManager.Icons and hides the prefab's own icon. ID
 			// zero, which is WindowIconType.None, keeps that prefab icon visible.
-			if (popupInfo.IconOneID > 0)
+			if (popupInfo.IconOneID > (int)PopupManager.WindowIconType.None)
 			{
 				_iconOne.gameObject.SetActiveRecursively(false);
 				
@@ -136,7 +136,7 @@ public class PopupControl : MonoBehaviour
 		{
 			// The second icon is added next to whatever the slot already holds; nothing here hides
 			// the prefab's own icon.
-			if (popupInfo.IconTwoID > 0)
+			if (popupInfo.IconTwoID > (int)PopupManager.WindowIconType.None)
 			{	
 				GameObject iconTwo = Instantiate (PopupManager.Instance.Icons[popupInfo.IconTwoID].WindowIcon) as GameObject;
 				iconTwo.transform.localPosition = Vector3.zero;
