@@ -32,7 +32,7 @@ public class MainMenuManager : MonoBehaviour
     /// Starts one below none (which is Anim), so every button handler rejects input until Start
     /// sets Anim and the reveal finishes with none.
     /// </summary>
-    public int _nState = (int)ButtonType.none - 1;
+    public int _nState = (int)ButtonType.Anim;
     /// <summary>
     /// Counted in frames, not seconds: Update subtracts 1 per frame, so 80 means the reveal waits
     /// 80 frames at whatever frame rate the device runs.
@@ -155,17 +155,17 @@ public class MainMenuManager : MonoBehaviour
 		{
 			go_store.transform.localPosition = new Vector3(-205, -154, 0);
 		}
-		GameObject teTrans = transform.Find("CTeGame").gameObject;
+		GameObject teGame = transform.Find("CTeGame").gameObject;
 		
-		if (teTrans!= null)
+		if (teGame!= null)
         {
-            teTrans.SetActiveRecursively(false);
+            teGame.SetActiveRecursively(false);
         }
 		
-		GameObject lbTrans = transform.Find("LBBtn").gameObject;
-        if (lbTrans != null)
+		GameObject lbButton = transform.Find("LBBtn").gameObject;
+        if (lbButton != null)
         {
-            lbTrans.SetActiveRecursively(false);
+            lbButton.SetActiveRecursively(false);
         }
         _btnMoreGame.scriptWithMethodToInvoke = this;
         _btnMoreGame.methodToInvoke = "OnMoreGame";
@@ -199,8 +199,8 @@ public class MainMenuManager : MonoBehaviour
 	{
 		System.IntPtr iapActivityClass = AndroidJNI.FindClass("com.glu.android.zalvodorIAP.ZalvodorIAP");
 		
-		System.IntPtr mStartMID = AndroidJNI.GetStaticMethodID(iapActivityClass, "ViewMoreGame", "()V");
-		AndroidJNI.CallStaticVoidMethod( iapActivityClass, mStartMID,new jvalue[0]);
+		System.IntPtr methodID = AndroidJNI.GetStaticMethodID(iapActivityClass, "ViewMoreGame", "()V");
+		AndroidJNI.CallStaticVoidMethod( iapActivityClass, methodID,new jvalue[0]);
 
 	}
 
@@ -406,9 +406,9 @@ public class MainMenuManager : MonoBehaviour
 					
 					System.IntPtr iapActivityClass = AndroidJNI.FindClass("com.glu.android.zalvodorIAP.ZalvodorIAP");
 						
-					System.IntPtr mStartMID = AndroidJNI.GetStaticMethodID(iapActivityClass, "SDKExitGame", "()V");
+					System.IntPtr methodID = AndroidJNI.GetStaticMethodID(iapActivityClass, "SDKExitGame", "()V");
 				
-					AndroidJNI.CallStaticVoidMethod( iapActivityClass, mStartMID,new jvalue[0]);
+					AndroidJNI.CallStaticVoidMethod( iapActivityClass, methodID,new jvalue[0]);
                 }
             }
         }
@@ -539,9 +539,9 @@ public class MainMenuManager : MonoBehaviour
             st.gameObject.SetActiveRecursively(true);
         }
         _btnLB.transform.parent.gameObject.SetActiveRecursively(false);
-        GameObject teTrans = transform.Find("CTeGame").gameObject;
-        if (teTrans != null)
-            teTrans.SetActiveRecursively(false);
+        GameObject teGame = transform.Find("CTeGame").gameObject;
+        if (teGame != null)
+            teGame.SetActiveRecursively(false);
     }
 
 
