@@ -101,7 +101,7 @@ public class PlayerHPBarManager : MonoBehaviour
         if (HP >= 0)
         {
             float hpValue = HP;
-            hpValue /= (float)_maxHP;
+            hpValue /= _maxHP;
             _bar.Value = hpValue;
             _displayTime = _displayTimeMax;
         }
