@@ -40,18 +40,18 @@ public class LODController : MonoBehaviour
 		}
 	}
 	
-	private void SetLOD(bool lod)
+	private void SetLOD(bool low)
 	{
 		for(int i=0;i<HighLevel.Length;++i)
 		{
-			HighLevel[i].active = !lod;
+			HighLevel[i].active = !low;
 		}
 		
 		for(int i=0;i<LowLevel.Length;++i)
 		{
-			LowLevel[i].active = lod;
+			LowLevel[i].active = low;
 		}
 		
-		_isLow = lod;
+		_isLow = low;
 	}
 }
