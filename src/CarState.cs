@@ -781,29 +781,29 @@ public class CarState : MonoBehaviour
                     {
                         // TotalCarDeathType slots: 0 obstacle, 1 explosion mutant, 2 thick armor
                         // mutant, 3 jumper mutant, 4 corner. Other causes are counted nowhere.
-                        TaskManager.Instance.TotalCarDeathType[0]++;
+                        TaskManager.Instance.TotalCarDeathType[(int)PlayerDeathType.Obstacles]++;
                         StatisticsManager.Instance.DeathType = PlayerDeathType.Obstacles;
                     }
                     else if (damageType == DeathTypes.ByCorner)
                     {
-                        TaskManager.Instance.TotalCarDeathType[4]++;
+                        TaskManager.Instance.TotalCarDeathType[(int)PlayerDeathType.Corner]++;
                         StatisticsManager.Instance.DeathType = PlayerDeathType.Corner;
                     }
                     else if (damageType == DeathTypes.ByMutant)
                     {
                         if (_deathMutantType == MutantTypes.Explosion)
                         {
-                            TaskManager.Instance.TotalCarDeathType[1]++;
+                            TaskManager.Instance.TotalCarDeathType[(int)PlayerDeathType.ExplosionMutant]++;
                             StatisticsManager.Instance.DeathType = PlayerDeathType.ExplosionMutant;
                         }
                         else if (_deathMutantType == MutantTypes.ThickArmor)
                         {
-                            TaskManager.Instance.TotalCarDeathType[2]++;
+                            TaskManager.Instance.TotalCarDeathType[(int)PlayerDeathType.ThickArmorMutant]++;
                             StatisticsManager.Instance.DeathType = PlayerDeathType.ThickArmorMutant;
                         }
                         else if (_deathMutantType == MutantTypes.Jumper)
                         {
-                            TaskManager.Instance.TotalCarDeathType[3]++;
+                            TaskManager.Instance.TotalCarDeathType[(int)PlayerDeathType.JumperMutant]++;
                             StatisticsManager.Instance.DeathType = PlayerDeathType.JumperMutant;
                         }
                     }
@@ -1121,7 +1121,7 @@ public class CarState : MonoBehaviour
 		// converts miles to the distance units. Example: 1 mile is 1609.344 / 300, about 5.4 s.
 		// EnterGodMode runs first, while _godTime still holds the previous value, so its 3 s
 		// minimum applies to that earlier value.
-		_godTime = ((distance*1609.344f)/300);
+		_godTime = ((distance*1609.344f)/CarController.k_NOS_rush_speed);
         ChangeState(EState.UsingSuperNitrogen);
         // A large energy value keeps the energy-based slowdown check from triggering; for super
         // boost only the distance check ends it.
@@ -1337,7 +1337,7 @@ public class CarState : MonoBehaviour
 
             if (TaskManager.Instance != null)
             {
-                TaskManager.Instance.UsedConsumableCounters[0]++;
+                TaskManager.Instance.UsedConsumableCounters[(int)UsedConsumableType.SuperBomb]++;
             }
         }
     }
@@ -1659,11 +1659,11 @@ public class CarState : MonoBehaviour
             {
                 if (superNitrogenName == "SuperNitrogen")
                 {
-                    TaskManager.Instance.UsedConsumableCounters[1]++;
+                    TaskManager.Instance.UsedConsumableCounters[(int)UsedConsumableType.HeadStarts]++;
                 }
                 else if (superNitrogenName == "SuperNitrogen_long")
                 {
-                    TaskManager.Instance.UsedConsumableCounters[2]++;
+                    TaskManager.Instance.UsedConsumableCounters[(int)UsedConsumableType.SuperHeadStarts]++;
                 }
             }
         }
