@@ -891,13 +891,13 @@ public class CarState : MonoBehaviour
             return;
 
         int length = damageLevel.Length;
-        // hpp is the fraction of HP lost. It picks the highest threshold in damageLevel that has
-        // been reached: 0.3 lost gives level 1, 0.8 lost gives level 3. Level 0 shows no smoke.
-        float hpp = (MaxHP - _healthPoint) / MaxHP;
+        // lostRatio is the fraction of HP lost. It picks the highest threshold in damageLevel that
+        // has been reached: 0.3 lost gives level 1, 0.8 lost gives level 3. Level 0 shows no smoke.
+        float lostRatio = (MaxHP - _healthPoint) / MaxHP;
         int targetLevel = -1;
         for (int i = 0; i < length; i++)
         {
-            if (hpp >= damageLevel[i])
+            if (lostRatio >= damageLevel[i])
             {
                 targetLevel = i;
             }
@@ -995,17 +995,17 @@ public class CarState : MonoBehaviour
     {
         if (_curMutantAttackAngel > 0)
         {
-            float a = _curMutantAttackVelocity;
+            float velocity = _curMutantAttackVelocity;
             float dt = Time.deltaTime;
             float mg = Physics.gravity.y * _gravityYFactor;
             float angle = _curMutantAttackAngel;
 
-            a += mg * dt;
+            velocity += mg * dt;
             // Tilt falls under scaled gravity (20 × g) using a constant-acceleration step, and
             // recovery stops at zero. The return value reports whether the car was still tilted.
-            _curMutantAttackDeltaAngel = a * dt + (mg * dt * dt) / 2.0f;
+            _curMutantAttackDeltaAngel = velocity * dt + (mg * dt * dt) / 2.0f;
             angle += _curMutantAttackDeltaAngel;
-            _curMutantAttackVelocity = a;
+            _curMutantAttackVelocity = velocity;
             _curMutantAttackAngel = angle;
             if (_curMutantAttackAngel <= 0.0f)
             {
