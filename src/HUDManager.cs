@@ -82,7 +82,7 @@ public class HUDManager : MonoBehaviour {
     private int _usingSkillIndex;
     private ItemData _curSkillItem;
     private float _lastUpdateTime;
-    private float _lastUpdateTime_01;
+    private float _lastIconMoveTime;
     private bool _showingRankupPanel;
     private bool _needShowRankupPanel;
     private bool _showedBreakRecordPanel;
@@ -257,9 +257,9 @@ public class HUDManager : MonoBehaviour {
 
             if (_energyIconRollTime > 0) {
                 // The roulette advances one icon every 0.15 seconds while it spins.
-                if (Time.time > _lastUpdateTime_01 + 0.15f) {
+                if (Time.time > _lastIconMoveTime + 0.15f) {
                     MoveNextEnergyIcon();
-                    _lastUpdateTime_01 = Time.time;
+                    _lastIconMoveTime = Time.time;
                 }
                 _energyIconRollTime -= Time.deltaTime;
                 if (_energyIconRollTime <= 0) {
@@ -643,8 +643,8 @@ public class HUDManager : MonoBehaviour {
                     icon.transform.localScale = Vector3.one;
                     // The buff icons are centred 120 units apart. For example, three icons sit at
                     // x = -120, 0 and 120.
-                    float w = (-buffCount / 2.0f + 0.5f + (i)) * 120f;
-                    icon.transform.localPosition = new Vector3(w, 0, 0);
+                    float x = (-buffCount / 2.0f + 0.5f + (i)) * 120f;
+                    icon.transform.localPosition = new Vector3(x, 0, 0);
                 }
             }
             _rewardBuffers.gameObject.SetActiveRecursively(false);
@@ -836,8 +836,8 @@ public class HUDManager : MonoBehaviour {
     }
 
     private void CheckNeedRefill() {
-        Weapon currentP = Game.Instance.Fcs.GetUsingOnCarWeapon();
-        int missingAmmo = currentP._weaponData.AmmoAmount - currentP.AmmoLeft;
+        Weapon usingWeapon = Game.Instance.Fcs.GetUsingOnCarWeapon();
+        int missingAmmo = usingWeapon._weaponData.AmmoAmount - usingWeapon.AmmoLeft;
         if (missingAmmo > 0) {
             if (_weaponRefillButton.IsHidden()) {
                 _weaponRefillButton.Hide(false);
@@ -845,7 +845,7 @@ public class HUDManager : MonoBehaviour {
             if (_prvExpenseAmmo != missingAmmo) {
                 _prvExpenseAmmo = missingAmmo;
                 // The price label is rebuilt only when the missing count changes.
-                int price = Mathf.CeilToInt(missingAmmo * currentP._weaponData.BulletPrice);
+                int price = Mathf.CeilToInt(missingAmmo * usingWeapon._weaponData.BulletPrice);
                 _weaponRefillButton.Text = LocaleManager.Instance.GetString("STR_STORE_WEAPONS_REFILL")
                     + ":" + price.ToString("F0") + " <";
             }
@@ -948,9 +948,9 @@ public class HUDManager : MonoBehaviour {
                 if (op) {
                     op.ChangeState(ObstacleController.ObstacleState.alert);
                 }
-                Vector3 v1 = new Vector3(-5, 0, diff);
-                v1 = Game.Instance.LevelRootTransform.TransformPoint(v1);
-                _deathPlayer.transform.position = v1;
+                Vector3 pos = new Vector3(-5, 0, diff);
+                pos = Game.Instance.LevelRootTransform.TransformPoint(pos);
+                _deathPlayer.transform.position = pos;
             }
         }
     }
@@ -1247,14 +1247,14 @@ public class HUDManager : MonoBehaviour {
     }
 
     public void UpdatePickUpItemUI() {
-        Weapon incarW = Game.Instance.Fcs.GetInCarUseWeapon();
+        Weapon weapon = Game.Instance.Fcs.GetInCarUseWeapon();
         // The in-car weapon icon is not updated without that weapon, nor while that pickup is
         // showing with no ammo loaded yet, so the icon is not dismissed too early.
-        if (incarW != null && (_pickUpItemType != CollectiblesManager.CollectiblesType.InCarWeapon || incarW.AmmoLeft > 0)) {
-            UpdateOnePowerUpIconUI(CollectiblesManager.CollectiblesType.InCarWeapon, (float)incarW.AmmoLeft / incarW._weaponData.AmmoAmount);
+        if (weapon != null && (_pickUpItemType != CollectiblesManager.CollectiblesType.InCarWeapon || weapon.AmmoLeft > 0)) {
+            UpdateOnePowerUpIconUI(CollectiblesManager.CollectiblesType.InCarWeapon, (float)weapon.AmmoLeft / weapon._weaponData.AmmoAmount);
         }
-        incarW = Game.Instance.Fcs.GetUsingOnCarWeapon();
-        UpdateOnePowerUpIconUI(CollectiblesManager.CollectiblesType.OnCarWeapon, (float)incarW.AmmoLeft / incarW._weaponData.AmmoAmount);
+        weapon = Game.Instance.Fcs.GetUsingOnCarWeapon();
+        UpdateOnePowerUpIconUI(CollectiblesManager.CollectiblesType.OnCarWeapon, (float)weapon.AmmoLeft / weapon._weaponData.AmmoAmount);
 
         CarState pCS = Game.Instance.Player.SelfCarState;
         if (pCS.InUseNitrogenData != null && (pCS.NitrogenState == PowerUpStates.Burning || pCS.NitrogenState == PowerUpStates.CoolDown)) {
@@ -1288,18 +1288,18 @@ public class HUDManager : MonoBehaviour {
     }
 
     private void ShowPickUpItemPanel() {
-        int p = (int)_pickUpItemType;
-        _pickupItem._name.Text = _pickUpItemNames[p];
+        int index = (int)_pickUpItemType;
+        _pickupItem._name.Text = _pickUpItemNames[index];
 
         SpriteText sprite = _pickupItem._name.transform.FindChild("Name_bg").GetComponent<SpriteText>();
         if (sprite != null) {
-            sprite.Text = _pickUpItemNames[p];
+            sprite.Text = _pickUpItemNames[index];
         }
 
         if (_pickupItem._black != null) {
-            _pickupItem._black.PlayAnim(p);
+            _pickupItem._black.PlayAnim(index);
         }
-        _pickupItem._icon.PlayAnim(p);
+        _pickupItem._icon.PlayAnim(index);
         
         _pickupItem.TimeValue = 0;
         _pickupItem.BlackValue01 = 0;
@@ -1441,10 +1441,10 @@ public class HUDManager : MonoBehaviour {
     public void UpdateEnergyPanelClip() {
         Vector3 panelSize = new Vector3(110, 110, 0);
         {
-            Vector3 min = new Vector3(-panelSize.x * 0.5f, panelSize.y * 0.5f, 0);     //left up corner 本地局部坐标
-            Vector3 max = new Vector3(panelSize.x * 0.5f, panelSize.y * 0.5f, 0);         //right up corner 本地局部坐标
-            Vector3 left01 = new Vector3(-panelSize.x * 0.5f, -panelSize.y * 0.5f, 0);    //left down corner 本地局部坐标
-            _energyPanelClippingRect.FromPoints(min, max, left01);
+            Vector3 leftUp = new Vector3(-panelSize.x * 0.5f, panelSize.y * 0.5f, 0);     //left up corner 本地局部坐标
+            Vector3 rightUp = new Vector3(panelSize.x * 0.5f, panelSize.y * 0.5f, 0);         //right up corner 本地局部坐标
+            Vector3 leftDown = new Vector3(-panelSize.x * 0.5f, -panelSize.y * 0.5f, 0);    //left down corner 本地局部坐标
+            _energyPanelClippingRect.FromPoints(leftUp, rightUp, leftDown);
         }
         //world rect
         _energyPanelClippingRect.MultFast(_energyPanelManager.transform.localToWorldMatrix);
@@ -1484,8 +1484,8 @@ public class HUDManager : MonoBehaviour {
         starCopy.transform.localPosition = Vector3.zero;
         starCopy.transform.position = _energyStarIcon.transform.position;
 
-        AnimatePosition EZAnimationInstance = AnimatePosition.Do(starCopy, EZAnimation.ANIM_MODE.To, _energyPowerUpIconAnchor.position, new EZAnimation.Interpolator(EZAnimation.quarticIn), 0.5f, 0.1f, null, OnEnergyStarGlowComplete);
-        EZAnimationInstance.Data = starCopy;
+        AnimatePosition glowAnimation = AnimatePosition.Do(starCopy, EZAnimation.ANIM_MODE.To, _energyPowerUpIconAnchor.position, new EZAnimation.Interpolator(EZAnimation.quarticIn), 0.5f, 0.1f, null, OnEnergyStarGlowComplete);
+        glowAnimation.Data = starCopy;
         // The glow uses a copy of the star, so the original can be hidden and reused at once.
         _energyStarIcon.Hide(true);
     }
