@@ -1224,7 +1224,7 @@ public class HUDManager : MonoBehaviour {
         int index = (int)_pickUpItemType;
         // Types 0 to 3 (the weapons, nitro and shock) go through the animated pickup panel. The
         // repair kit and gold bag take effect at once.
-        if (index < 4) {
+        if (index < (int)CollectiblesManager.CollectiblesType.RepairKit) {
             _pickUpItemPanel.gameObject.SetActiveRecursively(true);
             _pickUpItemPanel.GetComponent<InvokeSequencer>().StartInvoke();
         } else {
@@ -1321,7 +1321,7 @@ public class HUDManager : MonoBehaviour {
     public void ShowPowerupIcon(CollectiblesManager.CollectiblesType type) {
         int index = (int)type;
         // Only the first four types have progress icons and prepare sounds.
-        if (index < 4) {
+        if (index < (int)CollectiblesManager.CollectiblesType.RepairKit) {
             _powerupPrepareSfxs[index].Play();
             _powerupIcons[index].Hide(false);
             _powerupIcons[index].BringIn();
