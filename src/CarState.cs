@@ -781,29 +781,29 @@ public class CarState : MonoBehaviour
                     {
                         // TotalCarDeathType slots: 0 obstacle, 1 explosion mutant, 2 thick armor
                         // mutant, 3 jumper mutant, 4 corner. Other causes are counted nowhere.
-                        TaskManager.Instance.TotalCarDeathType[0]++;
+                        TaskManager.Instance.TotalCarDeathType[(int)PlayerDeathType.Obstacles]++;
                         StatisticsManager.Instance.DeathType = PlayerDeathType.Obstacles;
                     }
                     else if (damageType == DeathTypes.ByCorner)
                     {
-                        TaskManager.Instance.TotalCarDeathType[4]++;
+                        TaskManager.Instance.TotalCarDeathType[(int)PlayerDeathType.Corner]++;
                         StatisticsManager.Instance.DeathType = PlayerDeathType.Corner;
                     }
                     else if (damageType == DeathTypes.ByMutant)
                     {
                         if (_deathMutantType == MutantTypes.Explosion)
                         {
-                            TaskManager.Instance.TotalCarDeathType[1]++;
+                            TaskManager.Instance.TotalCarDeathType[(int)PlayerDeathType.ExplosionMutant]++;
                             StatisticsManager.Instance.DeathType = PlayerDeathType.ExplosionMutant;
                         }
                         else if (_deathMutantType == MutantTypes.ThickArmor)
                         {
-                            TaskManager.Instance.TotalCarDeathType[2]++;
+                            TaskManager.Instance.TotalCarDeathType[(int)PlayerDeathType.ThickArmorMutant]++;
                             StatisticsManager.Instance.DeathType = PlayerDeathType.ThickArmorMutant;
                         }
                         else if (_deathMutantType == MutantTypes.Jumper)
                         {
-                            TaskManager.Instance.TotalCarDeathType[3]++;
+                            TaskManager.Instance.TotalCarDeathType[(int)PlayerDeathType.JumperMutant]++;
                             StatisticsManager.Instance.DeathType = PlayerDeathType.JumperMutant;
                         }
                     }
@@ -891,13 +891,13 @@ public class CarState : MonoBehaviour
             return;
 
         int length = damageLevel.Length;
-        // hpp is the fraction of HP lost. It picks the highest threshold in damageLevel that has
-        // been reached: 0.3 lost gives level 1, 0.8 lost gives level 3. Level 0 shows no smoke.
-        float hpp = (MaxHP - _healthPoint) / MaxHP;
+        // lostRatio is the fraction of HP lost. It picks the highest threshold in damageLevel that
+        // has been reached: 0.3 lost gives level 1, 0.8 lost gives level 3. Level 0 shows no smoke.
+        float lostRatio = (MaxHP - _healthPoint) / MaxHP;
         int targetLevel = -1;
         for (int i = 0; i < length; i++)
         {
-            if (hpp >= damageLevel[i])
+            if (lostRatio >= damageLevel[i])
             {
                 targetLevel = i;
             }
@@ -995,17 +995,17 @@ public class CarState : MonoBehaviour
     {
         if (_curMutantAttackAngel > 0)
         {
-            float a = _curMutantAttackVelocity;
+            float velocity = _curMutantAttackVelocity;
             float dt = Time.deltaTime;
             float mg = Physics.gravity.y * _gravityYFactor;
             float angle = _curMutantAttackAngel;
 
-            a += mg * dt;
+            velocity += mg * dt;
             // Tilt falls under scaled gravity (20 × g) using a constant-acceleration step, and
             // recovery stops at zero. The return value reports whether the car was still tilted.
-            _curMutantAttackDeltaAngel = a * dt + (mg * dt * dt) / 2.0f;
+            _curMutantAttackDeltaAngel = velocity * dt + (mg * dt * dt) / 2.0f;
             angle += _curMutantAttackDeltaAngel;
-            _curMutantAttackVelocity = a;
+            _curMutantAttackVelocity = velocity;
             _curMutantAttackAngel = angle;
             if (_curMutantAttackAngel <= 0.0f)
             {
@@ -1121,7 +1121,7 @@ public class CarState : MonoBehaviour
 		// converts miles to the distance units. Example: 1 mile is 1609.344 / 300, about 5.4 s.
 		// EnterGodMode runs first, while _godTime still holds the previous value, so its 3 s
 		// minimum applies to that earlier value.
-		_godTime = ((distance*1609.344f)/300);
+		_godTime = ((distance*1609.344f)/CarController.k_NOS_rush_speed);
         ChangeState(EState.UsingSuperNitrogen);
         // A large energy value keeps the energy-based slowdown check from triggering; for super
         // boost only the distance check ends it.
@@ -1337,7 +1337,7 @@ public class CarState : MonoBehaviour
 
             if (TaskManager.Instance != null)
             {
-                TaskManager.Instance.UsedConsumableCounters[0]++;
+                TaskManager.Instance.UsedConsumableCounters[(int)UsedConsumableType.SuperBomb]++;
             }
         }
     }
@@ -1659,11 +1659,11 @@ public class CarState : MonoBehaviour
             {
                 if (superNitrogenName == "SuperNitrogen")
                 {
-                    TaskManager.Instance.UsedConsumableCounters[1]++;
+                    TaskManager.Instance.UsedConsumableCounters[(int)UsedConsumableType.HeadStarts]++;
                 }
                 else if (superNitrogenName == "SuperNitrogen_long")
                 {
-                    TaskManager.Instance.UsedConsumableCounters[2]++;
+                    TaskManager.Instance.UsedConsumableCounters[(int)UsedConsumableType.SuperHeadStarts]++;
                 }
             }
         }
